@@ -1,0 +1,27 @@
+/*
+ * Export file formats numbered from 0; serialized values follow this order.
+ */
+using System;
+
+namespace Common.Infrastructure.DataModels.Export.Enums {
+    [Serializable]
+    public enum FileFormats {
+        /// <summary>
+        /// JPEG format
+        /// </summary>
+        JPEG,
+
+        JPEG_2000,
+
+        PNG,
+
+        /// <summary>
+        /// TIFF format
+        /// </summary>
+        TIFF,
+
+        PSD,
+
+        PDF,
+    }
+}

@@ -1,0 +1,98 @@
+/*
+ * Features that can be allowed or withheld, grouped in source by regions for common, tools,
+ * panels, export and lite. Values run from 0 to 29 with no gaps across the regions, and each value
+ * is written out, so a new permission takes 30 and no existing value moves.
+ */
+namespace Common.Infrastructure.Enums
+{
+	public enum PermissionEnum
+	{
+        #region common
+
+        //?load RAW images
+        LoadRAWImages = 0,
+        //?Load 32-bit images
+        Load32bitImages = 1,
+        //Load more than 3 image to HDR
+        LoadMore3ImgesToHDR = 2,
+        //Load documents
+        LoadDocument = 3,
+        //Save documents
+        SaveDocument = 4,
+        //Lightroom plugin
+        LightroomPlugin = 5,
+        //Photoshop plugin
+        PhotoshopPlugin = 6,
+
+        #endregion
+
+        #region tools
+
+        //Luminosity mask
+        LuminosityMask = 7,
+        //Linear gradient mask
+        LinearGradientMask = 8,
+        //Radial gradient mask
+        RadialGradientMask = 9,
+        //Feather density
+        FeatherDensity = 10,
+        //DodgeBurn
+        DodgeBurn = 11,
+        // ChromaticAbberationReduction
+        ChromaticAbberationReduction = 12,
+        //'Move', 'Rotate' and 'Clone and stamp'
+        Transform = 13,
+        //LensCorrection
+        LensCorrection = 14,
+
+        #endregion
+
+        #region panels
+
+        //history
+        History = 15,
+        //layers
+        Layers = 16,
+        //Presets library
+        UserPresets = 17,
+        /// <summary>
+        /// The preset-collection permissions 18 to 20 sit beside UserPresets at 17 in the panels
+        /// region.
+        /// </summary>
+        TreyRatcliffPresets = 18,
+        CaptainKimoPresets = 19,
+        SergeRamelliPresets = 20,
+
+        #endregion
+
+        #region export
+
+        /// <summary>
+        /// ExportNotOnlysRGB opens the export region at 21, ahead of resize, sharpen and batch at
+        /// 22 to 24.
+        /// </summary>
+        ExportNotOnlysRGB = 21,
+        //ResizeOnExport
+        ResizeOnExport = 22,
+        //SharpenOnExport
+        SharpenOnExport = 23,
+        //Batch processing
+        BatchProcessing = 24,
+
+        #endregion
+
+        #region for lite
+
+        /// <summary>
+        /// The lite region holds values 25 to 29.
+        /// </summary>
+        ShowRightPanel = 25,
+        HidePresetsList = 26,
+        ToolsBesidesCrop = 27,
+        LoadBracketsAsNewLayer = 28,
+        LoadHDRImageFormats = 29,
+
+        #endregion
+
+    }
+}
