@@ -3,7 +3,6 @@
  * its results unchanged. The synonym lookup expects a canonized name, so a caller with a raw
  * camera name should canonize it first and then ask for synonyms of the result.
  */
-using Common.Infrastructure.Models.Images;
 using MiplWrapper;
 using System.Collections.Generic;
 

@@ -14,7 +14,7 @@ namespace Common.Infrastructure.Common
 {
     public static class PListParseHelper
     {
-        public static DictionaryNode GetDictionaryNode(DictionaryNode rootNode, String key)
+        public static DictionaryNode GetDictionaryNode(this DictionaryNode rootNode, String key)
         {
             // Only the first matching entry is used, and a value of another node type gives null
             // through the as cast, just as a missing key does.
@@ -34,7 +34,7 @@ namespace Common.Infrastructure.Common
         /// Unlike GetValueStringNode, rootNode must not be null here, and a missing key reads as
         /// 0.0, so a stored zero and an absent key look the same.
         /// </summary>
-        public static double GetValueRealNode(DictionaryNode rootNode, String key)
+        public static double GetValueRealNode(this DictionaryNode rootNode, String key)
         {
             var node = rootNode.Where(d => d.Key == key).Select(d => d.Value).FirstOrDefault();
             if (node is null)
@@ -47,7 +47,7 @@ namespace Common.Infrastructure.Common
             }
         }
 
-        public static String GetValueStringNode(DictionaryNode rootNode, String key)
+        public static String GetValueStringNode(this DictionaryNode rootNode, String key)
         {
             // A null dictionary gives an empty string, so the null result of GetDictionaryNode can
             // be passed straight in.
@@ -67,7 +67,7 @@ namespace Common.Infrastructure.Common
             }
         }
 
-        public static DictionaryNode SelectNodeFromArray(ArrayNode arrayNode, String key, String value)
+        public static DictionaryNode SelectNodeFromArray(this ArrayNode arrayNode, String key, String value)
         {
             foreach (var node in arrayNode)
             {
@@ -85,7 +85,7 @@ namespace Common.Infrastructure.Common
             return null;
         }
 
-        public static ArrayNode GetArrayNode(DictionaryNode rootNode, String key)
+        public static ArrayNode GetArrayNode(this DictionaryNode rootNode, String key)
         {
             // The null-conditional makes a null dictionary give null, the same result as a missing
             // key or a value that is not an array.
@@ -93,7 +93,7 @@ namespace Common.Infrastructure.Common
             return arrayNode as ArrayNode;
         }
 
-        public static List<String> GetListStringNode(ArrayNode arrayNode, String key)
+        public static List<String> GetListStringNode(this ArrayNode arrayNode, String key)
         {
             var list = new List<String>();
             foreach(var n in arrayNode)
@@ -105,7 +105,7 @@ namespace Common.Infrastructure.Common
             return list;
         }
 
-        public static List<float> GetListRealNode(ArrayNode arrayNode, String key)
+        public static List<float> GetListRealNode(this ArrayNode arrayNode, String key)
         {
             var list = new List<float>();
             foreach (var n in arrayNode)
@@ -117,7 +117,7 @@ namespace Common.Infrastructure.Common
             return list;
         }
 
-        public static List<String> GetListStringNode(ArrayNode arrayNode)
+        public static List<String> GetListStringNode(this ArrayNode arrayNode)
         {
             var list = new List<String>();
             foreach (var n in arrayNode)
@@ -127,6 +127,33 @@ namespace Common.Infrastructure.Common
                 list.Add(s.Value);
             }
             return list;
+        }
+
+        /// <summary>
+        /// A missing key reads as false.
+        /// </summary>
+        public static bool GetValueBooleanNode(this DictionaryNode rootNode, String key)
+        {
+            var node = rootNode.Where(d => d.Key == key).Select(d => d.Value).FirstOrDefault();
+            return (node as BooleanNode)?.Value ?? false;
+        }
+
+        /// <summary>
+        /// A missing key reads as 0.
+        /// </summary>
+        public static long GetValueLongNode(this DictionaryNode rootNode, String key)
+        {
+            var node = rootNode.Where(d => d.Key == key).Select(d => d.Value).FirstOrDefault();
+            return (node as IntegerNode)?.Value ?? 0;
+        }
+
+        /// <summary>
+        /// A real or integer value as a double, or null when the key is missing.
+        /// </summary>
+        public static double? GetValue(this DictionaryNode rootNode, String key)
+        {
+            var node = rootNode.Where(d => d.Key == key).Select(d => d.Value).FirstOrDefault();
+            return (node as RealNode)?.Value ?? (node as IntegerNode)?.Value;
         }
     }
 }

@@ -62,6 +62,9 @@ namespace Common.Infrastructure.Enums
         TreyRatcliffPresets = 18,
         CaptainKimoPresets = 19,
         SergeRamelliPresets = 20,
+        NorlaRioPresets = TreyRatcliffPresets,
+        DalbeTiaPresets = CaptainKimoPresets,
+        SergeBribetixPresets = SergeRamelliPresets,
 
         #endregion
 

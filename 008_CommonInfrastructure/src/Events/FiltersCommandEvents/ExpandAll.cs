@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Common.Infrastructure.Events.FiltersCommandEvents
+{
+    /// <summary>
+    /// Expands every filter panel.
+    /// </summary>
+    public class ExpandAll : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Common.Infrastructure.Events.FiltersCommandEvents
+{
+    /// <summary>
+    /// Resets every filter of the current layer.
+    /// </summary>
+    public class ResetAll : PubSubEvent
+    {
+    }
+}
