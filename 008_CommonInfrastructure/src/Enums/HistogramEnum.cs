@@ -12,6 +12,10 @@ namespace Common.Infrastructure.Enums
         /// <summary>
         /// 0x17 is 0x1|0x2|0x4|0x10, which is red, green, blue and 0x10, without gray.
         /// </summary>
-        HistogramTypeMix = 0x17
+        HistogramTypeMix = 0x17,
+        Red = HistogramTypeRed,
+        Green = HistogramTypeGreen,
+        Blue = HistogramTypeBlue,
+        Gray = HistogramTypeGray
     }
 }

@@ -9,6 +9,9 @@ namespace Common.Infrastructure.Enums.FlipRotate
         Rotate0 = 0,
         Rotate90 = 1,
         Rotate180 = 2,
-        Rotate270 = 3
+        Rotate270 = 3,
+        Angle90 = Rotate90,
+        Angle180 = Rotate180,
+        Angle270 = Rotate270
     }
 }

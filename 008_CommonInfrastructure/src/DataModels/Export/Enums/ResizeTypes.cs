@@ -7,5 +7,6 @@ namespace Common.Infrastructure.DataModels.Export.Enums {
         LongEdge,
         ShortEdge,
         ExplicitDimensions,
+        Dimensions = ExplicitDimensions,
     }
 }
