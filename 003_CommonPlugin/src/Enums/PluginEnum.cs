@@ -1,6 +1,6 @@
 /*
  * Host integrations PluginFactory knows; None has no plug-in class, and GetPlugin returns null for
- * it.
+ * it. PluginPs is the name the rotate command gives the first host.
  */
 namespace Common.Plugin.Enums
 {
@@ -8,6 +8,7 @@ namespace Common.Plugin.Enums
     {
         None,
         Photoshop,
-        Lightroom
+        Lightroom,
+        PluginPs = Photoshop
     }
 }

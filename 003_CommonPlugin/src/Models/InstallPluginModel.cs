@@ -4,7 +4,6 @@
  */
 using System.Collections.Generic;
 using Common.Plugin.Plugins;
-using Common.MVVM.Commands;
 using Common.Plugin.Enums;
 
 namespace Common.Plugin.Models

@@ -1,0 +1,17 @@
+/*
+ * Stand-in for the native host that runs a .8bf filter on an image: no filter host is available
+ * to this build, so a filter run hands the frame back unchanged, and the caller adds it as the
+ * filter's layer.
+ */
+using System.Windows.Media.Imaging;
+
+namespace Common.Plugin.Helpers
+{
+    internal static class PsFilterHost
+    {
+        internal static BitmapFrame Apply(BitmapFrame image, string imagePath, string filterPath)
+        {
+            return image;
+        }
+    }
+}
