@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Aurora.About.Models;
+using Common.Infrastructure.Common;
+using Common.Plugin.Models;
+using Common.Plugin.Plugins;
+using Common.Update.DataModels;
+using Xunit;
+
+namespace Tests
+{
+    public class UpdateTests
+    {
+        [Fact]
+        public void UpdateServerAnswersAreReadAndCheckedForCompleteness()
+        {
+            var app = new AppInstallInfo();
+            Assert.True(EncodingHelper.FromXmlString(ref app,
+                "<AppInstallInfo><Version>2.1.0.100</Version><FrameworkVersion>4.8</FrameworkVersion>" +
+                "<DescriptionUrl>d</DescriptionUrl><InstallerInfoUrl>i</InstallerInfoUrl><FrameworkUrl>f</FrameworkUrl>" +
+                "<FrameworkFastUrl>ff</FrameworkFastUrl><RedistributablesUrl>r</RedistributablesUrl>" +
+                "<RedistributablesFastUrl>rf</RedistributablesFastUrl><DataUrl>a</DataUrl><DataFastUrl>af</DataFastUrl></AppInstallInfo>"));
+            Assert.True(app.IsValid());
+            Assert.Equal(new Version(2, 1, 0, 100), app.GetVersion());
+
+            var installer = new InstallerInfo();
+            Assert.True(EncodingHelper.FromXmlString(ref installer,
+                "<InstallerInfo><Version>2.1</Version><InstallerUrl>slow</InstallerUrl><InstallerFastUrl>fast</InstallerFastUrl></InstallerInfo>"));
+            Assert.True(installer.IsValid());
+            Assert.Equal("fast", installer.GetDataUrl(true));
+            Assert.Equal("slow", installer.GetDataUrl(false));
+
+            // An unreachable server gives empty content, and a version that does not parse makes
+            // the answer invalid, so the helper asks again next time.
+            var empty = new InstallerInfo();
+            Assert.False(EncodingHelper.FromXmlString(ref empty, string.Empty));
+            installer.Version = "two";
+            Assert.False(installer.IsValid());
+            app.DataFastUrl = string.Empty;
+            Assert.False(app.IsValid());
+        }
+    }
+
+    public class PluginTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "parts-tests-" + Guid.NewGuid().ToString("N"));
+
+        public PluginTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void HostFoldersAreFoundBesideTheSavedApplication()
+        {
+            var model = new PhotoshopPluginModel();
+            var exe = Path.Combine(_folder, "host.exe");
+            File.WriteAllText(exe, string.Empty);
+            Assert.Empty(model.GetPathesToInstallPlugins(exe));
+
+            var oldFilters = Directory.CreateDirectory(Path.Combine(_folder, "Plug-ins", "Filters")).FullName;
+            Assert.Equal(Path.GetFullPath(model.GetPathesToInstallPlugins(exe).Single()).TrimEnd('/', '\\'), oldFilters);
+
+            // A filter anywhere below the installed-plug-ins folder makes that folder count.
+            Assert.Empty(model.GetPathesWithInstalledPlugins(_folder));
+            File.WriteAllText(Path.Combine(oldFilters, "Sharpen.8bf"), string.Empty);
+            Assert.Equal(new[] { Path.Combine(_folder, "Plug-ins") }, model.GetPathesWithInstalledPlugins(_folder));
+
+            var required = Directory.CreateDirectory(Path.Combine(_folder, "Required", "Plug-ins", "Filters")).FullName;
+            Assert.Equal(Path.GetFullPath(model.GetPathesToInstallPlugins(exe).Single()).TrimEnd('/', '\\'), required);
+            Assert.Equal("Luminar 3", model.GetSourcePluginNameByAlias("Luminar", new List<string> { "Luminar 2018", "Luminar 3" }));
+        }
+
+        [Fact]
+        public void HostArgumentsStartPluginModeAndTheResultGoesBackThroughTheContainer()
+        {
+            var container = Path.Combine(_folder, "import.txt");
+            var args = new List<string> { "photoshop", "-MPResPath", "result.tif", "-MPImportResPath", container, "-MPPresetID" };
+            var photoshop = new PhotoshopPlugin();
+
+            Assert.False(new LightroomPlugin().Initialize(args));
+            Assert.True(photoshop.Initialize(args));
+            Assert.False(photoshop.IsCanCrop);
+            Assert.Equal("result.tif", photoshop.GetResultPath(args));
+            Assert.Equal(string.Empty, PluginBase.GetArgumentValue(args, "-MPPresetID"));
+
+            photoshop.ImportImage("out.tif");
+            Assert.Equal("out.tif", File.ReadAllText(container));
+            Assert.False(new PhotoshopPlugin().Initialize(new[] { "image.tif" }));
+        }
+    }
+
+    public class AboutTests
+    {
+        [Fact]
+        public void DevelopersComeFromTheEmbeddedListJoinedByCommas()
+        {
+            Assert.Equal("The development team", new AboutWindowModel().GetDevelopersList());
+        }
+    }
+}
