@@ -1,7 +1,7 @@
 /*
  * Features that can be allowed or withheld, grouped in source by regions for common, tools,
- * panels, export and lite. Values run from 0 to 29 with no gaps across the regions, and each value
- * is written out, so a new permission takes 30 and no existing value moves.
+ * panels, export, lite and plugins. Values run from 0 to 33 with no gaps across the regions, and
+ * each value is written out, so a new permission takes 34 and no existing value moves.
  */
 namespace Common.Infrastructure.Enums
 {
@@ -94,6 +94,17 @@ namespace Common.Infrastructure.Enums
         ToolsBesidesCrop = 27,
         LoadBracketsAsNewLayer = 28,
         LoadHDRImageFormats = 29,
+
+        #endregion
+
+        #region plugins
+
+        //Install plugins window (either one enables it)
+        PluginManagmentPlus4f = 30,
+        PluginManagmentMinus4f = 31,
+        //Extra .8bf filters on the Plugins menu
+        ExtraPsPluginsPrimary = 32,
+        ExtraPsPluginsSecondary = 33,
 
         #endregion
 
