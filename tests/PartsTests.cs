@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Aurora.About.Models;
 using Common.Infrastructure.Common;
+using Common.Plugin.Constants;
 using Common.Plugin.Models;
 using Common.Plugin.Plugins;
 using Common.Update.DataModels;
@@ -75,14 +76,15 @@ namespace Tests
 
             var required = Directory.CreateDirectory(Path.Combine(_folder, "Required", "Plug-ins", "Filters")).FullName;
             Assert.Equal(Path.GetFullPath(model.GetPathesToInstallPlugins(exe).Single()).TrimEnd('/', '\\'), required);
-            Assert.Equal("Luminar 3", model.GetSourcePluginNameByAlias("Luminar", new List<string> { "Luminar 2018", "Luminar 3" }));
+            var sources = PsPlugin.SourceNameLuminarListPluginApp;
+            Assert.Equal(sources[1], model.GetSourcePluginNameByAlias(PsPlugin.SourceLuminarPluginTitle, new List<string> { sources[3], sources[1] }));
         }
 
         [Fact]
         public void HostArgumentsStartPluginModeAndTheResultGoesBackThroughTheContainer()
         {
             var container = Path.Combine(_folder, "import.txt");
-            var args = new List<string> { "photoshop", "-MPResPath", "result.tif", "-MPImportResPath", container, "-MPPresetID" };
+            var args = new List<string> { Attributes.PhotoshopIdArgument, "-MPResPath", "result.tif", "-MPImportResPath", container, "-MPPresetID" };
             var photoshop = new PhotoshopPlugin();
 
             Assert.False(new LightroomPlugin().Initialize(args));
