@@ -1,6 +1,8 @@
 /*
  * Stand-in for the image engine's pixel colour (MiplWrapper): one pixel's 8-bit channels.
  */
+using System.Windows.Media;
+
 namespace MiplWrapper
 {
     public class ColorData
@@ -10,5 +12,9 @@ namespace MiplWrapper
         public byte G { get; set; }
 
         public byte B { get; set; }
+
+        public Color Color() => System.Windows.Media.Color.FromRgb(R, G, B);
+
+        public PixelRGBFloat Pixel() => new PixelRGBFloat { R = R / 255f, G = G / 255f, B = B / 255f };
     }
 }
