@@ -2,7 +2,7 @@
  * Stand-in for the native image engine (MiplWrapper): writing images to files, histograms,
  * profiling, orientation arithmetic and previews. Files are written with the System.Drawing
  * encoders; a format they lack is written in the nearest one they have (JPEG 2000 as PNG, PSD and
- * PDF as TIFF, several images as the pages of one TIFF). Histograms are blank images.
+ * PDF as TIFF, the layers of a layered export flattened). Histograms are blank images.
  */
 using System;
 using System.Collections.Generic;
@@ -21,41 +21,26 @@ namespace MiplWrapper
         /// </summary>
         public static List<MiplParameter> GetEffectParameters(string effectName) => new List<MiplParameter>();
 
-        public void WriteImageToFile(MiplImage image, MiplExportParameters parameters) => WriteImageToFile(new List<MiplImage> { image }, parameters);
+        /// <summary>
+        /// One image per layer, each holding the layers below it: written flat as the last one.
+        /// </summary>
+        public void WriteImageToFile(List<MiplImage> images, MiplExportParameters parameters) => WriteImageToFile(images.LastOrDefault(), parameters);
 
-        public void WriteImageToFile(List<MiplImage> images, MiplExportParameters parameters)
+        public void WriteImageToFile(MiplImage image, MiplExportParameters parameters)
         {
-            var bitmaps = images.Select(i => ToBitmap(i, parameters)).ToList();
-            try
+            using (var bitmap = ToBitmap(image, parameters))
             {
-                var format = bitmaps.Count > 1 ? ImageFormat.Tiff : Format(parameters.Ext);
+                var format = Format(parameters.Ext);
                 var codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == format.Guid);
-                var settings = new List<EncoderParameter>();
+                var settings = new EncoderParameters(1);
                 if (format.Guid == ImageFormat.Jpeg.Guid)
-                    settings.Add(new EncoderParameter(Encoder.Quality, (long)Math.Max(0, Math.Min(100, parameters.Quality))));
-                if (format.Guid == ImageFormat.Tiff.Guid)
-                    settings.Add(new EncoderParameter(Encoder.Compression, (long)(parameters.Compression == ExportCompressionTypeEnum.CompressionLZW ? EncoderValue.CompressionLZW : EncoderValue.CompressionNone)));
-                if (bitmaps.Count > 1)
-                    settings.Add(new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame));
-                bitmaps[0].Save(parameters.FileName, codec, Parameters(settings));
-                if (bitmaps.Count == 1)
-                    return;
-                foreach (var page in bitmaps.Skip(1))
-                    bitmaps[0].SaveAdd(page, Parameters(new List<EncoderParameter> { new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage) }));
-                bitmaps[0].SaveAdd(Parameters(new List<EncoderParameter> { new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush) }));
+                    settings.Param[0] = new EncoderParameter(Encoder.Quality, (long)Math.Max(0, Math.Min(100, parameters.Quality)));
+                else if (format.Guid == ImageFormat.Tiff.Guid)
+                    settings.Param[0] = new EncoderParameter(Encoder.Compression, (long)(parameters.Compression == ExportCompressionTypeEnum.CompressionLZW ? EncoderValue.CompressionLZW : EncoderValue.CompressionNone));
+                else
+                    settings = null;
+                bitmap.Save(parameters.FileName, codec, settings);
             }
-            finally
-            {
-                bitmaps.ForEach(b => b.Dispose());
-            }
-        }
-
-        private static EncoderParameters Parameters(List<EncoderParameter> list)
-        {
-            var result = new EncoderParameters(list.Count);
-            for (int i = 0; i < list.Count; i++)
-                result.Param[i] = list[i];
-            return result;
         }
 
         private static ImageFormat Format(ExportFileTypeEnum type)
