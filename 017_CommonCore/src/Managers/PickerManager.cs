@@ -12,7 +12,6 @@ using Common.Core.Models.Picker;
 using Common.Infrastructure.Events.PickerEvents;
 using Common.Infrastructure.Logics;
 using MiplWrapper;
-using MiplWrapper.Enums;
 using Prism.Events;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Processing;
 
 using MiplWrapper;
-using MiplWrapper.UniWB;
 using System;
 using System.Linq;
 

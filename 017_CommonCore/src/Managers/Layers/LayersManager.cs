@@ -34,7 +34,6 @@ using Common.Infrastructure.Logics;
 using Common.Infrastructure.Models;
 using Common.Infrastructure.Models.FlipRotate;
 using Common.Infrastructure.DataModels;
-using MiplWrapper.MiplErrorStructs;
 
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
