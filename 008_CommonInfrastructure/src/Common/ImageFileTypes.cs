@@ -40,7 +40,8 @@ namespace Common.Infrastructure.Common
         /// </summary>
         public static IEnumerable<string> GetCorrectImagePathes(IEnumerable<string> filesPath)
         {
-            return filesPath.Where(path => GetAllPossibleImagesExtensions().Contains(Path.GetExtension(path).ToLower())).ToList();
+            var extensions = new HashSet<string>(GetAllPossibleImagesExtensions());
+            return filesPath.Where(path => extensions.Contains(Path.GetExtension(path).ToLower())).ToList();
         }
     }
 }

@@ -23,21 +23,12 @@ namespace Common.Infrastructure.Settings
             () => Load(Path.Combine(ApplicationHelper.Instance.AppSettingsFolder, "CommonSettings.xml")));
 
         private string _path;
-        private VisibilitySettings _visibilitySettings = new VisibilitySettings();
 
         public static CommonSettings Instance => _instance.Value;
 
         public ExportParameters ExportParameters { get; set; }
 
-        public VisibilitySettings VisibilitySettings
-        {
-            get { return _visibilitySettings; }
-            set
-            {
-                _visibilitySettings = value ?? new VisibilitySettings();
-                _visibilitySettings.Changed = Save;
-            }
-        }
+        public VisibilitySettings VisibilitySettings { get; set; } = new VisibilitySettings();
 
         public List<string> RecentLutFiles { get; set; } = new List<string>();
 
@@ -69,7 +60,7 @@ namespace Common.Infrastructure.Settings
 
             settings = settings ?? new CommonSettings();
             settings._path = path;
-            settings.VisibilitySettings = settings.VisibilitySettings;
+            settings.VisibilitySettings.Changed = settings.Save;
             return settings;
         }
 
