@@ -15,7 +15,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using Common.Core.BusinessLogic;
 using Common.Core.Containers;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;

@@ -6,7 +6,6 @@
  * through OnPreviewMatrixDataChaged. StartUpdate and StopUpdate are passed straight to the model.
  */
 using Common.Core.DataModels;
-using Common.Core.Events.StateEvents;
 using Common.Core.Interfaces;
 using Common.Core.Models.Picker;
 using Common.Infrastructure.Events.PickerEvents;

@@ -10,7 +10,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Logics;
 using Prism.Events;
 using System.Diagnostics;
-using Common.Infrastructure.Static;
 
 namespace Common.Core.Managers
 {

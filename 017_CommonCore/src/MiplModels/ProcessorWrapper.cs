@@ -13,7 +13,6 @@ using System.Drawing;
 
 using MiplWrapper;
 
-using Common.Core.BusinessLogic;
 using System.Collections.Generic;
 
 namespace Common.Core.MiplModels

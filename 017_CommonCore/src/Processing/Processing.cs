@@ -14,7 +14,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Common.Core.Helpers.DataModels;
 using Common.Core.Interfaces;
 using Common.Core.Models;
 using Common.Core.Operations;
@@ -1714,6 +1713,38 @@ namespace Common.Core.Processing
         /// <param name="point"></param>
         public virtual void PreviewCloneAndStamp(Point point)
         { }
+
+        public virtual void CreateMiplCloneAndStampController(uint idLayer)
+        { }
+
+        public virtual void SetClonePoint(Point point)
+        { }
+
+        public virtual void SetStampPoint(Point point)
+        { }
+
+        public virtual void StartCloneAndStampBrush()
+        { }
+
+        public virtual void FinishCloneAndStampBrush()
+        { }
+
+        public virtual void CancelCloneAndStampBrush()
+        { }
+
+        public virtual void StrokeCloneAndStamp(Point point)
+        { }
+
+        public virtual void CancelPreviewCloneAndStamp()
+        { }
+
+        public virtual void ResetCloneAndStampBrush()
+        { }
+
+        public virtual MiplImage GetCloneAndStampFullResult()
+        {
+            return null;
+        }
 
         #endregion CloneAndStamp
     }

@@ -9,7 +9,6 @@ using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Managers;
-using Common.Core.Models.Cache;
 using Common.Core.Models.History;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;

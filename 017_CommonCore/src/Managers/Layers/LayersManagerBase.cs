@@ -39,8 +39,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Common.Infrastructure.Common.Helpers;
-using Common.Core.Models.Processing;
 using MiplWrapper.Helpers;
 
 namespace Common.Core.Managers.Layers

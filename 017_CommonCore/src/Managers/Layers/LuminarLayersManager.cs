@@ -9,7 +9,6 @@
  */
 using System;
 using System.Linq;
-using Common.Core.Containers.AppStorages;
 using Common.Core.Controllers;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;

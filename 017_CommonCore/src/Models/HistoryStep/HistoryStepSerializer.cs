@@ -25,7 +25,6 @@ using MiplWrapper;
 using Common.Core.Helpers;
 using PListNet;
 using Common.Core.Models.Document;
-using Common.Core.Effects;
 
 namespace Common.Core.Models.HistoryStep
 {

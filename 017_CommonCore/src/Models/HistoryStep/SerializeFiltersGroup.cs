@@ -12,12 +12,10 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Core.Interfaces;
-using Common.Core.Interfaces.Adjustments;
 using Common.Core.Interfaces.Filters;
 using PListNet.Nodes;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Enums;
-using Common.Core.Models.HistoryStep.Notification;
 using Common.Core.DTO;
 using Common.Core.DataModels.History;
 using System.Security.Cryptography;
@@ -25,11 +23,7 @@ using MiplWrapper;
 using Common.Core.Helpers;
 using PListNet;
 using Common.Core.Extensions;
-using Common.Core.Effects;
-using Effects = Common.Core.Effects;
-using Common.Infrastructure.Effects;
 using Common.Core.Models.Document;
-using Common.Infrastructure.Constants;
 
 namespace Common.Core.Models.HistoryStep
 {

@@ -23,10 +23,8 @@ using Common.Core.Operations.Mask;
 using Common.Core.Processing.RenderSettings;
 using Common.Core.Storages;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.ModuleExtensions;
-using Common.Infrastructure.ToolServices;
 using MiplWrapper;
+using JetBrains.Annotations;
 
 namespace Common.Core.Models.Presets
 {

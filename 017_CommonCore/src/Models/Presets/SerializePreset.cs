@@ -7,8 +7,6 @@
  * filters are written, so the map from source paths to local copies covers every file copied in
  * this call. ListResources is created once per instance and is never cleared.
  */
-using Common.Core.Containers.AppStorages;
-using Common.Core.Containers.Models;
 using Common.Core.DTO;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Storages;

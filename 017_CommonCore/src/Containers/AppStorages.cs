@@ -1,0 +1,6 @@
+namespace Common.Core.Containers
+{
+    public static class AppStorages
+    {
+    }
+}

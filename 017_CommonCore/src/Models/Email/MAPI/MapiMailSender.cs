@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Email.MAPI
+{
+    public class MapiMailSender
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Filters
+{
+    public class FilterParserModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Image
+{
+    public class ImageStateInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Presets
+{
+    public class PresetsUpdateModel
+    {
+    }
+}

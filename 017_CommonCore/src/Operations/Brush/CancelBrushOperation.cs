@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class CancelBrushOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class CreateBrushControllerOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class FinishBrushOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

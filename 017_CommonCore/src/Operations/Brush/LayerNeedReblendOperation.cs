@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class LayerNeedReblendOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class ResetBrushOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

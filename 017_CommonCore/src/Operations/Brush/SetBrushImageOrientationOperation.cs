@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class SetBrushImageOrientationOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

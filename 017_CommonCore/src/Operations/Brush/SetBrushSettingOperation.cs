@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class SetBrushSettingOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

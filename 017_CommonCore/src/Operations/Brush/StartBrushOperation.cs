@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Brush
+{
+    public class StartBrushOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations
+{
+    public class ChangeCanvasSizeOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class CancelCloneAndStampBrushOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

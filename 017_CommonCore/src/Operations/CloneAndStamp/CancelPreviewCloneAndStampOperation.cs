@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class CancelPreviewCloneAndStampOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class CompleteCloneAndStampOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class CreateCloneAndStampControllerOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class SetCloneAndStampBrushSettingOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

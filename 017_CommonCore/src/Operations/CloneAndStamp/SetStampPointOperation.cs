@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class SetStampPointOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

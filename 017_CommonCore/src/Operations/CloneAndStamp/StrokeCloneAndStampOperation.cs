@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.CloneAndStamp
+{
+    public class StrokeCloneAndStampOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

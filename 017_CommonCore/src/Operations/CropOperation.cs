@@ -1,0 +1,6 @@
+namespace Common.Core.Operations
+{
+    public class CropOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class ExportImageOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

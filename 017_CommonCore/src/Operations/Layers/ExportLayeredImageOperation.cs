@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class ExportLayeredImageOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

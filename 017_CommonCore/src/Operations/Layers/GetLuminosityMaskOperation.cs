@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class GetLuminosityMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

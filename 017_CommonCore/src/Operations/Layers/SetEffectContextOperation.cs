@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class SetEffectContextOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class SetFiltersAmountOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class SetImageAsOriginalOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class SetLayerEnableOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

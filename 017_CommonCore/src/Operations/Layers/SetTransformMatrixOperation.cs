@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Layers
+{
+    public class SetTransformMatrixOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Mask
+{
+    public class CopyMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Mask
+{
+    public class FillMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Mask
+{
+    public class InvertMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

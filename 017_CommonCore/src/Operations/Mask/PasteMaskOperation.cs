@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Mask
+{
+    public class PasteMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

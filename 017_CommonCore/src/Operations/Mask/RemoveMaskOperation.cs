@@ -1,0 +1,6 @@
+namespace Common.Core.Operations.Mask
+{
+    public class RemoveMaskOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations
+{
+    public class PauseOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations
+{
+    public class RenderOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Operations
+{
+    public class SetMiplProcessorOperation : Common.Core.Operations.ProcessingOperation
+    {
+    }
+}

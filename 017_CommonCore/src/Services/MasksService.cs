@@ -1,0 +1,6 @@
+namespace Common.Core.Services
+{
+    public class MasksService
+    {
+    }
+}

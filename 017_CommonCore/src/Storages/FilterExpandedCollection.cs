@@ -1,0 +1,6 @@
+namespace Common.Core.Storages
+{
+    public class FilterExpandedCollection
+    {
+    }
+}
