@@ -7,6 +7,7 @@ namespace Common.Infrastructure.Enums
     {
         None = 0,
         Aurora2018 = 1,
-        Luminar2018 = 2
+        Luminar2018 = 2,
+        PHOTOSHEP = 3
     }
 }

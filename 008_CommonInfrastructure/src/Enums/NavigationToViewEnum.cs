@@ -1,6 +1,5 @@
 /*
- * Views and tool screens to navigate to, with None at 0; the numbers run without gaps from 0 to
- * 20.
+ * Views and tool screens to navigate to, with None at 0.
  */
 namespace Common.Infrastructure.Enums
 {
@@ -27,6 +26,33 @@ namespace Common.Infrastructure.Enums
 		Gallery = 18,
 		Picker = 19,
 		Preview = 20,
+		OpenCurve = 21,
+		OpenLut = 22,
+		OpenMask = 23,
+		OpenTexture = 24,
+		AddPreset = 25,
+		EditPreset = 26,
+		ViewPreset = 27,
+		Filters = 28,
+		Transformation = 29,
+		HistoryInfo = 30,
+		AutoRetouch = 31,
+		ManualRetouch = 32,
+		RedEye = 33,
+		Eyelin = 34,
+		DuplicateRetouch = 35,
+		WonderColor = 36,
+		// The views where export and print work lie from PhotoTransform to Photos in this order.
+		PhotoTransform = 100,
+		Photos = 199,
+		// Other names the tool modes are called by.
+		Gradient = GradientMask,
+		LinearGradientEditMode = GradientMask,
+		Radial = RadialMask,
+		RadialGradientEditMode = RadialMask,
+		Crop_Resizte = Crop,
+		TransformObject = Move,
+		BrushPermission = Brush,
 
 	}
 }

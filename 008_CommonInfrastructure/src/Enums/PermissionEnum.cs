@@ -1,7 +1,7 @@
 /*
  * Features that can be allowed or withheld, grouped in source by regions for common, tools,
- * panels, export, lite and plugins. Values run from 0 to 33 with no gaps across the regions, and
- * each value is written out, so a new permission takes 34 and no existing value moves.
+ * panels, export, lite and plugins. Values run from 0 to 34 with no gaps across the regions, and
+ * each value is written out, so a new permission takes 35 and no existing value moves.
  */
 namespace Common.Infrastructure.Enums
 {
@@ -107,6 +107,12 @@ namespace Common.Infrastructure.Enums
         ExtraPsPluginsSecondary = 33,
 
         #endregion
+
+        AB_32679 = 34,
+
+        // Other names the loaders use for the RAW permission.
+        RawSupport = LoadRAWImages,
+        PhotoRaw = LoadRAWImages,
 
     }
 }

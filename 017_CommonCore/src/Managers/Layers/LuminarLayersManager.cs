@@ -9,6 +9,7 @@
  */
 using System;
 using System.Linq;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.Controllers;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;

@@ -396,12 +396,12 @@ namespace Common.Core.Models.Presets
                 return;
             }
 
-            // A boolean becomes 1 or 0 because parameter values are floats.
+            // The toggles hold 1 or 0, sent as floats because parameter values are floats.
             SetDevelopParameterValue(
-                filterID, effectID, "AutoLensCorrectionOn", layer.DevelopParameters.FixLensDistortion ? 1 : 0);
+                filterID, effectID, "AutoLensCorrectionOn", (float)layer.DevelopParameters.FixLensDistortion);
             SetDevelopParameterValue(
-                filterID, effectID, "ChromaticAberrationOn", layer.DevelopParameters.RemoveChromaticAberration ? 1 : 0);
-            SetDevelopParameterValue(filterID, effectID, "DefringeOn", layer.DevelopParameters.Defringe ? 1 : 0);
+                filterID, effectID, "ChromaticAberrationOn", (float)layer.DevelopParameters.RemoveChromaticAberration);
+            SetDevelopParameterValue(filterID, effectID, "DefringeOn", (float)layer.DevelopParameters.Defringe);
         }
 
         private void SetDevelopParameterValue(uint filterID, uint effectID, string parameterName, float value)

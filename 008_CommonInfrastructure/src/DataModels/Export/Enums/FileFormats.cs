@@ -23,5 +23,15 @@ namespace Common.Infrastructure.DataModels.Export.Enums {
         PSD,
 
         PDF,
+
+        Heif,
+
+        Bmp,
+
+        // Other names the exporter uses for the formats above.
+        Jpeg = JPEG,
+        Png = PNG,
+        Tiff = TIFF,
+        PsdWithLayers = PSD,
     }
 }
