@@ -1,6 +1,16 @@
+/*
+ * Queued brush step that makes the processing apply the density and feather of the mask settings
+ * given earlier.
+ */
+using Common.Core.Interfaces;
+
 namespace Common.Core.Operations.Brush
 {
-    public class ForceDensityFeatherApplyingOperation : Common.Core.Operations.ProcessingOperation
+    public class ForceDensityFeatherApplyingOperation : ProcessingOperation
     {
+        public override void Execute(IProcessingExtended operationManager)
+        {
+            operationManager.ForceDensityFeatherApplying();
+        }
     }
 }

@@ -1,6 +1,23 @@
+/*
+ * Queued brush step that hands the brush settings to the brush controller.
+ */
+using Common.Core.Interfaces;
+using MiplWrapper;
+
 namespace Common.Core.Operations.Brush
 {
-    public class SetBrushSettingOperation : Common.Core.Operations.ProcessingOperation
+    public class SetBrushSettingOperation : ProcessingOperation
     {
+        private readonly BrushSettingWrapper _brushSetting;
+
+        public SetBrushSettingOperation(BrushSettingWrapper brushSetting)
+        {
+            _brushSetting = brushSetting;
+        }
+
+        public override void Execute(IProcessingExtended operationManager)
+        {
+            operationManager.SetBrushSetting(_brushSetting);
+        }
     }
 }

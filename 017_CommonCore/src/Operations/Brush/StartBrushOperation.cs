@@ -1,6 +1,15 @@
+/*
+ * Queued brush step that starts a stroke on the brush controller.
+ */
+using Common.Core.Interfaces;
+
 namespace Common.Core.Operations.Brush
 {
-    public class StartBrushOperation : Common.Core.Operations.ProcessingOperation
+    public class StartBrushOperation : ProcessingOperation
     {
+        public override void Execute(IProcessingExtended operationManager)
+        {
+            operationManager.StartBrush();
+        }
     }
 }
