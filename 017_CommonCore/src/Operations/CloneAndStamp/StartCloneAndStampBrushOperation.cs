@@ -1,6 +1,15 @@
+/*
+ * Queued clone-and-stamp step that starts a stroke on the clone-and-stamp controller.
+ */
+using Common.Core.Interfaces;
+
 namespace Common.Core.Operations.CloneAndStamp
 {
-    public class StartCloneAndStampBrushOperation : Common.Core.Operations.ProcessingOperation
+    public class StartCloneAndStampBrushOperation : ProcessingOperation
     {
+        public override void Execute(IProcessingExtended operationManager)
+        {
+            operationManager.StartCloneAndStampBrush();
+        }
     }
 }
