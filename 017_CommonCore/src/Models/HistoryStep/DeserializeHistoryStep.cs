@@ -8,6 +8,7 @@
  * previews are refreshed.
  */
 using Common.Core.DataModels;
+using Common.Core.DTO;
 using Common.Core.Helpers.Files;
 using Common.Core.Interfaces;
 using Common.Core.Models.History;
