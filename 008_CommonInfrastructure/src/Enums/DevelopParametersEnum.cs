@@ -7,6 +7,8 @@ namespace Common.Infrastructure.Enums
 	{
 		FixLensDistortion           = 0,
 		RemoveChromaticAberration   = 1,
-		Defringe                    = 2
+		Defringe                    = 2,
+		AutoLensCorrection          = FixLensDistortion,
+		ChromaticAberration         = RemoveChromaticAberration
 	}
 }

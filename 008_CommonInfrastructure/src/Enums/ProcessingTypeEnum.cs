@@ -11,6 +11,17 @@ namespace Common.Infrastructure.Enums
 		Preset             = 0x0008,
 		CopyMain           = 0x0010,
 		Main               = 0x0020,
-		CloneAndStamp      = 0x0040
+		CloneAndStamp      = 0x0040,
+		/// <summary>
+		/// Preview of the full-screen mode, the only processing that renders in low resolution.
+		/// </summary>
+		FullScreenPreview  = 0x0080,
+		/// <summary>
+		/// Copy of the main processing that renders the colour picker's patch.
+		/// </summary>
+		PickerRender       = 0x0100,
+		LowResultZoom      = Low,
+		PresetRendering    = Preset,
+		PROCESSING_SRC_SAVE = CopyMain
 	}
 }
