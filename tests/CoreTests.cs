@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Common.Core.DataModels;
+using Common.Core.DTO;
+using Common.Core.Models.Image;
+using Common.Infrastructure.Enums;
+using PListNet.Nodes;
+using Xunit;
+
+namespace Tests
+{
+    public class ImageStateTests
+    {
+        private static ImageState FitIn(int width, int height, double gridWidth, double gridHeight)
+        {
+            var state = new ImageState();
+            state.InitImageState(new System.Drawing.Size(width, height));
+            state.LoadMode(new Size(gridWidth, gridHeight), false);
+            return state;
+        }
+
+        [Fact]
+        public void ZoomingToOneHundredPercentShowsTheCentreAndPanningStopsAtTheEdges()
+        {
+            var state = FitIn(4000, 3000, 1080, 1160);
+            Assert.True(state.GetFitToScreenScale() < 1);
+            Assert.Equal(ZoomModeEnum.Fit, state.GetDefaultZoomMode());
+            Assert.False(state.IsCanMoveImage());
+
+            state.ZoomScaleChange(1);
+            var visible = state.GetVisibleImageRect();
+            Assert.Equal(4000 / 2, visible.X + visible.Width / 2, 1);
+            Assert.Equal(3000 / 2, visible.Y + visible.Height / 2, 1);
+            Assert.True(state.IsCanMoveImage());
+
+            state.MoveImage(new Vector(100000, 100000), new Point());
+            visible = state.GetVisibleImageRect();
+            Assert.Equal(0, visible.X);
+            Assert.Equal(0, visible.Y);
+        }
+
+        [Fact]
+        public void ZoomingAroundAPointKeepsThatPixelUnderTheCursor()
+        {
+            var state = FitIn(4000, 3000, 1080, 1160);
+            var cursor = new Point(200, 300);
+            var before = state.GetImagePointInPixel(cursor);
+
+            state.ZoomScaleToPointChange(1, cursor);
+
+            Assert.True(state.ImageStateInfo.Scale > state.GetFitToScreenScale());
+            var after = state.GetImagePointInPixel(cursor);
+            Assert.InRange(after.X, before.X - 2, before.X + 2);
+            Assert.InRange(after.Y, before.Y - 2, before.Y + 2);
+        }
+    }
+
+    public class EffectNormalizationTests
+    {
+        private static NormalizedEffectDTO Effect(double value, bool nonLinear)
+        {
+            return new NormalizedEffectDTO(new EffectDTO
+            {
+                MinValue = 0, MaxValue = 100, Default = 20, Value = value, IsNonLinearForRaw = nonLinear,
+                ConverterToUI = (v, e) => v, ConverterToModel = (v, e) => v
+            });
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ANormalizedValueTurnsBackIntoTheValueAgainstTheSameDefault(bool nonLinear)
+        {
+            var effect = Effect(60, nonLinear);
+            Assert.Equal(0, EffectDTONormalizeValueHelper.NormalizeValue(Effect(20, nonLinear)), 6);
+
+            effect.NormalizedValue = EffectDTONormalizeValueHelper.NormalizeValue(effect);
+            Assert.Equal(60, EffectDTONormalizeValueHelper.DenormalizeValue(effect), 6);
+        }
+
+        [Fact]
+        public void ANormalizedValueCarriesOverRelativeToAnotherImagesDefault()
+        {
+            var effect = Effect(60, false);
+            effect.NormalizedValue = EffectDTONormalizeValueHelper.NormalizeValue(effect);
+
+            // Halfway from the default to the maximum stays halfway for a default of 40.
+            Assert.Equal(70, EffectDTONormalizeValueHelper.DenormalizeValue(effect, 40), 6);
+        }
+    }
+
+    public class WorkspaceInfoTests
+    {
+        [Fact]
+        public void AWorkspaceWrittenToAPlistNodeReadsBackTheSame()
+        {
+            var workspace = new WorkspaceInfo("Landscape", new List<string> { "Tone", "Vignette" });
+            var read = new WorkspaceInfo(workspace.GetDictionaryNode(), true);
+
+            Assert.Equal(workspace.Identifier, read.Identifier);
+            Assert.Equal("Landscape", read.Name);
+            Assert.Equal(new[] { "Tone", "Vignette" }, read.IdentifierLayers);
+            Assert.True(read.Editable && read.Expanded && read.IsStandard);
+        }
+
+        [Fact]
+        public void AWorkspaceNodeWithoutItsOrderIsRefused()
+        {
+            var node = new WorkspaceInfo("Portrait", new List<string>()).GetDictionaryNode();
+            var broken = new DictionaryNode();
+            foreach (var item in node)
+            {
+                if (item.Key != "Order")
+                {
+                    broken.Add(item.Key, item.Value);
+                }
+            }
+
+            Assert.ThrowsAny<Exception>(() => new WorkspaceInfo(broken, false));
+        }
+    }
+}
