@@ -121,5 +121,37 @@ namespace Common.Infrastructure.Enums
         SunLightRaysEffect              = 87,
         FadeEffect                      = 88,
         BlacksWhitesEffect              = 89,
+        /// <summary>
+        /// Filters the code names without a member of their own above: 90 to 94, and None at 0
+        /// for an identifier the filter catalogue does not know.
+        /// </summary>
+        DodgeBurnWithColor              = 90,
+        MaterialGraph                   = 91,
+        SceMask                         = 92,
+        SceModernMask                   = 93,
+        LayerAdjustments                = 94,
+        None                            = 0,
+        /// <summary>
+        /// Other names the code uses for the members above, with the same values: the develop
+        /// filter whose sub-filters carry the raw and lens switches, the dodge-and-burn black and
+        /// white layers and their group, and the lens, LUT, texture, curve, sun rays and white
+        /// balance filters.
+        /// </summary>
+        RAWDevelop                      = DevelopAdjustmentLayer,
+        Develop                         = DevelopAdjustmentLayer,
+        AdjustmentLayer                 = DevelopAdjustmentLayer,
+        LensDistortionExpertCorrections = DevelopAdjustmentLayer,
+        FilterDodgeBurn                 = DodgeBurn,
+        BlackAndWhite                   = DodgeBurnOverlayLayer,
+        BlackFilter                     = DodgeBurnBlackLayer,
+        WhiteFilter                     = DodgeBurnWhiteLayer,
+        LensCorrections                 = LensCorrection,
+        LUT                             = LUTMappingEffect,
+        Lut                             = LUTMappingEffect,
+        CKF                             = LUTMappingEffect,
+        Texture                         = TextureOverlay,
+        FilmCurve                       = Curves,
+        SunRays                         = SunLightRaysEffect,
+        WhiteBalance                    = ColorTemperature,
     }
 }
