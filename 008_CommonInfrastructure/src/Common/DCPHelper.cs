@@ -31,7 +31,7 @@ namespace Common.Infrastructure.Common
         /// - input "SonyILCA7M3" output "SonyILCE7M3"
         /// - input "SonyILCE9" output "SonyILCE9"
         /// </summary>
-        public static string GetCanonizedDcpName(string name)
+        public static string GetCanonizedDcpName(this string name)
         {
             return _miplCameraProfiles.GetCanonizedDcpName(name);
         }
@@ -39,7 +39,7 @@ namespace Common.Infrastructure.Common
         /// <summary>
         /// Get known synonyms for a given (canonized) DPC name.
         /// </summary>
-        public static IList<string> GetDcpSynonymsForName(string name)
+        public static IList<string> GetDcpSynonymsForName(this string name)
         {
             return _miplCameraProfiles.GetDcpSynonymsForName(name);
         }
@@ -47,7 +47,7 @@ namespace Common.Infrastructure.Common
         /// <summary>
         /// Extract a raw .dcp profile from a .dng and save it to disc.
         /// </summary>
-        public static bool GetExtractedDcpProfileFromDng(string dngPath, string dcpPath)
+        public static bool GetExtractedDcpProfileFromDng(this string dngPath, string dcpPath)
         {
             return _miplCameraProfiles.GetExtractedDcpProfileFromDng(dngPath, dcpPath);
         }

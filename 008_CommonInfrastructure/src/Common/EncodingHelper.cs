@@ -1,6 +1,7 @@
 /*
  * Decodes text the program receives: XML into an object of the caller's type, and a Base64
- * argument holding UTF-7 text, as a host editor passes a file name.
+ * argument holding UTF-7 text, as a host editor passes a file name. ToXmlString writes an object
+ * as the XML that FromXmlString reads back.
  */
 using System;
 using System.IO;
@@ -29,6 +30,15 @@ namespace Common.Infrastructure.Common
             catch (InvalidOperationException)
             {
                 return false;
+            }
+        }
+
+        public static string ToXmlString<T>(this T value)
+        {
+            using (var writer = new StringWriter())
+            {
+                new XmlSerializer(typeof(T)).Serialize(writer, value);
+                return writer.ToString();
             }
         }
 

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Schema;
 
 namespace PListNet.Nodes
 {
@@ -137,7 +138,12 @@ namespace PListNet.Nodes
     {
     }
 
+    /// <summary>
+    /// A binary-format fill byte; loading never makes one. GetSchema is the XML-serialization
+    /// member the library's nodes have, and like the library's it gives no schema.
+    /// </summary>
     public class FillNode : PNode
     {
+        public XmlSchema GetSchema() => null;
     }
 }
