@@ -87,7 +87,7 @@ namespace Common.Core.Storages
         /// SetAsDefault and GetDefaultProfile all follow this convention.
         /// </summary>
         public static string LuminarDefaultProfilePath { get { return string.Empty; } }
-        public static string LuminarDefaultProfileName { get { return Translate("Luminar Default"); } }
+        public static string LuminarDefaultProfileName { get { return "Luminar Default".Translate(); } }
 
         private static void Init()
         {
