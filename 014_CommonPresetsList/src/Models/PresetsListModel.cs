@@ -9,7 +9,7 @@
  * reach only presets of the shown group.
  */
 using Common.Core;
-using Common.Core.Containers.AppStorages;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
 using Common.Core.DTO;
@@ -259,7 +259,7 @@ namespace Common.PresetsList.Models
             // the document's PresetsService.
             if (_presetsService == null)
             {
-                groupId = PresetsStorage.AddNewGroup(filePath);
+                groupId = Common.Core.Containers.AppStorages.PresetsStorage.AddNewGroup(filePath);
             }
             else
             {
@@ -594,7 +594,7 @@ namespace Common.PresetsList.Models
         /// <param name="name">Имя обновляемого пресета</param>
         public void UpdatePreset(string name)
         {
-            _presetsService.SavePreset(name, updateOnlyActive: true);
+            _presetsService.SavePreset(name, saveDcp: true);
         }
 
         /// <summary>

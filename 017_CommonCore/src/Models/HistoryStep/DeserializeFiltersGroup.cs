@@ -468,7 +468,7 @@ namespace Common.Core.Models.HistoryStep
             // Looks in the lens distortion expert filter's sub-filters for three switches and
             // copies each one found into the layer's develop parameters. A switch that is not
             // found leaves its develop parameter unchanged.
-            var distortionFilter = filtersGroup.Filters?.FirstOrDefault(x => x.FilterType == Filters.LensDistortionExpertCorrections);
+            var distortionFilter = filtersGroup.Filters?.FirstOrDefault(x => x.FilterType == Common.Infrastructure.Enums.Filters.LensDistortionExpertCorrections);
             IEffectDTO effectAutoLensCorrectionOn = null;
             IEffectDTO effectChromaticAberrationOn = null;
             IEffectDTO effectDefringeOn = null;

@@ -190,7 +190,7 @@ namespace Common.Core.Models.Presets
 
             // The filter tree comes from the stored Develop info rather than the preset. The
             // preset contributes only parameter values.
-            var developFilter = AppStorages.FiltersInfo.GetAdjustmentLayerInfo(FilterNamesCollection.ToFiltersName(Filters.Develop));
+            var developFilter = AppStorages.FiltersInfo.GetAdjustmentLayerInfo(FilterNamesCollection.ToFiltersName(Common.Infrastructure.Enums.Filters.Develop));
             if (developFilter == null)
             {
                 return;
@@ -199,7 +199,7 @@ namespace Common.Core.Models.Presets
             // Effects from all Develop subfilters go into one flat list, so a develop effect is
             // matched to the preset by parameter name alone, at any depth. With no Develop filter
             // in the preset the list stays empty, and every develop parameter keeps its default.
-            var developPreset = _presetUpdateData.Preset.Filters.FirstOrDefault(x => x.FilterType == Filters.Develop);
+            var developPreset = _presetUpdateData.Preset.Filters.FirstOrDefault(x => x.FilterType == Common.Infrastructure.Enums.Filters.Develop);
             var presetEffects = new List<IEffectDTO>();
                 if (developPreset != null)
                 {
@@ -317,7 +317,7 @@ namespace Common.Core.Models.Presets
         /// effect from ListNoRenderEffects, and the Develop filter type.
         /// </summary>
         private bool CanAddFilter(AdjustmentLayerInfo filter, IFilterDTO presetFilter)
-        { return filter != null && presetFilter != null && _presetUpdateData.CopyProcessing != null && !IsFilterConsistNoRenderEffect(presetFilter) && filter.FilterType != Filters.Develop; }
+        { return filter != null && presetFilter != null && _presetUpdateData.CopyProcessing != null && !IsFilterConsistNoRenderEffect(presetFilter) && filter.FilterType != Common.Infrastructure.Enums.Filters.Develop; }
 
         [CanBeNull]
         private static IFilterDTO GetFirstSubfilter(

@@ -96,7 +96,7 @@ namespace Common.Core.Models.Presets
             // Hidden filters and LayerAdjustments filters are dropped only at the top level;
             // sublayers go straight to SerializeFilterDefault without these checks.
             if (filter.IsHidden) return null;
-            if (filter.FilterType == Filters.LayerAdjustments) return null;
+            if (filter.FilterType == Common.Infrastructure.Enums.Filters.LayerAdjustments) return null;
             return SerializeFilterDefault(filter);
         }
 
@@ -141,8 +141,8 @@ namespace Common.Core.Models.Presets
 
             // LUT filters are written under the CKF identifier; every other filter type uses its
             // own name.
-            string filterName = filter.FilterType == Filters.LUT
-                ? FilterNamesCollection.ToString(Filters.CKF)
+            string filterName = filter.FilterType == Common.Infrastructure.Enums.Filters.LUT
+                ? FilterNamesCollection.ToString(Common.Infrastructure.Enums.Filters.CKF)
                 : FilterNamesCollection.ToString(filter.FilterType);
 
             var result = new DictionaryNode
