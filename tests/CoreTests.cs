@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using Common.Core.DataModels;
 using Common.Core.DTO;
+using Common.Core.Models.Filters;
 using Common.Core.Models.Image;
+using Common.Core.Storages;
 using Common.Infrastructure.Enums;
 using PListNet.Nodes;
 using Xunit;
@@ -105,5 +107,65 @@ namespace Tests
             Assert.True(read.Editable && read.Expanded && read.IsStandard);
         }
 
+    }
+
+    public class FilterCatalogueTests
+    {
+        [Fact]
+        public void EveryFilterTypeReadsBackFromTheIdentifierItIsSavedUnder()
+        {
+            foreach (Filters filter in Enum.GetValues(typeof(Filters)))
+            {
+                if (filter != Filters.None)
+                {
+                    Assert.Equal(filter, filter.ToFiltersName().ToFilterNamesEnum());
+                }
+            }
+            Assert.Equal(Filters.None, "NoSuchFilter".ToFilterNamesEnum());
+        }
+
+        [Fact]
+        public void ACatalogueEffectStartsAtItsDefaultAndReachesTheEngineInTheEnginesRange()
+        {
+            var parameter = new DictionaryNode
+            {
+                { "ParamName", new StringNode("Amount") },
+                { "MinValue", new RealNode(-100) },
+                { "MaxValue", new RealNode(100) },
+                { "Default", new RealNode(20) },
+                { "MiplMinValue", new RealNode(-1) },
+                { "MiplMaxValue", new RealNode(1) }
+            };
+            var filterNode = new DictionaryNode
+            {
+                { "Effects", new ArrayNode { new DictionaryNode { { "Identifier", new StringNode("MIPLVignetteEffect") }, { "Parameters", new ArrayNode { parameter } } } } }
+            };
+
+            var parsed = new FilterParserModel(filterNode, Filters.Vignette);
+
+            var effect = Assert.Single(parsed.EffectDTOList);
+            Assert.Null(parsed.EffectRawDTOList);
+            Assert.Equal("MIPLVignetteEffect", effect.EffectName);
+            Assert.Equal(20, effect.Value);
+            effect.Value = 50;
+            Assert.Equal(0.5f, effect.GetValue());
+            Assert.Equal(50, effect.ConverterToModel(0.5f, effect), 6);
+        }
+    }
+
+    public class PresetGroupTests
+    {
+        [Fact]
+        public void ACollectionTheLicenceRefusesIsLeftOutAndAGroupNameIsUsedOnce()
+        {
+            var groups = new GroupPresetNamesCollection(true, permission => permission != PermissionEnum.TreyRatcliffPresets);
+
+            Assert.DoesNotContain(groups.GetAllGroupPresets(), group => group.Id == (int)AuroraGroupPresets.TreyRatcliff);
+            Assert.NotNull(groups.GetGroupPreset((int)AuroraGroupPresets.SergeRamelli));
+
+            var id = groups.Add("Travel", false, false, true, null, "travel");
+            Assert.Equal(id, groups.GetGroup("travel").Id);
+            Assert.Equal(-1, groups.Add("Travel", false, false, true, null, "travel"));
+        }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Numeric identifiers for filters, effects and adjustment layers. Each member has an explicit
  * number starting at 1, so a member's value never shifts when others are added or moved in source.
- * default(Filters) is 0, which no member has, so an unset value prints as 0.
+ * default(Filters) is 0, None, which stands for an identifier the catalogue does not know.
  */
 namespace Common.Infrastructure.Enums
 {
