@@ -56,16 +56,16 @@ namespace Common.Loupedeck.Managers
         {
             switch (mode)
             {
-                case NavigationToViewEnum.BrushTool:
+                case NavigationToViewEnum.Brush:
                     SetLoupedeckLayout(LoupedeckLayouts.Brush);
                     break;
-                case NavigationToViewEnum.GradientTool:
+                case NavigationToViewEnum.GradientMask:
                     SetLoupedeckLayout(LoupedeckLayouts.Gradient);
                     break;
-                case NavigationToViewEnum.RadialTool:
+                case NavigationToViewEnum.RadialMask:
                     SetLoupedeckLayout(LoupedeckLayouts.Radial);
                     break;
-                case NavigationToViewEnum.CropTool:
+                case NavigationToViewEnum.Crop:
                     SetLoupedeckLayout(LoupedeckLayouts.Crop);
                     break;
                 // Any view other than the four tools returns the console to the Main layout.
