@@ -42,6 +42,18 @@ namespace Common.Infrastructure.Enums
 		Eyelin = 34,
 		DuplicateRetouch = 35,
 		WonderColor = 36,
+		// The views the colour picker and the dodge-and-burn tool return to.
+		SpectrLab = 50,
+		ViewAdjustment = 51,
+		// What the image view does with the mouse: the control types of its settings.
+		PartImage = 52,
+		ImagePicker = 53,
+		DrawingBrush = 54,
+		DrawingArea = 55,
+		DrawingRectangle = 56,
+		Selection = 57,
+		FullImage = 58,
+		Retouch = 59,
 		// The views where export and print work lie from PhotoTransform to Photos in this order.
 		PhotoTransform = 100,
 		Photos = 199,
@@ -53,6 +65,7 @@ namespace Common.Infrastructure.Enums
 		Crop_Resizte = Crop,
 		TransformObject = Move,
 		BrushPermission = Brush,
+		Eraser = Erase,
 
 	}
 }
