@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace Common.Infrastructure.Events.UIEvents
+namespace Common.Core.Events.DocumentEvents
 {
     /// <summary>
     /// The engine started rendering the current document.
