@@ -17,7 +17,6 @@ namespace Common.GLImageView.Models
 	using Common.Core.Interfaces.Filters;
 	using Common.Core.Services;
 	using Common.Infrastructure.Events.PickerEvents;
-	using Common.Infrastructure.Helpers;
 	using Common.Infrastructure.Logics;
 
 	using MiplWrapper;

@@ -7,22 +7,13 @@
  * ends a session by stopping them and leaving for the analysis module. UI elements are found once
  * from the first routed event's source and then reused.
  */
-using Common.Core.Events.HelperEvents;
-using Common.Core.Events.ImageEvents;
 using Common.Core.Interfaces;
-using Common.Core.Logics;
 using Common.Core.Models;
-using Common.Core.State;
 using Common.GLImageView.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
-using Common.Localizer.Enums;
-using Common.Localizer.Localization;
 using Common.MVVM;
-using Common.MVVM.Enums;
 using Common.MVVM.Helper;
-using Common.MVVM.Messages;
-using Common.Styles.Resources;
 using MiplWrapper;
 using Prism.Commands;
 using Prism.Events;
