@@ -26,7 +26,7 @@ using Point = System.Windows.Point;
 
 namespace Common.DodgeBurn.Models
 {
-    public class DodgeBurnModel
+    public class DodgeBurnModel : INavigateAware
     {
         #region Fields
 
@@ -96,7 +96,7 @@ namespace Common.DodgeBurn.Models
         /// document. Pair each call with NavigateFrom, because every call adds handlers and
         /// overwrites the stored tokens.
         /// </summary>
-        public void NavigateTo(IImageDocument document)
+        public void OnNavigateTo(IImageDocument document)
         {
             _eventAggregator.GetEvent<ZoomEnabled>().Publish(true);
             _eventAggregator.GetEvent<CompareEnabled>().Publish(false);
@@ -119,7 +119,7 @@ namespace Common.DodgeBurn.Models
             InitBrush();
         }
 
-        public void NavigateFrom()
+        public void OnNavigateFrom()
         {
             // Renders the current state while a brush still exists, before it is saved and freed.
             if (_imageDocument?.BrushService?.IsBrushExist() == true)
