@@ -1,10 +1,12 @@
 /*
- * The file extensions of each image kind the program opens or writes, lowercased with their dot.
+ * The file extensions of each image kind the program opens or writes, lowercased with their dot,
+ * and the file dialog filters built from them.
  */
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Common.Infrastructure.Enums;
+using Common.Localizer.Helpers;
 
 namespace Common.Infrastructure.Common
 {
@@ -43,5 +45,30 @@ namespace Common.Infrastructure.Common
             var extensions = new HashSet<string>(GetAllPossibleImagesExtensions());
             return filesPath.Where(path => extensions.Contains(Path.GetExtension(path).ToLower())).ToList();
         }
+
+        /// <summary>
+        /// An open dialog's filter: every supported file first, then the images (when included)
+        /// and the documents with the given extensions, e.g. "...|Documents|*.auh;*.mpaur2".
+        /// </summary>
+        public static string GetExtensionFilterForOpenFileDialog(bool isImagesIncluded, IEnumerable<string> documentExtensions)
+        {
+            var documents = ToPatterns(documentExtensions);
+            if (!isImagesIncluded)
+            {
+                return "Documents".Translate() + "|" + documents;
+            }
+
+            var images = ToPatterns(GetAllPossibleImagesExtensions());
+            return "All Supported Files".Translate() + "|" + images + ";" + documents
+                + "|" + "Images".Translate() + "|" + images
+                + "|" + "Documents".Translate() + "|" + documents;
+        }
+
+        public static string GetExtensionFilterForSaveDocumentDialog(string documentExtension)
+        {
+            return "Document".Translate() + " (*" + documentExtension + ")|" + ToPatterns(new[] { documentExtension });
+        }
+
+        private static string ToPatterns(IEnumerable<string> extensions) => string.Join(";", extensions.Select(e => "*" + e));
     }
 }

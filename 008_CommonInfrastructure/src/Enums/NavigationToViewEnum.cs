@@ -45,6 +45,11 @@ namespace Common.Infrastructure.Enums
 		// The views where export and print work lie from PhotoTransform to Photos in this order.
 		PhotoTransform = 100,
 		Photos = 199,
+		// The document container's views: an empty view while a document loads, the editor once
+		// it has loaded (one of the views where export and print work), and the open screen.
+		Empty = 80,
+		Editor = 180,
+		Open = LoadImage,
 		// Other names the tool modes are called by.
 		Gradient = GradientMask,
 		LinearGradientEditMode = GradientMask,

@@ -112,6 +112,7 @@ namespace Common.Infrastructure.Enums
 
         // Other names the loaders use for the RAW permission.
         RawSupport = LoadRAWImages,
+        AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
 
     }
