@@ -22,10 +22,7 @@ using MiplWrapper;
 using PListNet.Nodes;
 using Prism.Events;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Logics.Errors;
 using System.Linq;
-using Common.Core.Interfaces.Lut;
-using Common.Core.Interfaces.Lut.Internal;
 
 namespace Aurora.Core.Documents
 {

@@ -8,8 +8,6 @@
  * storage, whose change notifications drive the view. CleanDocument releases the disposable
  * managers before the document is dropped.
  */
-using Aurora.Core.DataModels.HistoryData;
-using Aurora.Core.Managers;
 using Common.Core.Containers;
 using Common.Core.Controllers;
 using Common.Core.DataModels;
@@ -322,6 +320,11 @@ namespace Aurora.Core.Documents
             PresetsService = new PresetsService(HistoryService, LayersManager, CacheManager, PresetsManager, AppStorages.PresetsStorage);
             PickerService = new PickerService(PickerManager, LayersManager);
             CropService = new CropService(HistoryService, CropManager);
+            WorkspacesManager = new WorkspacesManager(uiController);
+            WorkspacesService = new WorkspacesService(HistoryService, LayersManager, WorkspacesManager);
+            CloneAndStampManager = new CloneAndStampManager(ProcessingManager, ImageStorage);
+            CloneAndStampService = new CloneAndStampService(HistoryService, CloneAndStampManager);
+            PresetsStorage = AppStorages.PresetsStorage;
             DocumentInfo = new AuroraDocumentInfo();
             DocumentManager = new DocumentManager(this);
             DeserializeSpecific = new AuroraDeserializeSpecific();

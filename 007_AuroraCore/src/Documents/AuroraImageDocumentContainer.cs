@@ -28,6 +28,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using HDRPathesErrorEnum = MiplWrapper.HDRPathesErrorEnum;
 
 namespace Aurora.Core.Documents
 {

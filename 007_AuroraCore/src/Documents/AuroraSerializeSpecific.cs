@@ -8,14 +8,10 @@ using Common.Core.Interfaces;
 using Common.Core.Storages;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.Layers;
 using MiplWrapper;
 using PListNet.Nodes;
 using Prism.Events;
 using Common.Infrastructure.Events;
-using Common.Core.Interfaces.Lut;
-using Common.Infrastructure.Events.Lut;
-using Common.Core.Interfaces.Lut.Internal;
 using System.Collections.Generic;
 using Common.Core.MiplModels;
 
