@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Common.Infrastructure.Logics;
 using Xunit;
@@ -9,11 +11,13 @@ namespace Tests
 {
     /// <summary>
     /// The program makes the aggregator on its UI thread; the tests make it on a thread with no
-    /// synchronization context, so UIThread subscribers run as the event is published.
+    /// synchronization context, so UIThread subscribers run as the event is published. It is made
+    /// when the test assembly loads, before any test touches it.
     /// </summary>
     public static class TestSetup
     {
-        static TestSetup()
+        [ModuleInitializer]
+        internal static void Init()
         {
             var context = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
@@ -22,5 +26,16 @@ namespace Tests
         }
 
         public static Prism.Events.IEventAggregator Events => EventContainer.EventInstance.EventAggregator;
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// net48 lacks the attribute; the compiler needs only its name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
