@@ -1,0 +1,69 @@
+/*
+ * Stand-in for System.Windows.Interactivity's Interaction, written for this program: the
+ * Behaviors attached collection of an element. A behavior added to it is attached to that element
+ * and a removed one is detached, so XAML can list behaviors under <i:Interaction.Behaviors>.
+ */
+using System.Collections.ObjectModel;
+
+namespace System.Windows.Interactivity
+{
+    public static class Interaction
+    {
+        private static readonly DependencyProperty ShadowBehaviorsProperty = DependencyProperty.RegisterAttached(
+            "ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction), new PropertyMetadata(null));
+
+        /// <summary>
+        /// The collection is made the first time it is asked for, owned by the element.
+        /// </summary>
+        public static BehaviorCollection GetBehaviors(DependencyObject obj)
+        {
+            var behaviors = (BehaviorCollection)obj.GetValue(ShadowBehaviorsProperty);
+            if (behaviors == null)
+            {
+                behaviors = new BehaviorCollection(obj);
+                obj.SetValue(ShadowBehaviorsProperty, behaviors);
+            }
+
+            return behaviors;
+        }
+    }
+
+    public class BehaviorCollection : Collection<Behavior>
+    {
+        private readonly DependencyObject _associatedObject;
+
+        internal BehaviorCollection(DependencyObject associatedObject)
+        {
+            _associatedObject = associatedObject;
+        }
+
+        protected override void InsertItem(int index, Behavior item)
+        {
+            base.InsertItem(index, item);
+            item.Attach(_associatedObject);
+        }
+
+        protected override void SetItem(int index, Behavior item)
+        {
+            this[index].Detach();
+            base.SetItem(index, item);
+            item.Attach(_associatedObject);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Detach();
+            base.RemoveItem(index);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var behavior in this)
+            {
+                behavior.Detach();
+            }
+
+            base.ClearItems();
+        }
+    }
+}
