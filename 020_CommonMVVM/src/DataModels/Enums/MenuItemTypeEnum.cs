@@ -1,0 +1,11 @@
+/*
+ * Kinds of pop-up menu entries: a command item, or a separator line that carries nothing else.
+ */
+namespace Common.MVVM.DataModels.Enums
+{
+    public enum MenuItemTypeEnum
+    {
+        Item = 0,
+        Separator = 1,
+    }
+}
