@@ -53,6 +53,16 @@ namespace Common.Infrastructure.Enums
 		Crop_Resizte = Crop,
 		TransformObject = Move,
 		BrushPermission = Brush,
+		MaskBrush = Brush,
+		LumuniosityMask = LuminosityMask,
+		// The layer editor that leaving a mask mode returns to.
+		EditLayer = 60,
+		MaskStyle = EditLayer,
+		// Tool modules in which history undo and redo are held back.
+		Retouch = 61,
+		Scale = 62,
+		Clarity = 63,
+		ScanToSave = 64,
 
 	}
 }

@@ -114,5 +114,12 @@ namespace Common.Infrastructure.Enums
         RawSupport = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
 
+        // Other names the mask menus use for the mask permissions.
+        RadialMask = RadialGradientMask,
+        RadialEditor = RadialGradientMask,
+        GradientMask = LinearGradientMask,
+        GradientEditor = LinearGradientMask,
+        LuminosityEditor = LuminosityMask,
+
     }
 }
