@@ -16,7 +16,6 @@ using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Logics.Permissions;
 using Common.Localizer.Helpers;
 using Common.MVVM.DataModels;
 using Common.MVVM.DataModels.Enums;

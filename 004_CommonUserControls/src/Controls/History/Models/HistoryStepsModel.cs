@@ -8,13 +8,11 @@
  */
 using System;
 using System.Collections.Generic;
-using Common.Core.Events.ApplicationCoreEvents;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Infrastructure;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Logics.Managers;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Abstract;
 using Prism.Events;
