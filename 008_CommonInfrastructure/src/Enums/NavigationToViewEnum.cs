@@ -58,11 +58,12 @@ namespace Common.Infrastructure.Enums
 		// The layer editor that leaving a mask mode returns to.
 		EditLayer = 60,
 		MaskStyle = EditLayer,
-		// Tool modules in which history undo and redo are held back.
-		Retouch = 61,
-		Scale = 62,
-		Clarity = 63,
-		ScanToSave = 64,
+		// Tool modules in which history undo and redo are held back; Retouch is also a tool of
+		// the image view, which declares it as 59.
+		Retouch = 59,
+		Scale = 61,
+		Clarity = 62,
+		ScanToSave = 63,
 
 	}
 }

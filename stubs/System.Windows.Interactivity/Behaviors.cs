@@ -1,12 +1,44 @@
 /*
- * Stand-in for System.Windows.Interactivity's Interaction, written for this program: the
- * Behaviors attached collection of an element. A behavior added to it is attached to that element
- * and a removed one is detached, so XAML can list behaviors under <i:Interaction.Behaviors>.
+ * Stand-in for System.Windows.Interactivity's behaviors, written for this program: a Behavior<T>
+ * is attached to one element, which it keeps as AssociatedObject, and hooks and unhooks its
+ * handlers in OnAttached and OnDetaching. Interaction.Behaviors is the element's collection: a
+ * behavior added to it is attached to that element and a removed one is detached, so XAML can
+ * list behaviors under <i:Interaction.Behaviors>.
  */
 using System.Collections.ObjectModel;
 
 namespace System.Windows.Interactivity
 {
+    public abstract class Behavior : DependencyObject
+    {
+        protected DependencyObject AssociatedObjectBase { get; private set; }
+
+        public void Attach(DependencyObject dependencyObject)
+        {
+            AssociatedObjectBase = dependencyObject;
+            OnAttached();
+        }
+
+        public void Detach()
+        {
+            OnDetaching();
+            AssociatedObjectBase = null;
+        }
+
+        protected virtual void OnAttached()
+        {
+        }
+
+        protected virtual void OnDetaching()
+        {
+        }
+    }
+
+    public abstract class Behavior<T> : Behavior where T : DependencyObject
+    {
+        protected T AssociatedObject => (T)AssociatedObjectBase;
+    }
+
     public static class Interaction
     {
         private static readonly DependencyProperty ShadowBehaviorsProperty = DependencyProperty.RegisterAttached(
