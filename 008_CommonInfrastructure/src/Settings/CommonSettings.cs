@@ -26,7 +26,11 @@ namespace Common.Infrastructure.Settings
 
         public static CommonSettings Instance => _instance.Value;
 
-        public ExportParameters ExportParameters { get; set; }
+        /// <summary>
+        /// Starts as the default parameters, so the export dialog has a folder to offer before the
+        /// first export is saved.
+        /// </summary>
+        public ExportParameters ExportParameters { get; set; } = new ExportParameters();
 
         public VisibilitySettings VisibilitySettings { get; set; } = new VisibilitySettings();
 
