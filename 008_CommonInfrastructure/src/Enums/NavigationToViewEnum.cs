@@ -71,6 +71,15 @@ namespace Common.Infrastructure.Enums
 		TransformObject = Move,
 		BrushPermission = Brush,
 		Eraser = Erase,
+		MaskBrush = Brush,
+		LumuniosityMask = LuminosityMask,
+		// The layer editor that leaving a mask mode returns to.
+		EditLayer = 60,
+		MaskStyle = EditLayer,
+		// Tool modules in which history undo and redo are held back, with Retouch above.
+		Scale = 61,
+		Clarity = 62,
+		ScanToSave = 63,
 
 	}
 }

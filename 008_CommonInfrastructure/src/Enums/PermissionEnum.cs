@@ -115,5 +115,12 @@ namespace Common.Infrastructure.Enums
         AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
 
+        // Other names the mask menus use for the mask permissions.
+        RadialMask = RadialGradientMask,
+        RadialEditor = RadialGradientMask,
+        GradientMask = LinearGradientMask,
+        GradientEditor = LinearGradientMask,
+        LuminosityEditor = LuminosityMask,
+
     }
 }
