@@ -3,7 +3,8 @@
  * is attached to one element, which it keeps as AssociatedObject, and hooks and unhooks its
  * handlers in OnAttached and OnDetaching. Interaction.Behaviors is the element's collection: a
  * behavior added to it is attached to that element and a removed one is detached, so XAML can
- * list behaviors under <i:Interaction.Behaviors>.
+ * list behaviors under <i:Interaction.Behaviors>. Interaction.Triggers is the element's collection
+ * of event triggers in the same way.
  */
 using System.Collections.ObjectModel;
 
@@ -44,6 +45,9 @@ namespace System.Windows.Interactivity
         private static readonly DependencyProperty ShadowBehaviorsProperty = DependencyProperty.RegisterAttached(
             "ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction), new PropertyMetadata(null));
 
+        private static readonly DependencyProperty ShadowTriggersProperty = DependencyProperty.RegisterAttached(
+            "ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), new PropertyMetadata(null));
+
         /// <summary>
         /// The collection is made the first time it is asked for, owned by the element.
         /// </summary>
@@ -57,6 +61,22 @@ namespace System.Windows.Interactivity
             }
 
             return behaviors;
+        }
+
+        /// <summary>
+        /// The collection is made the first time it is asked for and set on the element, whose
+        /// DataContext the actions' bindings then see.
+        /// </summary>
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+        {
+            var triggers = (TriggerCollection)obj.GetValue(ShadowTriggersProperty);
+            if (triggers == null)
+            {
+                triggers = new TriggerCollection(obj);
+                obj.SetValue(ShadowTriggersProperty, triggers);
+            }
+
+            return triggers;
         }
     }
 
