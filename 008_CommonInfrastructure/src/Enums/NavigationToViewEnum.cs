@@ -80,6 +80,8 @@ namespace Common.Infrastructure.Enums
 		Scale = 61,
 		Clarity = 62,
 		ScanToSave = 63,
+		// The image view that applying a preset returns to is the editor.
+		ViewImage = Editor,
 
 	}
 }

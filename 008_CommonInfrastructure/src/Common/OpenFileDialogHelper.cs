@@ -1,0 +1,39 @@
+/*
+ * Makes the Windows Forms open-file dialogs the parts show, with their filters.
+ */
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Common.Localizer.Helpers;
+
+namespace Common.Infrastructure.Common
+{
+    public static class OpenFileDialogHelper
+    {
+        /// <summary>
+        /// A dialog that lets the user pick several files at once.
+        /// </summary>
+        public static OpenFileDialog CreateMultiOpenFileDialog(string filter)
+        {
+            return new OpenFileDialog { Filter = filter, Multiselect = true };
+        }
+
+        /// <summary>
+        /// One filter entry for all the extensions: name "Packs" with .a and .b gives
+        /// "Packs (*.a;*.b)|*.a;*.b".
+        /// </summary>
+        public static string GetMultiExtensionsFilter(string name, IEnumerable<string> extensions)
+        {
+            var patterns = string.Join(";", extensions.Select(extension => "*" + extension));
+            return $"{name} ({patterns})".TrimStart() + "|" + patterns;
+        }
+
+        /// <summary>
+        /// A dialog for one preset pack file with the given extension.
+        /// </summary>
+        public static OpenFileDialog CreateGroupPresetOpenFileDialog(string extension)
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Preset Pack".Translate(), new[] { extension }) };
+        }
+    }
+}
