@@ -13,7 +13,8 @@ using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
 using Common.Core.DTO;
-using Common.Core.Events;
+using DocumentEvents = Common.Core.Events.DocumentEvents;
+using HistoryEvents = Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Services;
@@ -22,7 +23,6 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Settings;
-using Common.Infrastructure.ViewModels;
 using Common.Localizer.Helpers;
 using Common.Plugin;
 using Common.PresetsList.PresetListEventArgs;
@@ -184,7 +184,7 @@ namespace Common.PresetsList.Models
             // ImageLoadStateChanged.
             if (_imageLoadState != ImageLoadState.Error && !AppSettings.IsClearPresetPreviews)
             {
-                ResetImageState(ImageLoadState.Thumbnail);
+                ResetImageState((ImageLoadState)ImageLoadState.Thumbnail);
             }
         }
 
@@ -594,7 +594,7 @@ namespace Common.PresetsList.Models
         /// <param name="name">Имя обновляемого пресета</param>
         public void UpdatePreset(string name)
         {
-            _presetsService.SavePreset(name, saveDcp: true);
+            _presetsService.SavePreset(name);
         }
 
         /// <summary>

@@ -19,7 +19,6 @@ using Common.Core.Services;
 using Common.Core;
 using Common.Infrastructure.Enums;
 using Common.Localizer.Helpers;
-using Prism.Mvvm;
 using Common.PresetsList.Views;
 
 namespace Common.PresetsList.ViewModels
