@@ -29,6 +29,22 @@ namespace Common.Infrastructure.Common
         }
 
         /// <summary>
+        /// A dialog for one image file of any kind the program opens.
+        /// </summary>
+        public static OpenFileDialog CreateOpenFileDialog()
+        {
+            return CreateLoadDialog(GetMultiExtensionsFilter("Images".Translate(), ImageFileTypes.GetAllPossibleImagesExtensions()));
+        }
+
+        /// <summary>
+        /// A dialog for one file that the given filter allows.
+        /// </summary>
+        public static OpenFileDialog CreateLoadDialog(string filter)
+        {
+            return new OpenFileDialog { Filter = filter };
+        }
+
+        /// <summary>
         /// A dialog for one preset pack file with the given extension.
         /// </summary>
         public static OpenFileDialog CreateGroupPresetOpenFileDialog(string extension)

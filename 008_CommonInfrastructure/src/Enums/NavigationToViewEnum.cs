@@ -82,6 +82,24 @@ namespace Common.Infrastructure.Enums
 		ScanToSave = 63,
 		// The image view that applying a preset returns to is the editor.
 		ViewImage = Editor,
+		// The dodge-and-burn tool as the main window names it; the top menu's brush items name the
+		// brush tool DeblurModule and the dodge-and-burn tool DreamModule.
+		DodgeAndBurn = DodgeBurn,
+		DeblurModule = Brush,
+		DreamModule = DodgeBurn,
+		// The other edition's modules, where its menus enable their items: a 3D view and the
+		// editing modules.
+		View3dModule = 46,
+		ContentModule = 120,
+		ColorModule = 121,
+		EnhanceModule = 122,
+		LightModule = 123,
+		DetailModule = 124,
+		ColorAndToneModule = 125,
+		VintageCameraModule = 126,
+		VignetteAndBorderModule = 127,
+		RetouchModule = 128,
+		MappingsModule = 129,
 
 	}
 }

@@ -121,6 +121,11 @@ namespace Common.Infrastructure.Enums
         GradientMask = LinearGradientMask,
         GradientEditor = LinearGradientMask,
         LuminosityEditor = LuminosityMask,
+        LinearMask = LinearGradientMask,
+
+        // Other names the top menu uses for the layers and batch permissions.
+        LayersFreatures = Layers,
+        Batch = BatchProcessing,
 
     }
 }

@@ -22,5 +22,19 @@ namespace Common.Localizer.Helpers
             var appName = (Assembly.GetEntryAssembly() ?? typeof(Translator).Assembly).GetName().Name;
             return text.Replace(AppNameTag, appName);
         }
+
+        /// <summary>
+        /// The text with its first letter in upper case, e.g. a language's own name "español" as
+        /// "Español".
+        /// </summary>
+        public static string ToFirstLetterUppercaseString(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+
+            return char.ToUpper(text[0]) + text.Substring(1);
+        }
     }
 }
