@@ -1,7 +1,8 @@
 /*
  * The user's settings shared by the parts: export parameters, open panels, recent LUT files, the
  * view's background colour and the last preset group. They are kept as XML in CommonSettings.xml
- * under ApplicationHelper's settings folder, read once and written again on every change.
+ * under ApplicationHelper's settings folder, read once and written again on every change; a new
+ * background colour is also announced by BackgroundColorChangedEvent.
  */
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.Windows.Media;
 using System.Xml.Serialization;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.DataModels.Export.Models;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Settings.Controls;
 
@@ -102,6 +104,17 @@ namespace Common.Infrastructure.Settings
         public List<string> GetRecentLutFiles() => new List<string>(RecentLutFiles);
 
         public SolidColorBrush GetSelectedBackgroundColor() => new SolidColorBrush((Color)ColorConverter.ConvertFromString(SelectedBackgroundColor));
+
+        /// <summary>
+        /// Keeps the background colour the View menu picks, e.g. "#FF1B1B1B", and announces it to
+        /// the image view and the menu.
+        /// </summary>
+        public void SetSelectedBackgroundColor(SolidColorBrush color)
+        {
+            SelectedBackgroundColor = color.Color.ToString();
+            Save();
+            EventContainer.EventInstance.EventAggregator.GetEvent<BackgroundColorChangedEvent>().Publish(color);
+        }
 
         public int GetLastSelectedGroupPresetId() => LastSelectedGroupPresetId;
 

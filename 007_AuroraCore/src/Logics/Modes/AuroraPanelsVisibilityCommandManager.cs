@@ -4,11 +4,13 @@
  * property. Every getter builds its mediator on first read and returns that same object
  * afterwards. The control that raises a toggle and the view that reacts to it therefore share one
  * instance without either of them creating it. The class declares no constructor, so it has the
- * default public one and can be created from any assembly.
+ * default public one and can be created from any assembly. The background change keeps the
+ * chosen colour in CommonSettings, which announces it.
  */
 using System.Windows.Media;
 using Common.Infrastructure.Mediators.Abstract;
 using Common.Infrastructure.Mediators.Base;
+using Common.Infrastructure.Settings;
 
 namespace Aurora.Core.Logics.Modes
 {
@@ -112,7 +114,7 @@ namespace Aurora.Core.Logics.Modes
 
         public override ParametricCommandMediator<SolidColorBrush> ChangeBackground
         {
-            get { return _changeBackground ?? (_changeBackground = new ParametricCommandMediator<SolidColorBrush>()); }
+            get { return _changeBackground ?? (_changeBackground = new ParametricCommandMediator<SolidColorBrush> { ActionExecute = color => CommonSettings.Instance.SetSelectedBackgroundColor(color) }); }
             protected set { _changeBackground = value; }
         }
     }
