@@ -10,7 +10,6 @@
 using System.Runtime.CompilerServices;
 using Common.Core.Interfaces;
 using Common.Hand.UserControls;
-using Common.Infrastructure.Commands.Abstract;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
