@@ -72,6 +72,7 @@ namespace Aurora.TopMenu.Models
 
             switch (mode)
             {
+                case NavigationToViewEnum.Editor:
                 case NavigationToViewEnum.View3dModule:
                 case NavigationToViewEnum.ContentModule:
                 case NavigationToViewEnum.ColorModule:

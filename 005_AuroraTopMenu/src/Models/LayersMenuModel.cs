@@ -107,6 +107,7 @@ namespace Aurora.TopMenu.Models
 
             switch (module)
             {
+                case NavigationToViewEnum.Editor:
                 case NavigationToViewEnum.View3dModule:
                 case NavigationToViewEnum.ContentModule:
                 case NavigationToViewEnum.ColorModule:

@@ -17,8 +17,6 @@ using Common.Core.Managers;
 using Common.ExportDialog.Models;
 using Common.Infrastructure.Common;
 using Common.Infrastructure;
-using Common.Infrastructure.Controls;
-using Common.Infrastructure.Core;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
@@ -35,8 +33,6 @@ using Common.MVVM;
 using Common.Plugin;
 using Prism.Commands;
 using Prism.Events;
-using Prism.Mvvm;
-using Prism.Regions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1287,7 +1283,7 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private async void SelectPsPluginCommandExecute()
         {
-            var openFileDialog = OpenFileDialogHelper.CreateLoadDialog(ImageFileTypes.GetExtensionFilterForOpenFileDialog(".8bf"));
+            var openFileDialog = OpenFileDialogHelper.CreateLoadDialog(ImageFileTypes.GetExtensionFilterForOpenFileDialog(false, new[] { ".8bf" }));
             var result = openFileDialog.ShowDialog();
             if (result == System.Windows.Forms.DialogResult.OK)
             {
