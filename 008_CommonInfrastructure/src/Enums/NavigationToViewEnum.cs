@@ -53,6 +53,12 @@ namespace Common.Infrastructure.Enums
 		Crop_Resizte = Crop,
 		TransformObject = Move,
 		BrushPermission = Brush,
+		PickerModule = Picker,
+		// The editing module, where the filters panel works; View is another name for it.
+		Edit = 90,
+		View = Edit,
+		// The start page shown before any image is open.
+		StartPage = 91,
 
 	}
 }

@@ -113,6 +113,9 @@ namespace Common.Infrastructure.Enums
         // Other names the loaders use for the RAW permission.
         RawSupport = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
+        // Other names the extra filters panel uses for the lens correction and transform tools.
+        FilterRBLensCorrection = LensCorrection,
+        FilterTransform = Transform,
 
     }
 }
