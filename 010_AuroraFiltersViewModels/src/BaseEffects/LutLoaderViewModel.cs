@@ -256,7 +256,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
         {
             _baseLutFiles = new List<CommonMenuItem>();
 
-            List<string> buff = LutFilesCollection.GetLutFiles();
+            IList<string> buff = LutFilesCollection.GetLutFiles();
 
             foreach (string path in buff)
             {

@@ -4,7 +4,6 @@
  * panel Y grows downward. The constructors assign fields directly, so no change notifications fire
  * on creation. MoveTo updates the coordinates and refreshes the derived positions.
  */
-using Common.Filters.Configs;
 using Common.MVVM;
 
 using System;

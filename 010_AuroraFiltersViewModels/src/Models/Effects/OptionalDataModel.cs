@@ -1,0 +1,107 @@
+/*
+ * A filter setting whose data is not a number but optional data: a curve's flat list of floats,
+ * a texture or camera-profile path, a LUT file with its name (OptionalDataInfo). OptionalData is
+ * what the control shows; setting it raises OptionalDataChanged, while
+ * UpdateOptionalDataWithoutRaisingEvent stores data the control itself produced. UpdateValue
+ * commits the data (and its info) to the document, with or without a history step;
+ * PreviewUpdateValue shows other data on the image without keeping it. Reset shows the effect's
+ * default data and raises OptionalDataReset; SetDTO raises OptionalDataChanged when the document's
+ * data differs from what is shown.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Core.DTO;
+using Common.Core.Interfaces.Filters;
+
+namespace Aurora.Filters.Models.Effects
+{
+    public class OptionalDataModel : EffectModel
+    {
+        #region Fields
+        private object _optionalData;
+        #endregion
+
+        #region Events
+        public event Action OptionalDataChanged;
+        public event Action OptionalDataReset;
+        #endregion
+
+        #region Properties
+        public object OptionalData
+        {
+            get => _optionalData;
+            set
+            {
+                _optionalData = value;
+                OptionalDataChanged?.Invoke();
+            }
+        }
+
+        public object OptionalDataInfo { get; set; }
+        #endregion
+
+        #region Constructors
+        public OptionalDataModel(FilterModel parentFilter, IEffectDTO dto) : base(parentFilter, dto)
+        {
+            _optionalData = CopyOptionalData.Copy(dto.OptionalData, dto.OptionalDataType);
+            OptionalDataInfo = dto.OptionalDataInfo;
+        }
+        #endregion
+
+        #region Methods
+        public void UpdateOptionalDataWithoutRaisingEvent(object optionalData)
+        {
+            _optionalData = optionalData;
+        }
+
+        public override void SetDTO(IEffectDTO dto)
+        {
+            base.SetDTO(dto);
+            OptionalDataInfo = dto.OptionalDataInfo;
+            if (!AreEqual(_optionalData, dto.OptionalData))
+            {
+                OptionalData = CopyOptionalData.Copy(dto.OptionalData, dto.OptionalDataType);
+            }
+        }
+
+        public void PreviewUpdateValue(object optionalData)
+        {
+            ParentFilter.FiltersService?.PreviewSetOptionalData(_dto, optionalData);
+        }
+
+        public override void UpdateValue(bool isSaveHistory = true)
+        {
+            var filtersService = ParentFilter.FiltersService;
+            if (filtersService == null || _optionalData == null)
+            {
+                return;
+            }
+
+            var filter = ParentFilter.GetDTO();
+            _dto.OptionalData = CopyOptionalData.Copy(_optionalData, _dto.OptionalDataType);
+            _dto.OptionalDataInfo = OptionalDataInfo;
+            filtersService.SetParameterOptinalDataInfo(_dto);
+            filtersService.SetOptionalDataEffect(filter.Name, filter.FilterType, _dto, isSaveHistory);
+        }
+
+        public override void Reset()
+        {
+            base.Reset();
+            _optionalData = CopyOptionalData.Copy(_dto.OptionalDataDefault, _dto.OptionalDataType);
+            OptionalDataInfo = null;
+            OptionalDataReset?.Invoke();
+        }
+
+        private static bool AreEqual(object shown, object held)
+        {
+            if (shown is List<float> shownList && held is List<float> heldList)
+            {
+                return shownList.SequenceEqual(heldList);
+            }
+
+            return Equals(shown, held);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+/*
+ * The Laplacian denoise filter; its panel shows no setting.
+ */
+using Common.Core.Interfaces;
+using Common.Core.Interfaces.Filters;
+
+namespace Aurora.Filters.Models.Filters
+{
+    public class DenoiseLaplacian : FilterModel
+    {
+        public DenoiseLaplacian(IFilterDTO filter, FiltersGroupModel filtersGroupModel, IImageDocument document)
+            : base(filter, filtersGroupModel, document)
+        {
+        }
+    }
+}
