@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using Common.Core.Containers.Models;
 using Common.Core.Models.Filters;
@@ -63,7 +64,13 @@ namespace Tests
 
     public class FilterResourcesTests
     {
-        private static readonly string Resources = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+        /// <summary>
+        /// The files as the document container reads them from its assembly.
+        /// </summary>
+        private static Stream Resource(string name)
+        {
+            return Assembly.Load("Aurora.Core").GetManifestResourceStream("Aurora.Core.Resources." + name);
+        }
 
         /// <summary>
         /// The settings the filter models and the develop code look up, by filter identifier.
@@ -104,7 +111,7 @@ namespace Tests
         public void TheCatalogueHoldsEverySettingTheFiltersNameWithinItsRangeAndTheWorkspaceNamesOnlyItsFilters()
         {
             DictionaryNode catalogue;
-            using (var stream = File.OpenRead(Path.Combine(Resources, "EffectsInfo.plist")))
+            using (var stream = Resource("EffectsInfo.plist"))
             {
                 catalogue = (DictionaryNode)PList.Load(stream);
             }
@@ -138,8 +145,8 @@ namespace Tests
                 Assert.Empty(named.Value.Split(' ').Except(parameters[named.Key]));
             }
 
-            var workspaces = new WorkspacesList(Path.Combine(Resources, "NoUserWorkspaces"));
-            using (var stream = File.OpenRead(Path.Combine(Resources, "BundleWorkspaces", "Aur_Default.plist")))
+            var workspaces = new WorkspacesList(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            using (var stream = Resource("BundleWorkspaces.Aur_Default.plist"))
             {
                 workspaces.Load(stream, false);
             }

@@ -42,9 +42,26 @@ namespace Common.Infrastructure.Enums
 		Eyelin = 34,
 		DuplicateRetouch = 35,
 		WonderColor = 36,
+		// The views the colour picker and the dodge-and-burn tool return to.
+		SpectrLab = 50,
+		ViewAdjustment = 51,
+		// What the image view does with the mouse: the control types of its settings.
+		PartImage = 52,
+		ImagePicker = 53,
+		DrawingBrush = 54,
+		DrawingArea = 55,
+		DrawingRectangle = 56,
+		Selection = 57,
+		FullImage = 58,
+		Retouch = 59,
 		// The views where export and print work lie from PhotoTransform to Photos in this order.
 		PhotoTransform = 100,
 		Photos = 199,
+		// The document container's views: an empty view while a document loads, the editor once
+		// it has loaded (one of the views where export and print work), and the open screen.
+		Empty = 80,
+		Editor = 180,
+		Open = LoadImage,
 		// Other names the tool modes are called by.
 		Gradient = GradientMask,
 		LinearGradientEditMode = GradientMask,
@@ -53,9 +70,22 @@ namespace Common.Infrastructure.Enums
 		Crop_Resizte = Crop,
 		TransformObject = Move,
 		BrushPermission = Brush,
+		Eraser = Erase,
+		MaskBrush = Brush,
+		LumuniosityMask = LuminosityMask,
+		// The layer editor that leaving a mask mode returns to.
+		EditLayer = 60,
+		MaskStyle = EditLayer,
+		// Tool modules in which history undo and redo are held back, with Retouch above.
+		Scale = 61,
+		Clarity = 62,
+		ScanToSave = 63,
+		// The image view that applying a preset returns to is the editor.
+		ViewImage = Editor,
 		PickerModule = Picker,
-		// The editing module, where the filters panel works; View is another name for it.
-		Edit = 90,
+		// The editing module, where the filters panel works, is the editor; View is another name
+		// for it.
+		Edit = Editor,
 		View = Edit,
 		// The start page shown before any image is open.
 		StartPage = 91,

@@ -112,10 +112,18 @@ namespace Common.Infrastructure.Enums
 
         // Other names the loaders use for the RAW permission.
         RawSupport = LoadRAWImages,
+        AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
         // Other names the extra filters panel uses for the lens correction and transform tools.
         FilterRBLensCorrection = LensCorrection,
         FilterTransform = Transform,
+
+        // Other names the mask menus use for the mask permissions.
+        RadialMask = RadialGradientMask,
+        RadialEditor = RadialGradientMask,
+        GradientMask = LinearGradientMask,
+        GradientEditor = LinearGradientMask,
+        LuminosityEditor = LuminosityMask,
 
     }
 }
