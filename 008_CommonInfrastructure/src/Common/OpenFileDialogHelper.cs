@@ -35,5 +35,21 @@ namespace Common.Infrastructure.Common
         {
             return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Preset Pack".Translate(), new[] { extension }) };
         }
+
+        /// <summary>
+        /// A dialog for one image file of any kind the program opens.
+        /// </summary>
+        public static OpenFileDialog CreateOpenFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Images".Translate(), ImageFileTypes.GetAllPossibleImagesExtensions()) };
+        }
+
+        /// <summary>
+        /// A dialog for one colour lookup table file (.cube or .3dl).
+        /// </summary>
+        public static OpenFileDialog CreateLutFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("LUT Files".Translate(), new[] { ".cube", ".3dl" }) };
+        }
     }
 }
