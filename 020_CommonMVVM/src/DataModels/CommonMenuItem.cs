@@ -1,7 +1,9 @@
 /*
  * One entry of a pop-up menu as the menu templates bind it: a name, the command it runs, its kind
- * (an item or a separator) and an icon with the size to show it at. An entry made without
- * arguments is a separator, and one made from a name and a command is an item.
+ * (an item, a separator or a caption) and an icon with the size to show it at. An entry made
+ * without arguments is a separator, and one made from a name and a command is an item. An entry
+ * may also stand for a piece of data, such as a file, with a command run while it is pointed at
+ * and a check mark.
  */
 using System.Windows.Input;
 using System.Windows.Media;
@@ -9,7 +11,7 @@ using Common.MVVM.DataModels.Enums;
 
 namespace Common.MVVM.DataModels
 {
-    public class CommonMenuItem
+    public class CommonMenuItem : ObservableItem
     {
         public CommonMenuItem()
         {
@@ -22,6 +24,40 @@ namespace Common.MVVM.DataModels
             Command = command;
             MenuItemType = MenuItemTypeEnum.Item;
         }
+
+        public CommonMenuItem(string name, ICommand command, MenuItemTypeEnum menuItemType)
+        {
+            Name = name;
+            Command = command;
+            MenuItemType = menuItemType;
+        }
+
+        public CommonMenuItem(string name, MenuItemTypeEnum menuItemType) : this(name, null, menuItemType)
+        {
+        }
+
+        public CommonMenuItem(object itemData, string name, ICommand command, MenuItemTypeEnum menuItemType, ICommand previewCommand)
+            : this(name, command, menuItemType)
+        {
+            ItemData = itemData;
+            PreviewCommand = previewCommand;
+        }
+
+        private bool _isChecked;
+
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set
+            {
+                _isChecked = value;
+                RaisePropertyChanged(() => IsChecked);
+            }
+        }
+
+        public object ItemData { get; set; }
+
+        public ICommand PreviewCommand { get; set; }
 
         public string Name { get; set; }
 

@@ -1,5 +1,6 @@
 /*
- * Kinds of pop-up menu entries: a command item, or a separator line that carries nothing else.
+ * Kinds of pop-up menu entries: a command item, a separator line that carries nothing else, or
+ * a caption that runs nothing.
  */
 namespace Common.MVVM.DataModels.Enums
 {
@@ -7,5 +8,11 @@ namespace Common.MVVM.DataModels.Enums
     {
         Item = 0,
         Separator = 1,
+        // A caption that runs nothing.
+        label = 2,
+        // Other names the filters panel uses for the kinds above.
+        Simple = Item,
+        select = Item,
+        separator = Separator,
     }
 }
