@@ -126,6 +126,10 @@ namespace Aurora.Core.Documents
         /// </summary>
         public HDRSettingWrapper HdrSettings { get; set; }
         public WorkspacesService WorkspacesService { get; set; }
+        /// <summary>
+        /// The controller every manager reports its changes through; panels hook its events.
+        /// </summary>
+        public UIController UIController { get; private set; }
         #endregion [Properties]
 
         #region [Fields]
@@ -289,6 +293,7 @@ namespace Aurora.Core.Documents
         private void Init()
         {
             var uiController = new UIController();
+            UIController = uiController;
             ImageStorage = new ImageStorage();
             ImageStorage.ImageState = new ImageState();
             FlipRotateImageManager = new FlipRotateImageManager(ImageStorage, uiController);
