@@ -24,6 +24,7 @@ using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
 using Common.MVVM.DataModels.Enums;
+using Common.PresetsList.ViewModels;
 using Prism.Commands;
 using System;
 using System.Collections.Generic;
