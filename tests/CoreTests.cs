@@ -150,6 +150,7 @@ namespace Tests
             effect.Value = 50;
             Assert.Equal(0.5f, effect.GetValue());
             Assert.Equal(50, effect.ConverterToModel(0.5f, effect), 6);
+            Assert.Equal(37.5, EffectDTONormalizeValueHelper.NormalizeValue(new NormalizedEffectDTO(effect)), 6);
         }
     }
 

@@ -132,6 +132,10 @@ namespace Common.Core.Models.Filters
         /// </summary>
         private static void SetConverters(EffectDTO effect, double? miplMinValue, double? miplMaxValue)
         {
+            // The sliders show the model value as it is.
+            effect.ConverterToUI = (value, dto) => value;
+            effect.ConverterFromUIToModel = (value, dto) => value;
+
             if (miplMinValue == null || miplMaxValue == null)
             {
                 effect.ConverterToMipl = dto => (float)dto.Value;
