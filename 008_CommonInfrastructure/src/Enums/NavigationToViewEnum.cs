@@ -62,6 +62,8 @@ namespace Common.Infrastructure.Enums
 		Empty = 80,
 		Editor = 180,
 		Open = LoadImage,
+		// The screen the merge dialog leaves for when no document is open.
+		Welcome = LoadImage,
 		// Other names the tool modes are called by.
 		Gradient = GradientMask,
 		LinearGradientEditMode = GradientMask,

@@ -114,6 +114,7 @@ namespace Common.Infrastructure.Enums
         RawSupport = LoadRAWImages,
         AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
+        Raw = LoadRAWImages,
 
         // Other names the mask menus use for the mask permissions.
         RadialMask = RadialGradientMask,
@@ -121,6 +122,9 @@ namespace Common.Infrastructure.Enums
         GradientMask = LinearGradientMask,
         GradientEditor = LinearGradientMask,
         LuminosityEditor = LuminosityMask,
+
+        // The merge dialog's name for chromatic aberration removal.
+        OpticalCorrection = ChromaticAbberationReduction,
 
     }
 }
