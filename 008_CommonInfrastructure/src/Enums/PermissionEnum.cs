@@ -114,6 +114,7 @@ namespace Common.Infrastructure.Enums
         RawSupport = LoadRAWImages,
         AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
+        Raw = LoadRAWImages,
         // Other names the extra filters panel uses for the lens correction and transform tools.
         FilterRBLensCorrection = LensCorrection,
         FilterTransform = Transform,
@@ -124,6 +125,9 @@ namespace Common.Infrastructure.Enums
         GradientMask = LinearGradientMask,
         GradientEditor = LinearGradientMask,
         LuminosityEditor = LuminosityMask,
+
+        // The merge dialog's name for chromatic aberration removal.
+        OpticalCorrection = ChromaticAbberationReduction,
 
     }
 }
