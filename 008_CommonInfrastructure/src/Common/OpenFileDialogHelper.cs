@@ -29,14 +29,6 @@ namespace Common.Infrastructure.Common
         }
 
         /// <summary>
-        /// A dialog for one image file of any kind the program opens.
-        /// </summary>
-        public static OpenFileDialog CreateOpenFileDialog()
-        {
-            return CreateLoadDialog(GetMultiExtensionsFilter("Images".Translate(), ImageFileTypes.GetAllPossibleImagesExtensions()));
-        }
-
-        /// <summary>
         /// A dialog for one file that the given filter allows.
         /// </summary>
         public static OpenFileDialog CreateLoadDialog(string filter)
@@ -50,6 +42,22 @@ namespace Common.Infrastructure.Common
         public static OpenFileDialog CreateGroupPresetOpenFileDialog(string extension)
         {
             return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Preset Pack".Translate(), new[] { extension }) };
+        }
+
+        /// <summary>
+        /// A dialog for one image file of any kind the program opens.
+        /// </summary>
+        public static OpenFileDialog CreateOpenFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Images".Translate(), ImageFileTypes.GetAllPossibleImagesExtensions()) };
+        }
+
+        /// <summary>
+        /// A dialog for one colour lookup table file (.cube or .3dl).
+        /// </summary>
+        public static OpenFileDialog CreateLutFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("LUT Files".Translate(), new[] { ".cube", ".3dl" }) };
         }
     }
 }

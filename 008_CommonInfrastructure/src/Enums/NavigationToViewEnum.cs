@@ -62,6 +62,8 @@ namespace Common.Infrastructure.Enums
 		Empty = 80,
 		Editor = 180,
 		Open = LoadImage,
+		// The screen the merge dialog leaves for when no document is open.
+		Welcome = LoadImage,
 		// Other names the tool modes are called by.
 		Gradient = GradientMask,
 		LinearGradientEditMode = GradientMask,
@@ -100,6 +102,13 @@ namespace Common.Infrastructure.Enums
 		VignetteAndBorderModule = 127,
 		RetouchModule = 128,
 		MappingsModule = 129,
+		PickerModule = Picker,
+		// The editing module, where the filters panel works, is the editor; View is another name
+		// for it.
+		Edit = Editor,
+		View = Edit,
+		// The start page shown before any image is open.
+		StartPage = 91,
 
 	}
 }

@@ -114,6 +114,10 @@ namespace Common.Infrastructure.Enums
         RawSupport = LoadRAWImages,
         AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
+        Raw = LoadRAWImages,
+        // Other names the extra filters panel uses for the lens correction and transform tools.
+        FilterRBLensCorrection = LensCorrection,
+        FilterTransform = Transform,
 
         // Other names the mask menus use for the mask permissions.
         RadialMask = RadialGradientMask,
@@ -126,6 +130,9 @@ namespace Common.Infrastructure.Enums
         // Other names the top menu uses for the layers and batch permissions.
         LayersFreatures = Layers,
         Batch = BatchProcessing,
+
+        // The merge dialog's name for chromatic aberration removal.
+        OpticalCorrection = ChromaticAbberationReduction,
 
     }
 }
