@@ -82,6 +82,14 @@ namespace Common.Infrastructure.Enums
 		ScanToSave = 63,
 		// The image view that applying a preset returns to is the editor.
 		ViewImage = Editor,
+		// The batch-processing screens: the photos to process, their HDR settings and the run.
+		BatchProcessingLoad = 42,
+		BatchProcessingHdrProperties = 43,
+		BatchProcessingProcess = 44,
+		// The other edition's share screen, and its export views (where export and print work).
+		ShareView = 45,
+		ExportView = 110,
+		ExportViewPhotoshop = 111,
 
 	}
 }
