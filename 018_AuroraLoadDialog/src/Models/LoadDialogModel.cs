@@ -4,14 +4,12 @@
  * UrlManager for links, and the command mediator for batch processing. It holds no document state
  * of its own, so every query reads the current document or module at the moment of the call.
  * Images to edit are handed over by storing their paths on the current document and then
- * navigating to the edit module.
+ * navigating to the HDR select dialog, which merges them.
  */
 #region Using Directives
 
 using Aurora.Core.Documents;
 using Common.BatchProcessing.Models;
-using Common.BatchProcessing.ViewModels;
-using Common.BatchProcessing.Views;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
@@ -49,13 +47,13 @@ namespace Aurora.LoadDialog.Models
         }
 
         /// <summary>
-        /// The paths are stored before navigating, so they are already set when the edit module is
-        /// shown; nothing is validated here, so any filtering must happen in the caller.
+        /// The paths are stored before navigating, so they are already set when the HDR select
+        /// dialog is shown; nothing is validated here, so any filtering must happen in the caller.
         /// </summary>
         public void AddImage(string[] filePaths)
         {
             AuroraImageDocumentContainer.Instance.CurrentImageDocument.ImagePathsToLoad = filePaths;
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.EditViewPhotoshop);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.HDRSelectDialog);
         }
 
         /// <summary>
@@ -83,7 +81,7 @@ namespace Aurora.LoadDialog.Models
             var path2 = AppDomain.CurrentDomain.BaseDirectory + "Data\\Sample images\\Sample 2.jpg";
             var path3 = AppDomain.CurrentDomain.BaseDirectory + "Data\\Sample images\\Sample 3.jpg";
             AuroraImageDocumentContainer.Instance.CurrentImageDocument.ImagePathsToLoad = new[] {path1, path2,path3};
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.EditViewPhotoshop);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.HDRSelectDialog);
         }
 
         /// <summary>
@@ -150,7 +148,7 @@ namespace Aurora.LoadDialog.Models
 
         /// <summary>
         /// Only the listed modules allow opening, and any other module returns false.
-        /// PictureSelection and ShareView are listed here but not in GetCanSaveDocument, so in
+        /// Open and ShareView are listed here but not in GetCanSaveDocument, so in
         /// those modules opening goes ahead without a save prompt.
         /// </summary>
         public bool CanLoadFile()
@@ -159,15 +157,13 @@ namespace Aurora.LoadDialog.Models
             bool load = false;
             switch (navigationEnum)
             {
-                case NavigationToViewEnum.PictureSelection:
-                case NavigationToViewEnum.EditView:
-                case NavigationToViewEnum.EditViewPhotoshop:
+                case NavigationToViewEnum.Open:
+                case NavigationToViewEnum.Editor:
                 case NavigationToViewEnum.ShareView:
                 case NavigationToViewEnum.BatchProcessingLoad:
                 case NavigationToViewEnum.BatchProcessingHdrProperties:
                 case NavigationToViewEnum.BatchProcessingProcess:
-                case NavigationToViewEnum.CropView:
-                case NavigationToViewEnum.CropViewPhotoshop:
+                case NavigationToViewEnum.Crop:
                 case NavigationToViewEnum.ExportView:
                 case NavigationToViewEnum.ExportViewPhotoshop:
                 case NavigationToViewEnum.Login:
@@ -178,12 +174,12 @@ namespace Aurora.LoadDialog.Models
         }
 
         /// <summary>
-        /// Both the ManualEditing permission and one of the listed modules are required; if either
+        /// Both the SaveDocument permission and one of the listed modules are required; if either
         /// is missing the result is false.
         /// </summary>
         public bool GetCanSaveDocument()
         {
-            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.ManualEditing)) 
+            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.SaveDocument)) 
                 return false;
 
             var save = false;
@@ -193,14 +189,12 @@ namespace Aurora.LoadDialog.Models
                 case NavigationToViewEnum.BatchProcessingHdrProperties:
                 case NavigationToViewEnum.BatchProcessingLoad:
                 case NavigationToViewEnum.BatchProcessingProcess:
-                case NavigationToViewEnum.CropView:
-                case NavigationToViewEnum.CropViewPhotoshop:
-                case NavigationToViewEnum.EditView:
-                case NavigationToViewEnum.EditViewPhotoshop:
+                case NavigationToViewEnum.Crop:
+                case NavigationToViewEnum.Editor:
                 case NavigationToViewEnum.ExportView:
                 case NavigationToViewEnum.ExportViewPhotoshop:
                 case NavigationToViewEnum.Login:
-                    save = ApplicationHelper.Instance.IsEnabled(PermissionEnum.ManualEditing);
+                    save = ApplicationHelper.Instance.IsEnabled(PermissionEnum.SaveDocument);
                     break;
             }
             return save;
