@@ -109,6 +109,14 @@ namespace Common.Infrastructure.Enums
 		View = Edit,
 		// The start page shown before any image is open.
 		StartPage = 91,
+		// The batch-processing screens: the photos to process, their HDR settings and the run.
+		BatchProcessingLoad = 42,
+		BatchProcessingHdrProperties = 43,
+		BatchProcessingProcess = 44,
+		// The other edition's share screen, and its export views (where export and print work).
+		ShareView = 45,
+		ExportView = 110,
+		ExportViewPhotoshop = 111,
 
 	}
 }
