@@ -82,6 +82,10 @@ namespace Common.Infrastructure.Enums
 		ScanToSave = 63,
 		// The image view that applying a preset returns to is the editor.
 		ViewImage = Editor,
+		// The sign-in screen a trial copy shows after an export.
+		SignIn = Login,
+		// The file commands the toolbar's Open menu items belong to.
+		Files = 37,
 
 	}
 }

@@ -122,5 +122,9 @@ namespace Common.Infrastructure.Enums
         GradientEditor = LinearGradientMask,
         LuminosityEditor = LuminosityMask,
 
+        // Other names the toolbar uses for the history and batch permissions.
+        EditServicesHistory = History,
+        Batch = BatchProcessing,
+
     }
 }

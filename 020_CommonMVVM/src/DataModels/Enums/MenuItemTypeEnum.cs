@@ -7,5 +7,7 @@ namespace Common.MVVM.DataModels.Enums
     {
         Item = 0,
         Separator = 1,
+        // The toolbar's name for a command item.
+        Command = Item,
     }
 }
