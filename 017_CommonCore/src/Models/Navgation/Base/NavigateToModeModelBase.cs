@@ -26,7 +26,8 @@ namespace Common.Core.Models.Navgation.Base
             // Switching is allowed only from the listed tool and edit modes; from any other
             // current module, every mode command reports false. E.g. going from Brush to Gradient
             // gives true.
-            if (current == NavigationToViewEnum.LinearGradientEditMode || 
+            if (current == NavigationToViewEnum.Editor ||
+                current == NavigationToViewEnum.LinearGradientEditMode || 
                 current == NavigationToViewEnum.RadialGradientEditMode ||
                 current == NavigationToViewEnum.Gradient ||
                 current == NavigationToViewEnum.Radial ||
