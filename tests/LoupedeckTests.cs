@@ -7,7 +7,6 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Abstract;
-using Common.Infrastructure.Mediators.Base;
 using Common.Loupedeck;
 using Common.Loupedeck.DataModels;
 using Common.Loupedeck.Enums;
@@ -25,7 +24,7 @@ namespace Tests
         /// </summary>
         private class Relays : ICommonCommandMediatorContainer
         {
-            public HistoryCommandManager HistoryCommands { get; } = new History();
+            public HistoryCommandManager HistoryCommands { get; } = new HistoryRelays();
             public BatchCommandManager BatchCommands => null;
             public ContentCommandManager ContentCommands => null;
             public FilesCommandManager FilesCommands => null;
@@ -36,13 +35,6 @@ namespace Tests
             public ImageCommandManager ImageCommands => null;
             public PanelsVisibiltyCommandManager PanelsVisibilityCommands => null;
             public PresetsCommandManager PresetsCommands => null;
-        }
-
-        private class History : HistoryCommandManager
-        {
-            public override CommandMediator Undo { get; protected set; } = new CommandMediator();
-            public override CommandMediator Redo { get; protected set; } = new CommandMediator();
-            public override ParametricCommandMediator<string> HistoryStep { get; protected set; } = new ParametricCommandMediator<string>();
         }
 
         /// <summary>

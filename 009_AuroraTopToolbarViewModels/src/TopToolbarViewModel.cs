@@ -9,7 +9,6 @@
  */
 using Aurora.TopToolbar.Models;
 using Aurora.TopToolbar.Views;
-using Common.Core.Erros;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
@@ -17,11 +16,8 @@ using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Models;
 using Common.Localizer.Helpers;
 using Common.MVVM;
-using Common.MVVM.Attributes;
 using Common.MVVM.DataModels;
-using Common.MVVM.DataModels.Buton;
 using Common.MVVM.DataModels.Enums;
-using Common.MVVM.DataModels.Group;
 using Common.Plugin;
 using Prism.Commands;
 using System;
