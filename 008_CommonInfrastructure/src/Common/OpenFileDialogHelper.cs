@@ -29,11 +29,35 @@ namespace Common.Infrastructure.Common
         }
 
         /// <summary>
+        /// A dialog for one file that the given filter allows.
+        /// </summary>
+        public static OpenFileDialog CreateLoadDialog(string filter)
+        {
+            return new OpenFileDialog { Filter = filter };
+        }
+
+        /// <summary>
         /// A dialog for one preset pack file with the given extension.
         /// </summary>
         public static OpenFileDialog CreateGroupPresetOpenFileDialog(string extension)
         {
             return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Preset Pack".Translate(), new[] { extension }) };
+        }
+
+        /// <summary>
+        /// A dialog for one image file of any kind the program opens.
+        /// </summary>
+        public static OpenFileDialog CreateOpenFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("Images".Translate(), ImageFileTypes.GetAllPossibleImagesExtensions()) };
+        }
+
+        /// <summary>
+        /// A dialog for one colour lookup table file (.cube or .3dl).
+        /// </summary>
+        public static OpenFileDialog CreateLutFileDialog()
+        {
+            return new OpenFileDialog { Filter = GetMultiExtensionsFilter("LUT Files".Translate(), new[] { ".cube", ".3dl" }) };
         }
     }
 }

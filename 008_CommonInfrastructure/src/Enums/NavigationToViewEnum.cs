@@ -62,6 +62,8 @@ namespace Common.Infrastructure.Enums
 		Empty = 80,
 		Editor = 180,
 		Open = LoadImage,
+		// The screen the merge dialog leaves for when no document is open.
+		Welcome = LoadImage,
 		// Other names the tool modes are called by.
 		Gradient = GradientMask,
 		LinearGradientEditMode = GradientMask,
@@ -86,6 +88,31 @@ namespace Common.Infrastructure.Enums
 		SignIn = Login,
 		// The file commands the toolbar's Open menu items belong to.
 		Files = 37,
+		// The dodge-and-burn tool as the main window names it; the top menu's brush items name the
+		// brush tool DeblurModule and the dodge-and-burn tool DreamModule.
+		DodgeAndBurn = DodgeBurn,
+		DeblurModule = Brush,
+		DreamModule = DodgeBurn,
+		// The other edition's modules, where its menus enable their items: a 3D view and the
+		// editing modules.
+		View3dModule = 46,
+		ContentModule = 120,
+		ColorModule = 121,
+		EnhanceModule = 122,
+		LightModule = 123,
+		DetailModule = 124,
+		ColorAndToneModule = 125,
+		VintageCameraModule = 126,
+		VignetteAndBorderModule = 127,
+		RetouchModule = 128,
+		MappingsModule = 129,
+		PickerModule = Picker,
+		// The editing module, where the filters panel works, is the editor; View is another name
+		// for it.
+		Edit = Editor,
+		View = Edit,
+		// The start page shown before any image is open.
+		StartPage = 91,
 
 	}
 }

@@ -114,6 +114,10 @@ namespace Common.Infrastructure.Enums
         RawSupport = LoadRAWImages,
         AdobeLicense = LoadRAWImages,
         PhotoRaw = LoadRAWImages,
+        Raw = LoadRAWImages,
+        // Other names the extra filters panel uses for the lens correction and transform tools.
+        FilterRBLensCorrection = LensCorrection,
+        FilterTransform = Transform,
 
         // Other names the mask menus use for the mask permissions.
         RadialMask = RadialGradientMask,
@@ -121,10 +125,17 @@ namespace Common.Infrastructure.Enums
         GradientMask = LinearGradientMask,
         GradientEditor = LinearGradientMask,
         LuminosityEditor = LuminosityMask,
+        LinearMask = LinearGradientMask,
 
-        // Other names the toolbar uses for the history and batch permissions.
-        EditServicesHistory = History,
+        // Other names the top menu uses for the layers and batch permissions.
+        LayersFreatures = Layers,
         Batch = BatchProcessing,
+
+        // The merge dialog's name for chromatic aberration removal.
+        OpticalCorrection = ChromaticAbberationReduction,
+
+        // The toolbar's name for the history permission.
+        EditServicesHistory = History,
 
     }
 }

@@ -1,8 +1,9 @@
 /*
  * One entry of a pop-up menu as the menu templates bind it: a name, the command it runs, its kind
- * (an item or a separator) and an icon with the size to show it at. An entry made without
- * arguments is a separator, and one made from a name and a command is an item; an entry may carry
- * a tag saying what it stands for.
+ * (an item, a separator or a caption) and an icon with the size to show it at. An entry made
+ * without arguments is a separator, and one made from a name and a command is an item. An entry
+ * may also stand for a piece of data, such as a file, with a command run while it is pointed at
+ * and a check mark.
  */
 using System.Windows.Input;
 using System.Windows.Media;
@@ -10,7 +11,7 @@ using Common.MVVM.DataModels.Enums;
 
 namespace Common.MVVM.DataModels
 {
-    public class CommonMenuItem
+    public class CommonMenuItem : ObservableItem
     {
         public CommonMenuItem()
         {
@@ -24,21 +25,51 @@ namespace Common.MVVM.DataModels
             MenuItemType = MenuItemTypeEnum.Item;
         }
 
-        /// <summary>
-        /// An entry with an icon shown at the given size; the tag says what the entry stands for.
-        /// </summary>
-        public CommonMenuItem(object tag, string name, ICommand command, MenuItemTypeEnum menuItemType, ImageSource image, double widthImage, double heightImage)
+        public CommonMenuItem(string name, ICommand command, MenuItemTypeEnum menuItemType)
         {
-            Tag = tag;
             Name = name;
             Command = command;
             MenuItemType = menuItemType;
+        }
+
+        public CommonMenuItem(string name, MenuItemTypeEnum menuItemType) : this(name, null, menuItemType)
+        {
+        }
+
+        public CommonMenuItem(object itemData, string name, ICommand command, MenuItemTypeEnum menuItemType, ICommand previewCommand)
+            : this(name, command, menuItemType)
+        {
+            ItemData = itemData;
+            PreviewCommand = previewCommand;
+        }
+
+        /// <summary>
+        /// An entry with an icon shown at the given size, standing for the given data.
+        /// </summary>
+        public CommonMenuItem(object itemData, string name, ICommand command, MenuItemTypeEnum menuItemType, ImageSource image, double widthImage, double heightImage)
+            : this(name, command, menuItemType)
+        {
+            ItemData = itemData;
             Image = image;
             WidthImage = widthImage;
             HeightImage = heightImage;
         }
 
-        public object Tag { get; set; }
+        private bool _isChecked;
+
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set
+            {
+                _isChecked = value;
+                RaisePropertyChanged(() => IsChecked);
+            }
+        }
+
+        public object ItemData { get; set; }
+
+        public ICommand PreviewCommand { get; set; }
 
         public string Name { get; set; }
 

@@ -1,5 +1,6 @@
 /*
- * Kinds of pop-up menu entries: a command item, or a separator line that carries nothing else.
+ * Kinds of pop-up menu entries: a command item, a separator line that carries nothing else, or
+ * a caption that runs nothing.
  */
 namespace Common.MVVM.DataModels.Enums
 {
@@ -9,5 +10,11 @@ namespace Common.MVVM.DataModels.Enums
         Separator = 1,
         // The toolbar's name for a command item.
         Command = Item,
+        // A caption that runs nothing.
+        label = 2,
+        // Other names the filters panel uses for the kinds above.
+        Simple = Item,
+        select = Item,
+        separator = Separator,
     }
 }
