@@ -84,6 +84,10 @@ namespace Common.Infrastructure.Enums
 		ScanToSave = 63,
 		// The image view that applying a preset returns to is the editor.
 		ViewImage = Editor,
+		// The sign-in screen a trial copy shows after an export.
+		SignIn = Login,
+		// The file commands the toolbar's Open menu items belong to.
+		Files = 37,
 		// The dodge-and-burn tool as the main window names it; the top menu's brush items name the
 		// brush tool DeblurModule and the dodge-and-burn tool DreamModule.
 		DodgeAndBurn = DodgeBurn,

@@ -134,5 +134,8 @@ namespace Common.Infrastructure.Enums
         // The merge dialog's name for chromatic aberration removal.
         OpticalCorrection = ChromaticAbberationReduction,
 
+        // The toolbar's name for the history permission.
+        EditServicesHistory = History,
+
     }
 }

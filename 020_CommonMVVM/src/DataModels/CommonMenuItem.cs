@@ -43,6 +43,18 @@ namespace Common.MVVM.DataModels
             PreviewCommand = previewCommand;
         }
 
+        /// <summary>
+        /// An entry with an icon shown at the given size, standing for the given data.
+        /// </summary>
+        public CommonMenuItem(object itemData, string name, ICommand command, MenuItemTypeEnum menuItemType, ImageSource image, double widthImage, double heightImage)
+            : this(name, command, menuItemType)
+        {
+            ItemData = itemData;
+            Image = image;
+            WidthImage = widthImage;
+            HeightImage = heightImage;
+        }
+
         private bool _isChecked;
 
         public bool IsChecked

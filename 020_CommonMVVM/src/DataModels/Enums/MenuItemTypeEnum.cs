@@ -8,6 +8,8 @@ namespace Common.MVVM.DataModels.Enums
     {
         Item = 0,
         Separator = 1,
+        // The toolbar's name for a command item.
+        Command = Item,
         // A caption that runs nothing.
         label = 2,
         // Other names the filters panel uses for the kinds above.
