@@ -2,8 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Mediators.Abstract;
-using Common.Infrastructure.Mediators.Base;
 using Xunit;
 
 // The program's managers are process-wide singletons over one event aggregator.
@@ -28,16 +26,6 @@ namespace Tests
         }
 
         public static Prism.Events.IEventAggregator Events => EventContainer.EventInstance.EventAggregator;
-    }
-
-    /// <summary>
-    /// The history relays; the program's concrete managers are the start's.
-    /// </summary>
-    public class HistoryRelays : HistoryCommandManager
-    {
-        public override CommandMediator Undo { get; protected set; } = new CommandMediator();
-        public override CommandMediator Redo { get; protected set; } = new CommandMediator();
-        public override ParametricCommandMediator<string> HistoryStep { get; protected set; } = new ParametricCommandMediator<string>();
     }
 }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Aurora.Core.Logics.Modes;
+using Aurora.Core.Logics.Mediators;
 using Aurora.TopToolbar.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
@@ -19,26 +19,7 @@ namespace Tests
     /// </summary>
     public class TopToolbarTests
     {
-        /// <summary>
-        /// The program's container is the start's; the toolbar reaches the open, crop and history
-        /// relays here.
-        /// </summary>
-        private class Relays : ICommonCommandMediatorContainer
-        {
-            public FilesCommandManager FilesCommands { get; } = new FilesCommandManager();
-            public ToolsCommandManager ToolsCommands { get; } = new AuroraToolsCommandManager();
-            public HistoryCommandManager HistoryCommands { get; } = new HistoryRelays();
-            public BatchCommandManager BatchCommands => null;
-            public ContentCommandManager ContentCommands => null;
-            public ModesCommandManager ModesCommands => null;
-            public LayersCommandManager LayersCommands => null;
-            public MaskCommandManager MaskCommands => null;
-            public ImageCommandManager ImageCommands => null;
-            public PanelsVisibiltyCommandManager PanelsVisibilityCommands => null;
-            public PresetsCommandManager PresetsCommands => null;
-        }
-
-        private readonly Relays _relays = new Relays();
+        private readonly AuroraCommandMediatorContainer _relays = new AuroraCommandMediatorContainer();
 
         public TopToolbarTests()
         {
