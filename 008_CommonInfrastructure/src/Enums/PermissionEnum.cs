@@ -137,5 +137,8 @@ namespace Common.Infrastructure.Enums
         // The toolbar's name for the history permission.
         EditServicesHistory = History,
 
+        // The name the layers panel uses for the layers permission.
+        LayersPanel = Layers,
+
     }
 }

@@ -7,7 +7,6 @@
  * once during construction; after that only their check marks, captions, commands and enabled
  * states change as the current layer changes.
  */
-using Common.Core.Enums;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;

@@ -3,7 +3,8 @@
  * (an item, a separator or a caption) and an icon with the size to show it at. An entry made
  * without arguments is a separator, and one made from a name and a command is an item. An entry
  * may also stand for a piece of data, such as a file, with a command run while it is pointed at
- * and a check mark.
+ * and a check mark, and hold a sub-menu. Its name, command, kind and check mark tell the menu when
+ * they change.
  */
 using System.Windows.Input;
 using System.Windows.Media;
@@ -71,11 +72,43 @@ namespace Common.MVVM.DataModels
 
         public ICommand PreviewCommand { get; set; }
 
-        public string Name { get; set; }
+        private string _name;
 
-        public ICommand Command { get; set; }
+        public string Name
+        {
+            get => _name;
+            set
+            {
+                _name = value;
+                RaisePropertyChanged(() => Name);
+            }
+        }
 
-        public MenuItemTypeEnum MenuItemType { get; set; }
+        private ICommand _command;
+
+        public ICommand Command
+        {
+            get => _command;
+            set
+            {
+                _command = value;
+                RaisePropertyChanged(() => Command);
+            }
+        }
+
+        private MenuItemTypeEnum _menuItemType;
+
+        public MenuItemTypeEnum MenuItemType
+        {
+            get => _menuItemType;
+            set
+            {
+                _menuItemType = value;
+                RaisePropertyChanged(() => MenuItemType);
+            }
+        }
+
+        public CommonMenuItem[] Children { get; set; }
 
         public ImageSource Image { get; set; }
 

@@ -1,6 +1,6 @@
 /*
- * Kinds of pop-up menu entries: a command item, a separator line that carries nothing else, or
- * a caption that runs nothing.
+ * Kinds of pop-up menu entries: a command item, a separator line that carries nothing else, a
+ * caption that runs nothing, or an item shown greyed out.
  */
 namespace Common.MVVM.DataModels.Enums
 {
@@ -16,5 +16,8 @@ namespace Common.MVVM.DataModels.Enums
         Simple = Item,
         select = Item,
         separator = Separator,
+        // The layers panel's names for an item that can be chosen and one that cannot.
+        Enabled = Item,
+        Disabled = 3,
     }
 }
