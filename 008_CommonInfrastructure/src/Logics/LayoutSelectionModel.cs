@@ -2,15 +2,14 @@
  * Tells whether the user is picking the layout (a layer or one of its filters) that a mask tool
  * paints on: that is so while the brush, gradient or radial mask module is shown. The state
  * follows NavigationToModuleEvent and is reported through LayoutSelectionActiveChanged each time
- * it changes.
+ * it changes. The filters panel and the layers panel each keep one.
  */
 using System;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Logics;
 using Prism.Events;
 
-namespace Aurora.Filters.Models
+namespace Common.Infrastructure.Logics
 {
     public class LayoutSelectionModel
     {
