@@ -11,20 +11,41 @@ namespace MiplWrapper
 {
     public delegate void ImageInpaintProgressDelegate(float progress);
 
+    /// <summary>
+    /// Size is the brush's diameter in the units of the points it strokes; Softness runs from 0, a
+    /// hard edge, to 1, an edge that fades over the whole radius.
+    /// </summary>
     public class BrushSettingWrapper
     {
+        public float Size { get; set; }
+
+        public float Softness { get; set; }
     }
 
     public class MaskSettingWrapper
     {
     }
 
+    /// <summary>
+    /// The gradient runs from the start point, where the mask is full, to the end point, where it
+    /// is empty; points are fractions of the image's width and height.
+    /// </summary>
     public class LinearGradientSettingWrapper
     {
+        public PointF StartPoint { get; set; }
+
+        public PointF EndPoint { get; set; }
     }
 
+    /// <summary>
+    /// The start point is the centre, where the mask is full, and the end point lies on the edge,
+    /// where it is empty; points are fractions of the image's width and height.
+    /// </summary>
     public class RadialGradientSettingWrapper
     {
+        public PointF StartPoint { get; set; }
+
+        public PointF EndPoint { get; set; }
     }
 
     public class MiplBrushController : IDisposable
