@@ -5,7 +5,9 @@
  * zoom view model's commands. The document arrives with NewDocumentCreated; the control settings
  * are those the current module registered (the view registers the colour picker's), or the view's
  * own (pan and zoom) for a module that registered none. The view also carries out the content
- * commands: zoom in and out, fit, 100%, zoom mode, compare and quick compare.
+ * commands: zoom in and out, fit, 100%, zoom mode, compare and quick compare. It makes and keeps
+ * the tools whose input it takes: crop, whose frame it draws over the image, the mask brush and
+ * the linear and radial gradient masks.
  */
 using System;
 using System.ComponentModel;
@@ -63,6 +65,14 @@ namespace Common.GLImageView.Views
 			IsCanQuickCompare = true,
 		};
 
+		/// <summary>
+		/// The tools' subscriptions are weak, so the view keeps them for its lifetime.
+		/// </summary>
+		private readonly CropModule _cropModule;
+		private readonly MaskBrushModule _maskBrushModule;
+		private readonly LinearGradientModule _linearGradientModule;
+		private readonly RadialGradientModule _radialGradientModule;
+
 		private IImageDocument _document;
 		private IControlSettings _controlSettings;
 		private ImageVary _currentImage;
@@ -84,6 +94,11 @@ namespace Common.GLImageView.Views
 
 			_eventAggregator = EventContainer.EventInstance.EventAggregator;
 			ControlSettingsCollection.Instance.Register(NavigationToViewEnum.Picker, _pickerControlSettings);
+			_cropModule = new CropModule();
+			_maskBrushModule = new MaskBrushModule();
+			_linearGradientModule = new LinearGradientModule();
+			_radialGradientModule = new RadialGradientModule();
+			CropFrame.DataContext = _cropModule.ViewModel;
 			_controlSettings = GetControlSettings(NavigationManager.Instance.GetCurrentModule());
 
 			_zoomImageViewModel = new ZoomImageViewModel();
