@@ -42,9 +42,6 @@ namespace Common.Infrastructure.Enums
 		Eyelin = 34,
 		DuplicateRetouch = 35,
 		WonderColor = 36,
-		// The views the colour picker and the dodge-and-burn tool return to.
-		SpectrLab = 50,
-		ViewAdjustment = 51,
 		// What the image view does with the mouse: the control types of its settings.
 		PartImage = 52,
 		ImagePicker = 53,
@@ -75,8 +72,11 @@ namespace Common.Infrastructure.Enums
 		Eraser = Erase,
 		MaskBrush = Brush,
 		LumuniosityMask = LuminosityMask,
-		// The layer editor that leaving a mask mode returns to.
-		EditLayer = 60,
+		// The editor as the views the colour picker, the dodge-and-burn tool and a mask mode
+		// return to name it.
+		SpectrLab = Editor,
+		ViewAdjustment = Editor,
+		EditLayer = Editor,
 		MaskStyle = EditLayer,
 		// Tool modules in which history undo and redo are held back, with Retouch above.
 		Scale = 61,
