@@ -4,9 +4,12 @@
  * the choice to CommonSettings, publish the panel's own event and then the combined event.
  * Navigating to views that need the whole canvas hides both panels without saving, so the saved
  * preferences bring them back on the next ordinary view. Edition permissions decide whether the
- * right panel may appear and whether the presets panel may be hidden.
+ * right panel may appear and whether the presets panel may be hidden. The layers, histogram and
+ * image-info toggles each flip their own flag, shown at start as the menu's captions are, and
+ * announce it through their event.
  */
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Mediators;
@@ -25,6 +28,9 @@ namespace Common.Infrastructure.Logics
 
         private bool _visiblePresetsPanel;
         private bool _visibleRightPanel;
+        private bool _visibleLayersPanel = true;
+        private bool _visibleHistogram = true;
+        private bool _visibleImageInfo = true;
 
         private bool _isTabKeyEnable;
 
@@ -56,6 +62,9 @@ namespace Common.Infrastructure.Logics
             commonCommandMediatorContainer.PanelsVisibilityCommands.PanelsVisibilityChange.ActionExecute = PanelsVisibilityChange;
             commonCommandMediatorContainer.PanelsVisibilityCommands.RightPanelVisibilityChange.ActionExecute = RightPanelVisibilityChange;
             commonCommandMediatorContainer.PanelsVisibilityCommands.PresetsPanelVisibilityChange.ActionExecute = PresetsPanelVisibilityChange;
+            commonCommandMediatorContainer.PanelsVisibilityCommands.LayersPanelVisibilityChange.ActionExecute = () => _eventAggregator.GetEvent<LayersVisibilityChangedEvent>().Publish(_visibleLayersPanel = !_visibleLayersPanel);
+            commonCommandMediatorContainer.PanelsVisibilityCommands.HistoharmPanelVisibilityChange.ActionExecute = () => _eventAggregator.GetEvent<HistogramVisibilityChangedEvent>().Publish(_visibleHistogram = !_visibleHistogram);
+            commonCommandMediatorContainer.PanelsVisibilityCommands.ImageInfoVisibilityChange.ActionExecute = () => _eventAggregator.GetEvent<ImageInfoVisibilityChangedEvent>().Publish(_visibleImageInfo = !_visibleImageInfo);
 
         }
         /// <summary>
