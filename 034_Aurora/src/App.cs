@@ -1,0 +1,90 @@
+/*
+ * The program and its start. On the UI thread it makes the event aggregator first, then the
+ * document container and the program's command relays, and the parts that answer events on their
+ * own (panels, export dialog, dodge and burn). The toolbar is made before the command line is read,
+ * since it learns plug-in mode only when the mode is announced, and the main window after, since
+ * the top menu reads the mode once. The console host starts once the relays exist, and the
+ * program opens on the start screen. An error that reaches the dispatcher or an unobserved task
+ * is shown, not lost.
+ */
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Aurora.Core.Documents;
+using Aurora.Core.Logics.Mediators;
+using Aurora.TopToolbar.Views;
+using Common.Core.Containers.Models;
+using Common.DodgeBurn.Models;
+using Common.ExportDialog;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events.Navigation;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.Loupedeck;
+using Common.Plugin;
+
+namespace Aurora
+{
+    public class App : Application
+    {
+        /// <summary>
+        /// Their subscriptions are weak, so the program holds them.
+        /// </summary>
+        private PanelsVisibilityManager _panelsVisibilityManager;
+        private ExportDialogOpener _exportDialogOpener;
+        private DodgeBurnModule _dodgeBurnModule;
+
+        [STAThread]
+        public static void Main()
+        {
+            new App { ShutdownMode = ShutdownMode.OnMainWindowClose }.Run();
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            DispatcherUnhandledException += OnDispatcherUnhandledException;
+            TaskScheduler.UnobservedTaskException += OnUnobservedTaskException;
+
+            var events = EventContainer.EventInstance.EventAggregator;
+            _ = AuroraImageDocumentContainer.Instance;
+            CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
+
+            // A module asked for with WaitNavigateToModule is announced like any other.
+            NavigationManager.Instance.ChangeModule += module => events.GetEvent<NavigationToModuleEvent>().Publish(module);
+            _panelsVisibilityManager = new PanelsVisibilityManager();
+            _exportDialogOpener = new ExportDialogOpener();
+            _dodgeBurnModule = new DodgeBurnModule();
+
+            // A preset pack given on the command line is imported by the presets panel.
+            Properties["PresetsFilePathArgName"] = e.Args.FirstOrDefault(a => a.EndsWith(AppSettings.PresetGroupFileExtension, StringComparison.OrdinalIgnoreCase));
+
+            var toolbar = new TopToolbarView();
+            PluginManager.Instance.Initialize(e.Args);
+            var window = new MainWindow(toolbar);
+
+            LoupedeckService.Instance.Init();
+            window.Show();
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Open);
+        }
+
+        private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            e.Handled = true;
+            ShowError(e.Exception);
+        }
+
+        private void OnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
+        {
+            e.SetObserved();
+            Dispatcher.BeginInvoke(new Action(() => ShowError(e.Exception.GetBaseException())));
+        }
+
+        private static void ShowError(Exception exception)
+        {
+            MessageBox.Show(Current.MainWindow, exception.Message, exception.GetType().Name, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+    }
+}

@@ -1,0 +1,158 @@
+/*
+ * The program's main window. It hosts the toolbar the start made and the HDR select module's
+ * view, becomes the application's main window before it makes MainWindowModel, and shows the view
+ * of the module each NavigationToModuleEvent names: the start screen for Open (and for Login, which
+ * has no view of its own), the HDR select view for HDRSelectDialog, nothing while a document loads
+ * (Empty), and the editor for every other module. The presets, right and layers panels follow their
+ * visibility events, and ShowProgress and HideProgress show and hide the progress display. Keys go
+ * to MainWindowModel's Execute and CanExecute pairs, except while a text box has the focus; Space
+ * down and up are passed on as they happen.
+ */
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using Aurora.HDRSelectDialog;
+using Aurora.Models;
+using Aurora.TopToolbar.Views;
+using Common.Infrastructure.DataModels;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events;
+using Common.Infrastructure.Events.Navigation;
+using Common.Infrastructure.Events.PanelsVisibility;
+using Common.Infrastructure.Events.UIEvents;
+using Common.Infrastructure.Logics;
+using Prism.Events;
+
+namespace Aurora
+{
+    public partial class MainWindow : Window
+    {
+        private readonly HDRSelectModule _hdrSelectModule;
+        private readonly MainWindowModel _model;
+        private readonly Dictionary<(Key, ModifierKeys), (Action Execute, Func<bool> CanExecute)> _keys;
+
+        public MainWindow(TopToolbarView toolbar)
+        {
+            InitializeComponent();
+            ToolbarHost.Content = toolbar;
+            _hdrSelectModule = new HDRSelectModule();
+            Views.Children.Add(_hdrSelectModule.View);
+
+            Application.Current.MainWindow = this;
+            _model = new MainWindowModel();
+            _keys = CreateKeys(_model);
+
+            var events = EventContainer.EventInstance.EventAggregator;
+            events.GetEvent<NavigationToModuleEvent>().Subscribe(OnNavigationToModule, ThreadOption.UIThread);
+            events.GetEvent<ShowProgress>().Subscribe(OnShowProgress, ThreadOption.UIThread);
+            events.GetEvent<HideProgress>().Subscribe(() => Progress.Visibility = Visibility.Collapsed, ThreadOption.UIThread);
+            events.GetEvent<PresetsPanelVisibilityChanged>().Subscribe(isVisible => PresetsPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+            events.GetEvent<RightPanelVisibilityChanged>().Subscribe(isVisible => RightPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+            events.GetEvent<LayersVisibilityChangedEvent>().Subscribe(isVisible => LayersPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+        }
+
+        private static Dictionary<(Key, ModifierKeys), (Action, Func<bool>)> CreateKeys(MainWindowModel m)
+        {
+            Func<bool> always = () => true;
+            return new Dictionary<(Key, ModifierKeys), (Action, Func<bool>)>
+            {
+                [(Key.O, ModifierKeys.Control)] = (m.OpenFilesExecute, m.OpenFilesCanExecute),
+                [(Key.S, ModifierKeys.Control)] = (m.SaveFileExecute, m.SaveFileCanExecute),
+                [(Key.E, ModifierKeys.Control)] = (m.ExportExecute, m.ExportCanExecute),
+                [(Key.P, ModifierKeys.Control)] = (m.PrintExecute, m.PrintCanExecute),
+                [(Key.Q, ModifierKeys.Control)] = (m.CloseCommand, always),
+                [(Key.B, ModifierKeys.Control | ModifierKeys.Shift)] = (m.BatchProcessingExecute, m.BatchProcessingCanExecute),
+                [(Key.Z, ModifierKeys.Control)] = (m.UndoExecute, m.UndoCanExecute),
+                [(Key.Z, ModifierKeys.Control | ModifierKeys.Shift)] = (m.RedoExecute, m.RedoCanExecute),
+                [(Key.OemPlus, ModifierKeys.Control)] = (m.ZoomInExecute, m.ZoomInCanExecute),
+                [(Key.OemMinus, ModifierKeys.Control)] = (m.ZoomOutExecute, m.ZoomOutCanExecute),
+                [(Key.D0, ModifierKeys.Control)] = (m.FitToScreenExecute, m.FitToScreenCanExecute),
+                [(Key.D1, ModifierKeys.Control)] = (m.Zoom100Execute, m.Zoom100CanExecute),
+                [(Key.F, ModifierKeys.None)] = (m.FullScreenExecute, m.GetFullScreenCanExecute),
+                [(Key.Oem5, ModifierKeys.None)] = (m.CompareExecute, m.CompareCanExecute),
+                [(Key.Q, ModifierKeys.None)] = (m.QuickCompareExecute, m.QuickCompareCanExecute),
+                [(Key.OemCloseBrackets, ModifierKeys.None)] = (m.IncreaseBrushSizeExecute, m.IncreaseBrushSizeCanExecute),
+                [(Key.OemOpenBrackets, ModifierKeys.None)] = (m.DiscreaseBrushSizeExecute, m.DiscreaseBrushSizeCanExecute),
+                [(Key.OemCloseBrackets, ModifierKeys.Shift)] = (m.IncreaseBrushSoftnessExecute, m.IncreaseBrushSoftnessCanExecute),
+                [(Key.OemOpenBrackets, ModifierKeys.Shift)] = (m.DiscreaseBrushSoftnessExecute, m.DiscreaseBrushSoftnessCanExecute),
+                [(Key.X, ModifierKeys.None)] = (m.ChangeBrushModeExecute, m.ChangeBrushModeCanExecute),
+                [(Key.I, ModifierKeys.Control)] = (m.InvertMaskExecute, m.InvertMaskCanExecute),
+                [(Key.M, ModifierKeys.None)] = (m.ShowHideMaskExecute, m.ShowHideMaskCanExecute),
+                [(Key.V, ModifierKeys.None)] = (m.MoveExecute, m.MoveCanExecute),
+                [(Key.B, ModifierKeys.None)] = (m.BrushExecute, m.BrushCanExecute),
+                [(Key.C, ModifierKeys.None)] = (m.CropExecute, m.CropCanExecute),
+                [(Key.G, ModifierKeys.None)] = (m.GradientExecute, m.GradientCanExecute),
+                [(Key.R, ModifierKeys.None)] = (m.RadialExecute, m.RadialCanExecute),
+                [(Key.I, ModifierKeys.None)] = (m.PickerExecute, m.PickerCanExecute),
+                [(Key.J, ModifierKeys.None)] = (m.ShowHideClippingExecute, always),
+                [(Key.Tab, ModifierKeys.None)] = (m.ChangePanelsVisibilityExecute, m.ChangePanelsVisibilityCanExecute),
+                [(Key.Enter, ModifierKeys.None)] = (m.CloseModeExecute, always),
+                [(Key.OemCloseBrackets, ModifierKeys.Control)] = (m.RotateRightExecute, m.CanRotateRightExecute),
+                [(Key.OemOpenBrackets, ModifierKeys.Control)] = (m.RotateLeftExecute, m.CanRotateLeftExecute),
+            };
+        }
+
+        private void OnPreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (Keyboard.FocusedElement is TextBoxBase)
+            {
+                return;
+            }
+
+            if (e.Key == Key.Space)
+            {
+                _model.SetSpacePressed(true);
+                e.Handled = true;
+                return;
+            }
+
+            var key = e.Key == Key.System ? e.SystemKey : e.Key;
+            if (_keys.TryGetValue((key, Keyboard.Modifiers), out var command) && command.CanExecute())
+            {
+                command.Execute();
+                e.Handled = true;
+            }
+        }
+
+        private void OnPreviewKeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Space)
+            {
+                _model.SetSpacePressed(false);
+            }
+        }
+
+        private void OnNavigationToModule(NavigationToViewEnum module)
+        {
+            if (module == NavigationToViewEnum.None)
+            {
+                return;
+            }
+
+            UIElement shown = module == NavigationToViewEnum.Open || module == NavigationToViewEnum.Login ? LoadDialog
+                : module == NavigationToViewEnum.HDRSelectDialog ? _hdrSelectModule.View
+                : module == NavigationToViewEnum.Empty ? null
+                : (UIElement)Editor;
+            foreach (UIElement view in Views.Children)
+            {
+                view.Visibility = ToVisibility(view == shown);
+            }
+        }
+
+        private void OnShowProgress(ProgressInfo progress)
+        {
+            ProgressText.Text = progress.Message;
+            ProgressBar.IsIndeterminate = progress.IsIndeterminate;
+            ProgressBar.Value = progress.IsProgressPercent ? progress.ProgressPercent
+                : progress.ProgressTotal > 0 ? 100.0 * progress.ProgressCurrent / progress.ProgressTotal : 0;
+            Progress.Visibility = Visibility.Visible;
+        }
+
+        private static Visibility ToVisibility(bool isVisible)
+        {
+            return isVisible ? Visibility.Visible : Visibility.Collapsed;
+        }
+    }
+}
