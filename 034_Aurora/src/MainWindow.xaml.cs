@@ -2,8 +2,9 @@
  * The program's main window. It hosts the toolbar the start made and the HDR select module's
  * view, becomes the application's main window before it makes MainWindowModel, and shows the view
  * of the module each NavigationToModuleEvent names: the start screen for Open (and for Login, which
- * has no view of its own), the HDR select view for HDRSelectDialog, nothing while a document loads
- * (Empty), and the editor for every other module. The presets, right and layers panels follow their
+ * has no view of its own), the HDR select view for HDRSelectDialog, the batch module's three
+ * screens for the batch modules, nothing while a document loads (Empty), and the editor for every
+ * other module. The presets, right and layers panels follow their
  * visibility events, and ShowProgress and HideProgress show and hide the progress display. Keys go
  * to MainWindowModel's Execute and CanExecute pairs, except while a text box has the focus; Space
  * down and up are passed on as they happen.
@@ -16,6 +17,7 @@ using System.Windows.Input;
 using Aurora.HDRSelectDialog;
 using Aurora.Models;
 using Aurora.TopToolbar.Views;
+using Common.BatchProcessing;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
@@ -30,6 +32,7 @@ namespace Aurora
     public partial class MainWindow : Window
     {
         private readonly HDRSelectModule _hdrSelectModule;
+        private readonly BatchProcessingModule _batchModule;
         private readonly MainWindowModel _model;
         private readonly Dictionary<(Key, ModifierKeys), (Action Execute, Func<bool> CanExecute)> _keys;
 
@@ -39,6 +42,10 @@ namespace Aurora
             ToolbarHost.Content = toolbar;
             _hdrSelectModule = new HDRSelectModule();
             Views.Children.Add(_hdrSelectModule.View);
+            _batchModule = new BatchProcessingModule();
+            Views.Children.Add(_batchModule.LoadView);
+            Views.Children.Add(_batchModule.HdrPropertiesView);
+            Views.Children.Add(_batchModule.ProcessView);
 
             Application.Current.MainWindow = this;
             _model = new MainWindowModel();
@@ -133,6 +140,9 @@ namespace Aurora
 
             UIElement shown = module == NavigationToViewEnum.Open || module == NavigationToViewEnum.Login ? LoadDialog
                 : module == NavigationToViewEnum.HDRSelectDialog ? _hdrSelectModule.View
+                : module == NavigationToViewEnum.BatchProcessingLoad ? _batchModule.LoadView
+                : module == NavigationToViewEnum.BatchProcessingHdrProperties ? _batchModule.HdrPropertiesView
+                : module == NavigationToViewEnum.BatchProcessingProcess ? (UIElement)_batchModule.ProcessView
                 : module == NavigationToViewEnum.Empty ? null
                 : (UIElement)Editor;
             foreach (UIElement view in Views.Children)
