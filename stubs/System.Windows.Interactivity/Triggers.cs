@@ -159,7 +159,7 @@ namespace System.Windows.Interactivity
         }
     }
 
-    public sealed class InvokeCommandAction : TriggerAction
+    public class InvokeCommandAction : TriggerAction
     {
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
             "Command", typeof(ICommand), typeof(InvokeCommandAction));
@@ -182,10 +182,20 @@ namespace System.Windows.Interactivity
         protected override void Invoke(object parameter)
         {
             var command = Command;
-            if (command != null && command.CanExecute(CommandParameter))
+            var commandParameter = GetCommandParameter(parameter);
+            if (command != null && command.CanExecute(commandParameter))
             {
-                command.Execute(CommandParameter);
+                command.Execute(commandParameter);
             }
+        }
+
+        /// <summary>
+        /// The command gets its CommandParameter; the event's arguments are passed for a subclass
+        /// to choose.
+        /// </summary>
+        protected virtual object GetCommandParameter(object eventArgs)
+        {
+            return CommandParameter;
         }
     }
 }

@@ -5,44 +5,17 @@
  * for example the DragEventArgs of a drop.
  */
 using System.Windows;
-using System.Windows.Input;
 using System.Windows.Markup;
-using TriggerAction = System.Windows.Interactivity.TriggerAction;
 
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Interactivity")]
 
 namespace Prism.Interactivity
 {
-    public class InvokeCommandAction : TriggerAction
+    public class InvokeCommandAction : System.Windows.Interactivity.InvokeCommandAction
     {
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
-            "Command", typeof(ICommand), typeof(InvokeCommandAction));
-
-        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(
-            "CommandParameter", typeof(object), typeof(InvokeCommandAction));
-
-        public ICommand Command
+        protected override object GetCommandParameter(object eventArgs)
         {
-            get => (ICommand)GetValue(CommandProperty);
-            set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
-        }
-
-        protected override void Invoke(object parameter)
-        {
-            var command = Command;
-            var commandParameter = ReadLocalValue(CommandParameterProperty) == DependencyProperty.UnsetValue
-                ? parameter
-                : CommandParameter;
-            if (command != null && command.CanExecute(commandParameter))
-            {
-                command.Execute(commandParameter);
-            }
+            return ReadLocalValue(CommandParameterProperty) == DependencyProperty.UnsetValue ? eventArgs : CommandParameter;
         }
     }
 }
