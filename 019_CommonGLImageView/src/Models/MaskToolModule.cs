@@ -5,7 +5,8 @@
  * first and makes a brush for the other, and a change of history step makes the brush again on
  * the restored document. Leaving the tool, by its Done command or by any other navigation,
  * refreshes the layout's cached mask, saves the change as one history step when there is one, and
- * frees the brush.
+ * frees the brush. While the brush exists, showing or hiding the mask (the ShowMask event) shows
+ * or hides the painted layout's mask in the result.
  */
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
@@ -23,6 +24,7 @@ namespace Common.GLImageView.Models
 
 		private SubscriptionToken _layoutChangedToken;
 		private SubscriptionToken _stepChangingToken;
+		private SubscriptionToken _showMaskToken;
 
 		/// <summary>
 		/// Set while a brush exists for the layout in the brush service's IDLayer.
@@ -83,6 +85,7 @@ namespace Common.GLImageView.Models
 		{
 			_layoutChangedToken = _eventAggregator.GetEvent<CurrentLayoutChanged>().Subscribe(OnCurrentLayoutChanged, ThreadOption.UIThread);
 			_stepChangingToken = _eventAggregator.GetEvent<CurrentStepChanging>().Subscribe(OnCurrentStepChanging, ThreadOption.UIThread);
+			_showMaskToken = _eventAggregator.GetEvent<ShowMask>().Subscribe(OnShowMask, ThreadOption.UIThread);
 
 			CreateBrush();
 		}
@@ -91,6 +94,7 @@ namespace Common.GLImageView.Models
 		{
 			_eventAggregator.GetEvent<CurrentLayoutChanged>().Unsubscribe(_layoutChangedToken);
 			_eventAggregator.GetEvent<CurrentStepChanging>().Unsubscribe(_stepChangingToken);
+			_eventAggregator.GetEvent<ShowMask>().Unsubscribe(_showMaskToken);
 
 			SaveBrush();
 			FreeBrush();
@@ -114,6 +118,22 @@ namespace Common.GLImageView.Models
 			BrushService.CreateMiplBrushController(layout);
 			_isBrushCreated = true;
 			OnBrushCreated();
+		}
+
+		private void OnShowMask(bool isShow)
+		{
+			if (!_isBrushCreated)
+			{
+				return;
+			}
+			if (isShow)
+			{
+				BrushService.StartReceiveMask();
+			}
+			else
+			{
+				BrushService.StopReceiveMask();
+			}
 		}
 
 		private void SaveBrush()
