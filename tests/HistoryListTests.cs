@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Aurora.Core.Logics.Mediators;
+using Common.Core.Controllers;
+using Common.Core.DataModels.History;
+using Common.Core.Interfaces;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.UserControls.Controls.History.Models;
+using Xunit;
+
+namespace Tests
+{
+    public class HistoryListTests
+    {
+        [Fact]
+        public void TheHistoryListFollowsTheDocumentsStepsAndHoldsUndoBackInTheRetouchTools()
+        {
+            _ = TestSetup.Events;
+            CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
+            var model = new HistoryStepsModel();
+            IEnumerable<IHistoryStepInfo> shown = null;
+            string current = null;
+            model.HistoryStepsListChanged = steps => shown = steps;
+            model.HistoryCurrentStepChanged = step => current = step;
+
+            var steps = new List<IHistoryStepInfo> { new HistoryStepInfo("first", "Original Image", null, new List<string>()) };
+            var controller = new UIController();
+            controller.HistoryStepsChanged(steps);
+            controller.HistoryCurrentStepChanged("first");
+            Assert.Same(steps, shown);
+            Assert.Equal("first", current);
+
+            NavigationManager.Instance.ResetNavigation();
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Retouch);
+            Assert.False(model.CanExecuteUndoRedoHistory());
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Editor);
+            Assert.True(model.CanExecuteUndoRedoHistory());
+        }
+    }
+}
