@@ -3,7 +3,8 @@
  * document container and the program's command relays, and the parts that answer events on their
  * own (panels, export dialog, dodge and burn). The toolbar is made before the command line is read,
  * since it learns plug-in mode only when the mode is announced, and the main window after, since
- * the top menu reads the mode once. The console host starts once the relays exist, and the
+ * the top menu reads the mode once; installed host integrations are then brought up to this
+ * version. The console host starts once the relays exist, and the
  * program opens on the start screen. An error that reaches the dispatcher or an unobserved task
  * is shown, not lost.
  */
@@ -63,6 +64,7 @@ namespace Aurora
 
             var toolbar = new TopToolbarView();
             PluginManager.Instance.Initialize(e.Args);
+            PluginManager.Instance.CheckPluginsUpdate();
             var window = new MainWindow(toolbar);
 
             LoupedeckService.Instance.Init();
