@@ -38,8 +38,8 @@ namespace Aurora.Layers.ViewModels
             IsBackground = isBackground;
             LayerType = layer.LayerType;
             _name = layer.Name;
-            // Percent, truncated as LayersViewModel does with the model's fractions.
-            _opacity = (int)(layer.Opacity * 100);
+            // The nearest percent, as LayersViewModel does with the model's fractions.
+            _opacity = (int)System.Math.Round(layer.Opacity * 100);
             _blendMode = layer.BlendMode;
             _layerEnabled = layer.LayerEnabled;
             _imageMapping = layer.ImageMappingMode;

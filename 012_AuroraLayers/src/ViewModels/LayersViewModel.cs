@@ -1025,9 +1025,8 @@ namespace Aurora.Layers.ViewModels
             if (layer == null)
                 return;
 
-            // Converts the model's fraction back to an integer percent. The cast truncates, so
-            // 0.555 becomes 55.
-            layer.Opacity = (int)(opacity * 100);
+            // Converts the model's fraction back to the nearest integer percent, so 0.57 stays 57.
+            layer.Opacity = (int)Math.Round(opacity * 100);
         }
 
         /// <summary>
