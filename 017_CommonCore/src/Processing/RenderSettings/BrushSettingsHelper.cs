@@ -1,67 +1,35 @@
 /*
- * Builds render settings for brush and mask painting. The zoom variant covers the visible part of
- * the image at the zoom size; after a stroke it asks for only the area the brush changed, otherwise
- * for the whole visible part. It cannot be aborted, so no painted area is lost. The fit-to-screen
- * variant covers the whole image at the fit-to-screen size with its histograms and may be aborted.
- * Both apply crop at full quality with the cache on.
+ * Builds render settings for brush and mask painting, as the mask's own settings for the same
+ * views with another render kind. The zoom variant asks, after a stroke, for only the area the
+ * brush changed, otherwise for the whole visible part; it cannot be aborted, so no painted area is
+ * lost. The fit-to-screen variant renders the whole image with its histograms and may be aborted.
  */
-using System.Drawing;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
-using MiplWrapper;
 
 namespace Common.Core.Processing.RenderSettings
 {
     class BrushSettingsHelper
     {
+        private readonly MaskSettingsHelper _maskSettingsHelper = new MaskSettingsHelper();
+
         public RenderSetting CreateRenderSettingForBrushZoom(IImageState imageState, bool isRenderOnlyUpdatedRect)
         {
-            var visibleImageRect = imageState.GetVisibleImageRect();
-
-            var imageProcessorSettings = new ImageProcessorSettingsWrapper
-            {
-                ProcessingROI = visibleImageRect,
-                ProcessingSize = imageState.GetZoomImageSize(visibleImageRect.Size),
-                FinalRect = Rectangle.Empty,
-                IsApplyCrop = true,
-                IsExportMode = false,
-                IsLensCorrectionPreview = false,
-                IsPreviewQuality = false,
-                IsUseCache = true
-            };
-
+            var renderSetting = _maskSettingsHelper.CreateRenderSettingForZoom(imageState);
             // The processing maps the brush's changed area only when the render kind is exactly
             // RenderOnlyUpdatedRect, so no other flag is combined with it.
-            return new RenderSetting(false)
+            if (isRenderOnlyUpdatedRect)
             {
-                ImageProcessorSettings = imageProcessorSettings,
-                ImageResultSize = Size.Empty,
-                ProcessingRender = isRenderOnlyUpdatedRect ? ProcessingRenderEnum.RenderOnlyUpdatedRect : ProcessingRenderEnum.Zoom
-            };
+                renderSetting.ProcessingRender = ProcessingRenderEnum.RenderOnlyUpdatedRect;
+            }
+            return renderSetting;
         }
 
         public RenderSetting CreateRenderSettingForBrushFitToScreen(IImageState imageState)
         {
-            var imageSize = imageState.GetImageSize();
-
-            var imageProcessorSettings = new ImageProcessorSettingsWrapper
-            {
-                ProcessingROI = new Rectangle(Point.Empty, imageSize),
-                ProcessingSize = imageState.GetFitToScreenImageSize(imageSize),
-                FinalRect = Rectangle.Empty,
-                IsApplyCrop = true,
-                IsExportMode = false,
-                IsLensCorrectionPreview = false,
-                IsPreviewQuality = false,
-                IsUseCache = true
-            };
-
-            return new RenderSetting(true)
-            {
-                ImageProcessorSettings = imageProcessorSettings,
-                ImageResultSize = Size.Empty,
-                ProcessingRender = ProcessingRenderEnum.RenderHistogram
-            };
+            var renderSetting = _maskSettingsHelper.CreateRenderSettingForFitToScreen(imageState);
+            renderSetting.ProcessingRender = ProcessingRenderEnum.RenderHistogram;
+            return renderSetting;
         }
     }
 }
