@@ -1,10 +1,8 @@
 /*
  * One layer of a document: an image layer (the document's base image or an added image) or an
- * adjustment layer numbered for display. It holds its filters group, opacity, blend mode,
- * enabled state, mask, image and its cache file name, develop toggles, image mapping mode and
- * transform matrix, the workspace and preset it follows, and a preview for the layers panel.
- * State changes on every edit and MaskState on every mask change, both as new Guids, or are set
- * back from a history step; HistoryId names the layer in history steps.
+ * adjustment layer numbered for display; a layout like its filters. It holds its filters group,
+ * image and its cache file name, develop toggles, image mapping mode and transform matrix, the
+ * workspace and preset it follows, and a preview for the layers panel.
  */
 using System;
 using System.Collections.Generic;
@@ -25,17 +23,15 @@ using Size = System.Drawing.Size;
 
 namespace Common.Core
 {
-	public class Layer : ILayer
+	public class Layer : Layout, ILayer
 	{
 		private BitmapSource _preview;
 
 		private Layer(uint id, LayerTypeEnum layerType)
+			: base(id)
 		{
-			ID = id;
 			LayerType = layerType;
 			FiltersGroup = new FiltersGroupDTO { LayerID = id, Uuid = string.Empty };
-			State = Guid.NewGuid();
-			HistoryId = Guid.NewGuid();
 		}
 
 		/// <summary>
@@ -71,19 +67,9 @@ namespace Common.Core
 			ImageMappingMode = parameters.ImageMappingMode;
 		}
 
-		public uint ID { get; }
 		public int DisplayNumber { get; }
 		public LayerTypeEnum LayerType { get; }
 		public string Name { get; set; }
-		public List<byte> Mask { get; set; }
-		public BitmapSource ImageMask { get; set; }
-		public double Opacity { get; set; } = 1;
-		public BlendModeEnum BlendMode { get; set; } = BlendModeEnum.BlendNormal;
-		public bool IsBlendModeChanged { get; set; }
-		public LayerEnabledEnum LayerEnabled { get; set; } = LayerEnabledEnum.Enable;
-		public Guid State { get; private set; }
-		public Guid MaskState { get; private set; }
-		public Guid HistoryId { get; private set; }
 		public bool IsHidden { get; }
 		public bool IsBaseLayer { get; }
 		public bool IsRaw { get; private set; }
@@ -159,26 +145,6 @@ namespace Common.Core
 		public void SetWorkspaceId(string workspaceIdentifier)
 		{
 			WorkspaceIdentifier = workspaceIdentifier;
-		}
-
-		public void ChangeState()
-		{
-			State = Guid.NewGuid();
-		}
-
-		public void ChangeMaskState()
-		{
-			MaskState = Guid.NewGuid();
-		}
-
-		public void SetStateFromHistory(Guid state)
-		{
-			State = state;
-		}
-
-		public void SetMaskStateFromHistory(Guid maskState)
-		{
-			MaskState = maskState;
 		}
 
 		public void SetHistoryId(Guid historyId)

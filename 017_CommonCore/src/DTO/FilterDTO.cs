@@ -1,48 +1,33 @@
 /*
- * One filter of a layer's filters group: its type and name, its effects and nested sub-filters,
- * its opacity, blend mode, enabled state and mask, and the IDs of its parent filter and its layer.
- * State changes on every edit and MaskState on every mask change, both as new Guids, or are set
- * back from a history step. Reset returns opacity, blend mode and every effect to the defaults.
+ * One filter of a layer's filters group, a layout like its layer: its type and name, its effects
+ * and nested sub-filters, and the IDs of its parent filter and its layer. Reset returns opacity,
+ * blend mode and every effect to the defaults.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Media.Imaging;
 using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Enums;
 using MiplWrapper;
 
 namespace Common.Core.DTO
 {
-	public class FilterDTO : IFilterDTO, IFilterMIPL
+	public class FilterDTO : Layout, IFilterDTO, IFilterMIPL
 	{
 		public FilterDTO(Filters filterType, string name, uint id, uint parentID, bool isHidden, uint layerID)
+			: base(id)
 		{
 			FilterType = filterType;
 			Name = name;
-			ID = id;
 			ParentID = parentID;
 			IsHidden = isHidden;
 			ParentLayerID = layerID;
 			Effects = new List<IEffectDTO>();
-			State = Guid.NewGuid();
-			HistoryId = Guid.NewGuid();
 		}
 
 		public Filters FilterType { get; }
-		public uint ID { get; }
 		public string Name { get; }
 		public uint ParentID { get; }
 		public uint ParentLayerID { get; }
-		public List<byte> Mask { get; set; }
-		public BitmapSource ImageMask { get; set; }
-		public double Opacity { get; set; } = 1;
-		public BlendModeEnum BlendMode { get; set; } = BlendModeEnum.BlendNormal;
-		public bool IsBlendModeChanged { get; set; }
-		public LayerEnabledEnum LayerEnabled { get; set; } = LayerEnabledEnum.Enable;
-		public Guid State { get; private set; }
-		public Guid MaskState { get; private set; }
-		public Guid HistoryId { get; private set; }
 		public bool IsHidden { get; private set; }
 		public List<IEffectDTO> Effects { get; set; }
 		public List<IFilterDTO> SubFilters { get; set; }
@@ -59,26 +44,6 @@ namespace Common.Core.DTO
 		internal IFiltersGroupMIPL Parent { get; set; }
 
 		IFiltersGroupMIPL IFilterMIPL.Parent => Parent;
-
-		public void ChangeState()
-		{
-			State = Guid.NewGuid();
-		}
-
-		public void ChangeMaskState()
-		{
-			MaskState = Guid.NewGuid();
-		}
-
-		public void SetStateFromHistory(Guid state)
-		{
-			State = state;
-		}
-
-		public void SetMaskStateFromHistory(Guid maskState)
-		{
-			MaskState = maskState;
-		}
 
 		public void SetIsHiddenFilter(bool isHidden)
 		{
