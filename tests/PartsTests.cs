@@ -84,7 +84,10 @@ namespace Tests
         public void HostArgumentsStartPluginModeAndTheResultGoesBackThroughTheContainer()
         {
             var container = Path.Combine(_folder, "import.txt");
-            var args = new List<string> { Attributes.PhotoshopIdArgument, "-MPResPath", "result.tif", "-MPImportResPath", container, "-MPPresetID" };
+            var image = Path.Combine(_folder, "photo.tif");
+            File.WriteAllText(container, string.Empty);
+            File.WriteAllText(image, string.Empty);
+            var args = new List<string> { Attributes.PhotoshopIdArgument, "-MPResPath", "result.tif", "-MPImportResPath", container, image, "-MPPresetID" };
             var photoshop = new PhotoshopPlugin();
 
             Assert.False(new LightroomPlugin().Initialize(args));
@@ -92,6 +95,8 @@ namespace Tests
             Assert.False(photoshop.IsCanCrop);
             Assert.Equal("result.tif", photoshop.GetResultPath(args));
             Assert.Equal(string.Empty, PluginBase.GetArgumentValue(args, "-MPPresetID"));
+            // The start opens the existing files that are no switch's value: the host's image.
+            Assert.Equal(new[] { image }, PluginBase.GetImagePaths(args));
 
             photoshop.ImportImage("out.tif");
             Assert.Equal("out.tif", File.ReadAllText(container));

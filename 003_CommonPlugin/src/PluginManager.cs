@@ -1,9 +1,9 @@
 /*
  * The shared plug-in manager. At start it reads the command line: a host integration that
  * recognises it puts the program in plug-in mode (kept in PluginHelper, the one place the mode
- * lives), gives the result path and the preset to apply. It lists the host integrations for the
- * install window, hands the exported image back to the host, and finds and runs the host's extra
- * .8bf filters on TIFF frames for the Plugins menu.
+ * lives), gives the result path, the preset to apply and the host's images. It lists the host
+ * integrations for the install window, hands the exported image back to the host, and finds and
+ * runs the host's extra .8bf filters on TIFF frames for the Plugins menu.
  */
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,10 @@ namespace Common.Plugin
         public bool IsPluginMode => PluginHelper.Instance.IsPluginMode;
         public string ResultPath { get; private set; } = string.Empty;
         public string PresetUuid { get; private set; } = string.Empty;
+        /// <summary>
+        /// The host's images named on the command line, which the start opens in plug-in mode.
+        /// </summary>
+        public string[] ImagePaths { get; private set; } = new string[0];
 
         public event EventHandler<bool> PluginStateChanged;
 
@@ -85,6 +89,7 @@ namespace Common.Plugin
             {
                 ResultPath = _currentPlugin.GetResultPath(args);
                 PresetUuid = PluginBase.GetArgumentValue(args, Attributes.PresetId);
+                ImagePaths = PluginBase.GetImagePaths(args);
             }
 
             PluginHelper.Instance.CurrentPlugin = _currentPlugin?.Id ?? PluginEnum.None;

@@ -5,16 +5,15 @@
  * since it learns plug-in mode only when the mode is announced, and the main window after, since
  * the top menu reads the mode once; installed host integrations are then brought up to this
  * version. The console host starts once the relays exist, and the
- * program opens on the start screen. An error that reaches the dispatcher or an unobserved task
- * is shown, not lost.
+ * program opens on the start screen or, in plug-in mode, on the HDR select dialog holding the
+ * host's images.
  */
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Threading;
 using Aurora.Core.Documents;
 using Aurora.Core.Logics.Mediators;
+using Aurora.LoadDialog.Models;
 using Aurora.TopToolbar.Views;
 using Common.Core.Containers.Models;
 using Common.DodgeBurn.Models;
@@ -46,8 +45,6 @@ namespace Aurora
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            DispatcherUnhandledException += OnDispatcherUnhandledException;
-            TaskScheduler.UnobservedTaskException += OnUnobservedTaskException;
 
             var events = EventContainer.EventInstance.EventAggregator;
             _ = AuroraImageDocumentContainer.Instance;
@@ -69,24 +66,14 @@ namespace Aurora
 
             LoupedeckService.Instance.Init();
             window.Show();
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Open);
-        }
-
-        private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
-        {
-            e.Handled = true;
-            ShowError(e.Exception);
-        }
-
-        private void OnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
-        {
-            e.SetObserved();
-            Dispatcher.BeginInvoke(new Action(() => ShowError(e.Exception.GetBaseException())));
-        }
-
-        private static void ShowError(Exception exception)
-        {
-            MessageBox.Show(Current.MainWindow, exception.Message, exception.GetType().Name, MessageBoxButton.OK, MessageBoxImage.Error);
+            if (PluginManager.Instance.IsPluginMode)
+            {
+                new LoadDialogModel().AddImage(PluginManager.Instance.ImagePaths);
+            }
+            else
+            {
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Open);
+            }
         }
     }
 }

@@ -1,16 +1,18 @@
 /*
  * The program's main window. It hosts the toolbar the start made and the HDR select module's
  * view, becomes the application's main window before it makes MainWindowModel, and shows the view
- * of the module each NavigationToModuleEvent names: the start screen for Open (and for Login, which
- * has no view of its own), the HDR select view for HDRSelectDialog, the batch module's three
+ * of the module each NavigationToModuleEvent names: the start screen for Open, the sign-in stand-in
+ * for Login, the HDR select view for HDRSelectDialog, the batch module's three
  * screens for the batch modules, nothing while a document loads (Empty), and the editor for every
  * other module. The presets, right and layers panels follow their
  * visibility events, and ShowProgress and HideProgress show and hide the progress display. Keys go
  * to MainWindowModel's Execute and CanExecute pairs, except while a text box has the focus; Space
- * down and up are passed on as they happen.
+ * down and up are passed on as they happen. Closing the window goes through the Files Close relay,
+ * which asks about unsaved changes first.
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -35,6 +37,10 @@ namespace Aurora
         private readonly BatchProcessingModule _batchModule;
         private readonly MainWindowModel _model;
         private readonly Dictionary<(Key, ModifierKeys), (Action Execute, Func<bool> CanExecute)> _keys;
+        /// <summary>
+        /// Set while the Files Close relay runs, so the close it makes passes.
+        /// </summary>
+        private bool _isClosingThroughRelay;
 
         public MainWindow(TopToolbarView toolbar)
         {
@@ -131,6 +137,33 @@ namespace Aurora
             }
         }
 
+        /// <summary>
+        /// A close from the title bar or Alt+F4 is put off and made again through the relay, once
+        /// the window is no longer closing; a window already closed by then is left alone.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            if (!_isClosingThroughRelay)
+            {
+                e.Cancel = true;
+                Dispatcher.BeginInvoke(new Action(CloseThroughRelay));
+            }
+
+            base.OnClosing(e);
+        }
+
+        private void CloseThroughRelay()
+        {
+            if (!IsVisible)
+            {
+                return;
+            }
+
+            _isClosingThroughRelay = true;
+            _model.CloseCommand();
+            _isClosingThroughRelay = false;
+        }
+
         private void OnNavigationToModule(NavigationToViewEnum module)
         {
             if (module == NavigationToViewEnum.None)
@@ -138,7 +171,8 @@ namespace Aurora
                 return;
             }
 
-            UIElement shown = module == NavigationToViewEnum.Open || module == NavigationToViewEnum.Login ? LoadDialog
+            UIElement shown = module == NavigationToViewEnum.Open ? LoadDialog
+                : module == NavigationToViewEnum.Login ? SignIn
                 : module == NavigationToViewEnum.HDRSelectDialog ? _hdrSelectModule.View
                 : module == NavigationToViewEnum.BatchProcessingLoad ? _batchModule.LoadView
                 : module == NavigationToViewEnum.BatchProcessingHdrProperties ? _batchModule.HdrPropertiesView

@@ -88,6 +88,16 @@ namespace Common.Plugin.Plugins
             return index >= 0 && index + 1 < args.Count ? args[index + 1] : string.Empty;
         }
 
+        /// <summary>
+        /// The host's images: the existing files among the words that are not the value of one of
+        /// the -MP switches.
+        /// </summary>
+        internal static string[] GetImagePaths(List<string> args)
+        {
+            var switches = new[] { Attributes.ResultPath, Attributes.PresetId, Attributes.PathContainer };
+            return args.Where((a, i) => File.Exists(a) && (i == 0 || !switches.Contains(args[i - 1]))).ToArray();
+        }
+
         protected static IEnumerable<string> GetFiles(string folder, string mask = "*")
         {
             return Directory.Exists(folder) ? Directory.GetFiles(folder, mask, SearchOption.AllDirectories) : new string[0];

@@ -4,8 +4,8 @@
  * plug-in mode exports the image back to the host, and the panel, batch and crop buttons run the
  * shared command relays. The document arrives with NewDocumentCreated; its view state reports
  * the zoom, and the aggregator reports the history, the compare state the image view shows and
- * finished exports. Purchase opens the store page; a copy whose edition withholds RAW support runs
- * as a trial, as it does where a project with a RAW layer reports ShowTrialExpire.
+ * finished exports. Purchase opens the store page; the program holds no licence, so it runs as an
+ * unlicensed copy (a trial).
  */
 using System;
 using System.Collections.Generic;
@@ -65,9 +65,9 @@ namespace Aurora.TopToolbar.Models
         #region Properties
 
         /// <summary>
-        /// The edition is fixed for the run, so TrialChanged has nothing to report.
+        /// No licence is held or bought during the run, so TrialChanged has nothing to report.
         /// </summary>
-        public bool IsTrial => !ApplicationHelper.Instance.IsEnabled(PermissionEnum.RawSupport);
+        public bool IsTrial => true;
 
         #endregion
 

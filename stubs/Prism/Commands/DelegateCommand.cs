@@ -1,17 +1,32 @@
 /*
  * Stand-in for Prism's DelegateCommand and DelegateCommand<T> (Prism.Commands), written for this
- * program: an ICommand over an execute action and an optional can-execute test.
+ * program: an ICommand over an execute action and an optional can-execute test. CanExecuteChanged
+ * raised on another thread is posted to the SynchronizationContext current when the command was
+ * made, so a bound control hears it on its own thread.
  */
 using System;
+using System.Threading;
 using System.Windows.Input;
 
 namespace Prism.Commands
 {
     public abstract class DelegateCommandBase : ICommand
     {
+        private readonly SynchronizationContext _synchronizationContext = SynchronizationContext.Current;
+
         public event EventHandler CanExecuteChanged;
 
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        public void RaiseCanExecuteChanged()
+        {
+            if (_synchronizationContext != null && _synchronizationContext != SynchronizationContext.Current)
+            {
+                _synchronizationContext.Post(_ => CanExecuteChanged?.Invoke(this, EventArgs.Empty), null);
+            }
+            else
+            {
+                CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
 

@@ -29,7 +29,11 @@ namespace Prism.Events
             return subscription.Token;
         }
 
-        protected void InternalPublish(params object[] arguments)
+        /// <summary>
+        /// Each live subscriber's delegate is handed to invoke, which calls it as its own type, so
+        /// an exception in a handler arrives as itself.
+        /// </summary>
+        protected void InternalPublish(Action<Delegate> invoke)
         {
             List<Subscription> current;
             lock (_subscriptions)
@@ -49,13 +53,13 @@ namespace Prism.Events
                 switch (subscription.ThreadOption)
                 {
                     case ThreadOption.UIThread when SynchronizationContext != null:
-                        SynchronizationContext.Post(_ => action.DynamicInvoke(arguments), null);
+                        SynchronizationContext.Post(_ => invoke(action), null);
                         break;
                     case ThreadOption.BackgroundThread:
-                        Task.Run(() => action.DynamicInvoke(arguments));
+                        Task.Run(() => invoke(action));
                         break;
                     default:
-                        action.DynamicInvoke(arguments);
+                        invoke(action);
                         break;
                 }
             }
@@ -123,7 +127,7 @@ namespace Prism.Events
         public SubscriptionToken Subscribe(Action action, ThreadOption threadOption = ThreadOption.PublisherThread, bool keepSubscriberReferenceAlive = false)
             => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive);
 
-        public void Publish() => InternalPublish();
+        public void Publish() => InternalPublish(action => ((Action)action)());
 
         public void Unsubscribe(Action action) => InternalUnsubscribe(action);
     }
@@ -133,7 +137,7 @@ namespace Prism.Events
         public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption = ThreadOption.PublisherThread, bool keepSubscriberReferenceAlive = false)
             => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive);
 
-        public void Publish(TPayload payload) => InternalPublish(payload);
+        public void Publish(TPayload payload) => InternalPublish(action => ((Action<TPayload>)action)(payload));
 
         public void Unsubscribe(Action<TPayload> action) => InternalUnsubscribe(action);
     }
