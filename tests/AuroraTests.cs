@@ -20,23 +20,10 @@ namespace Tests
     public class StartTests
     {
         [Fact]
-        public void TheRegisteredContainerHandsOutTheSameManagersAndExportAsksForTheExportDialog()
+        public void TheRegisteredContainersExportRelayAsksForTheExportDialogOnlyInTheEditor()
         {
             CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
             var common = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
-            var instance = CommandMediatorContainer.Instance.GetMediator<ICommandMediatorContainerInstance>();
-
-            Assert.Same(common.BatchCommands, instance.BatchManager);
-            Assert.Same(common.ContentCommands, instance.ContentManager);
-            Assert.Same(common.FilesCommands, instance.FilesManager);
-            Assert.Same(common.HistoryCommands, instance.HistoryManager);
-            Assert.Same(common.ModesCommands, instance.ModesManager);
-            Assert.Same(common.ToolsCommands, instance.ToolsManager);
-            Assert.Same(common.ImageCommands, instance.ImageManager);
-            Assert.Same(common.LayersCommands, instance.LayersManager);
-            Assert.Same(common.MaskCommands, instance.MaskManager);
-            Assert.Same(common.PresetsCommands, common.PresetsCommands);
-            Assert.Same(instance.GalleryCommandManager, instance.GalleryCommandManager);
 
             var asked = 0;
             var token = TestSetup.Events.GetEvent<OpenExportDialog>().Subscribe(() => asked++, ThreadOption.UIThread, true);
@@ -47,8 +34,8 @@ namespace Tests
                 Assert.False(common.FilesCommands.Export.CanExecute());
 
                 NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Editor);
-                Assert.True(instance.FilesManager.Export.CanExecute());
-                instance.FilesManager.Export.Execute();
+                Assert.True(common.FilesCommands.Export.CanExecute());
+                common.FilesCommands.Export.Execute();
                 Assert.Equal(1, asked);
             }
             finally

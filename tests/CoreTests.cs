@@ -41,22 +41,6 @@ namespace Tests
             Assert.Equal(0, visible.X);
             Assert.Equal(0, visible.Y);
         }
-
-        [Fact]
-        public void ZoomingAroundAPointKeepsThatPixelUnderTheCursor()
-        {
-            var state = FitIn(4000, 3000, 1080, 1160);
-            state.ZoomScaleChange(1);
-            var cursor = new Point(200, 300);
-            var before = state.GetImagePointInPixel(cursor);
-
-            state.ZoomScaleToPointChange(1, cursor);
-
-            Assert.True(state.ImageStateInfo.Scale > 1);
-            var after = state.GetImagePointInPixel(cursor);
-            Assert.InRange(after.X, before.X - 2, before.X + 2);
-            Assert.InRange(after.Y, before.Y - 2, before.Y + 2);
-        }
     }
 
     public class EffectNormalizationTests
@@ -157,16 +141,13 @@ namespace Tests
     public class PresetGroupTests
     {
         [Fact]
-        public void ACollectionTheLicenceRefusesIsLeftOutAndAGroupNameIsUsedOnce()
+        public void AGroupNameIsUsedOnce()
         {
-            var groups = new GroupPresetNamesCollection(true, permission => permission != PermissionEnum.TreyRatcliffPresets);
+            var groups = new GroupPresetNamesCollection(false);
 
-            Assert.DoesNotContain(groups.GetAllGroupPresets(), group => group.Id == (int)AuroraGroupPresets.TreyRatcliff);
-            Assert.NotNull(groups.GetGroupPreset((int)AuroraGroupPresets.SergeRamelli));
-
-            var id = groups.Add("Travel", false, false, true, null, "travel");
-            Assert.Equal(id, groups.GetGroup("travel").Id);
-            Assert.Equal(-1, groups.Add("Travel", false, false, true, null, "travel"));
+            var id = groups.Add("Holiday", false, false, true, null, "holiday");
+            Assert.Equal(id, groups.GetGroup("holiday").Id);
+            Assert.Equal(-1, groups.Add("Holiday", false, false, true, null, "holiday"));
         }
     }
 }

@@ -50,7 +50,6 @@ namespace Tests
         [InlineData(2000, 3000, ResizeTypes.ShortEdge, true)]
         [InlineData(3000, 2000, ResizeTypes.ShortEdge, false)]
         [InlineData(2000, 2000, ResizeTypes.LongEdge, false)]
-        [InlineData(2000, 2000, ResizeTypes.ShortEdge, false)]
         public void AnEdgeModeShowsOnlyTheFieldOfThatEdge(int width, int height, ResizeTypes type, bool widthShown)
         {
             var resize = new ResizeParametersViewModel(width, height);

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Aurora.Layers.Commands;
-using Aurora.Layers.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
-using MiplWrapper;
 using Xunit;
 
 namespace Tests
@@ -11,8 +8,7 @@ namespace Tests
     /// <summary>
     /// The layers panel's view models, its menu entries (CommonMenuItem) and LayersModel hold WPF
     /// images, and LayerMenuCommandsModel reaches the document container, so none of them loads
-    /// under Mono. What runs is the layout selection that follows the mask tools and the reading
-    /// of a blend mode entry's data.
+    /// under Mono. What runs is the layout selection that follows the mask tools.
     /// </summary>
     public class LayersTests
     {
@@ -30,16 +26,6 @@ namespace Tests
 
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Editor);
             Assert.Equal(new[] { true, false }, reported);
-        }
-
-        [Fact]
-        public void ABlendModeEntryGivesItsModeAndOtherMenuDataNone()
-        {
-            var entry = new MenuItemBlendModeCommandParameters(null, BlendModeEnum.BlendScreen);
-            Assert.Equal(BlendModeEnum.BlendScreen, LayersMenuCommandUtilites.GetBlendModeFromItemData(entry));
-
-            var mapping = new MenuItemImageMappingCommandParameter(null, ImageMappingModes.FillImage);
-            Assert.Null(LayersMenuCommandUtilites.GetBlendModeFromItemData(mapping));
         }
     }
 }

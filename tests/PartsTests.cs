@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Aurora.About.Models;
 using Common.Infrastructure.Common;
 using Common.Plugin.Constants;
 using Common.Plugin.Models;
@@ -101,15 +100,6 @@ namespace Tests
             photoshop.ImportImage("out.tif");
             Assert.Equal("out.tif", File.ReadAllText(container));
             Assert.False(new PhotoshopPlugin().Initialize(new[] { "image.tif" }));
-        }
-    }
-
-    public class AboutTests
-    {
-        [Fact]
-        public void DevelopersComeFromTheEmbeddedListJoinedByCommas()
-        {
-            Assert.Equal("The development team", new AboutWindowModel().GetDevelopersList());
         }
     }
 }

@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Aurora.Layers.DataModels;
+using Common.Filters.DataModels;
 using Common.UserControls.Controls;
 
 namespace Aurora.Layers.Behaviors

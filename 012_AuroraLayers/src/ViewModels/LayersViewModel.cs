@@ -22,6 +22,7 @@ using Common.Localizer.Helpers;
 using MiplWrapper;
 using System.Diagnostics;
 using Aurora.Layers.DataModels;
+using Common.Filters.DataModels;
 using Common.Infrastructure.Logics;
 using Aurora.Layers.Commands;
 using Aurora.Layers.Helpers;

@@ -49,8 +49,7 @@ namespace Common.Core.Containers
 
         private static PresetsStorage CreatePresetsStorage()
         {
-            var helper = ApplicationHelper.Instance;
-            var groups = new GroupPresetNamesCollection(helper.IsAurora, helper.IsEnabled);
+            var groups = new GroupPresetNamesCollection(ApplicationHelper.Instance.IsAurora);
             var settings = new ProcessingSettings(Color.Empty, AppSettings.PresetFileExtension, AppSettings.PresetGroupFileExtension);
             var storage = new PresetsStorage(new NumberGeneratorService(), groups, settings);
             storage.LoadPresetsFromStorage();

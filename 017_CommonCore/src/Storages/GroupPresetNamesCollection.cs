@@ -13,6 +13,7 @@ using System.Linq;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
 using Common.Localizer.Helpers;
 
 namespace Common.Core.Storages
@@ -30,7 +31,7 @@ namespace Common.Core.Storages
         /// </summary>
         private readonly Dictionary<int, string> _mainDirectoryNames = new Dictionary<int, string>();
 
-        public GroupPresetNamesCollection(bool isAurora, Func<PermissionEnum, bool> isEnabled)
+        public GroupPresetNamesCollection(bool isAurora)
         {
             var kind = isAurora ? "Looks" : "Presets";
             AddStandard((int)GroupPresets.All, "All " + kind, "All", true);
@@ -44,11 +45,11 @@ namespace Common.Core.Storages
                 AddMain(AuroraGroupPresets.Dramatic, "Dramatic");
                 AddMain(AuroraGroupPresets.Essentials, "Essentials");
                 AddMain(AuroraGroupPresets.Landscape, "Landscape");
-                if (isEnabled(PermissionEnum.SergeRamelliPresets))
+                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.SergeRamelliPresets))
                 {
                     AddMain(AuroraGroupPresets.SergeRamelli, "Serge Ramelli");
                 }
-                if (isEnabled(PermissionEnum.TreyRatcliffPresets))
+                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.TreyRatcliffPresets))
                 {
                     AddMain(AuroraGroupPresets.TreyRatcliff, "Trey Ratcliff");
                 }
