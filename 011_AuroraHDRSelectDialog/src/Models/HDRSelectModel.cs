@@ -176,7 +176,9 @@ namespace Aurora.HDRSelectDialog.Models
             AuroraImageDocumentContainer.Instance.GetImagesToLoadSize();
             var isAnyRawLoaded = false;
 
-            foreach (var image in imagesToLoad)
+            // A copy, since the dialog's remove button takes brackets out of the list while their
+            // thumbnails load.
+            foreach (var image in imagesToLoad.ToList())
             {
                 try
                 {
