@@ -6,7 +6,9 @@ using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
+using Common.Infrastructure.Mediators.Abstract;
 using Common.UserControls.Controls.History.Models;
+using Common.UserControls.Controls.History.ViewModels;
 using Xunit;
 
 namespace Tests
@@ -36,6 +38,28 @@ namespace Tests
             Assert.False(model.CanExecuteUndoRedoHistory());
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Editor);
             Assert.True(model.CanExecuteUndoRedoHistory());
+        }
+
+        [Fact]
+        public void SaveIsOfferedOnceAnEditFollowsTheOriginalAndNoLongerWhenItIsUndone()
+        {
+            CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
+            NavigationManager.Instance.ResetNavigation();
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Editor);
+            _ = new HistoryStepsViewModel();
+            var save = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().FilesCommands.Save;
+            var original = new HistoryStepInfo("original", "Original Image", null, new List<string>());
+            var edit = new HistoryStepInfo("edit", "Exposure", null, new List<string>());
+            var controller = new UIController();
+
+            controller.HistoryStepsChanged(new List<IHistoryStepInfo> { original });
+            controller.HistoryCurrentStepChanged("original");
+            Assert.False(save.CanExecute());
+            controller.HistoryStepsChanged(new List<IHistoryStepInfo> { edit, original });
+            controller.HistoryCurrentStepChanged("edit");
+            Assert.True(save.CanExecute());
+            controller.HistoryCurrentStepChanged("original");
+            Assert.False(save.CanExecute());
         }
     }
 }

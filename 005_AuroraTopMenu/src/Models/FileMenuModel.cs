@@ -187,6 +187,8 @@ namespace Aurora.TopMenu.Models
         private void OnNavigationToModuleChanged(NavigationToViewEnum mode)
         {
             SetCanExecuteDocumentCommand(mode);
+            // The Open relay's rule goes by the module, so Open is re-checked on every switch.
+            CanOpenFilesChanged?.Invoke();
         }
 
 

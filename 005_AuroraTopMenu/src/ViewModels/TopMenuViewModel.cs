@@ -12,6 +12,7 @@ using Aurora.Core.Documents;
 using Aurora.TopMenu.Models;
 using Aurora.UpgradeDialog;
 using Common.Core.Events.DocumentEvents;
+using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Core.Managers;
 using Common.ExportDialog.Models;
@@ -1452,6 +1453,7 @@ namespace Aurora.TopMenu.ViewModels
             // Most subscriptions use UI thread delivery with keepSubscriberReferenceAlive false,
             // so Prism holds this view model only weakly.
             EventContainer.EventInstance.EventAggregator.GetEvent<NewDocumentCreated>().Subscribe(OnNewDocumentCreated, ThreadOption.UIThread, false);
+            EventContainer.EventInstance.EventAggregator.GetEvent<CurrentStepChanged>().Subscribe(OnHistoryCurrentStepChanged, ThreadOption.UIThread, false);
             // Progress events use Prism's default delivery on the publisher's thread; they only
             // flip TopMenuEnabled.
             EventContainer.EventInstance.EventAggregator.GetEvent<ShowProgress>().Subscribe(OnShowProgress);
@@ -1726,6 +1728,16 @@ namespace Aurora.TopMenu.ViewModels
             LayersManager = document.LayersManager;
             MaskManager = document.MaskManager;
             SaveDocumentCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// Save's rule is the history panel's, which takes the new step in its own handler of this
+        /// event. The menu subscribes before the panel exists, so that handler is queued after this
+        /// one, and the re-check is queued behind it.
+        /// </summary>
+        private void OnHistoryCurrentStepChanged(string step)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(SaveDocumentCommand.RaiseCanExecuteChanged));
         }
 
         /// <summary>
