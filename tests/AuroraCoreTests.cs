@@ -67,11 +67,23 @@ namespace Tests
 
             Assert.Equal(new Size(8, 6), loader.Image.GetSize());
             Assert.Equal(Color.Gray.ToArgb(), PixelOf(loader.MiddleImage).ToArgb());
-            var info = loader.CreateImageInfo();
+            var info = loader.CreateImageInfo(null);
             Assert.Equal("normal.png", info.FileName);
             Assert.Equal(new Size(8, 6), info.ImageSize);
             Assert.Equal(3, info.OriginalImagesCount);
             Assert.Equal(new[] { 0, 100 }, phases);
+        }
+
+        [Fact]
+        public void AReopenedProjectsMergeOfCacheCopiesIsNamedAfterTheOriginalFile()
+        {
+            var copy = WriteImage("3f2a9c.png", 4, 3, Color.Gray);
+            var loader = new HdrImageLoader();
+
+            loader.LoadImage(new List<KeyValuePair<string, float>> { new KeyValuePair<string, float>(copy, 0) }, new HDRSettingWrapper(), null);
+
+            var brackets = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(Path.Combine("shots", "beach.jpg"), "3f2a9c.png") };
+            Assert.Equal("beach.jpg", loader.CreateImageInfo(brackets).FileName);
         }
 
         [Fact]

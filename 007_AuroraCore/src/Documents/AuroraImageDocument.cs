@@ -185,7 +185,7 @@ namespace Aurora.Core.Documents
                     return isLoaded;
                 }
                 // Image info must be stored before LoadImageWaitRender, which reads its FileName.
-                ImageStorage.SetImageInfo(loader.CreateImageInfo());
+                ImageStorage.SetImageInfo(loader.CreateImageInfo(BracketsPaths));
                 AddCacheFilesNames(paths, isNewDocument);
                 // Create image in cache.
                 string imageGuid = CacheManager.AddMiplImageToCache(loader.Image);

@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Common.Core.DataModels;
 using MiplWrapper;
 
@@ -66,13 +67,16 @@ namespace Aurora.Core.Documents
 
         /// <summary>
         /// The facts of the last merged image: named after the main exposure's file, at the merged
-        /// size, made from that many exposures.
+        /// size, made from that many exposures. A reopened project merges the cache copies of its
+        /// files, and its brackets pair each original path with its copy's name, so the name is
+        /// the original's.
         /// </summary>
-        public ImageInfo CreateImageInfo()
+        public ImageInfo CreateImageInfo(List<KeyValuePair<string, string>> brackets)
         {
+            var copyName = Path.GetFileName(_mainPath);
             return new ImageInfo
             {
-                FileName = Path.GetFileName(_mainPath),
+                FileName = Path.GetFileName(brackets?.FirstOrDefault(x => x.Value == copyName).Key ?? _mainPath),
                 ImageSize = Image.GetSize(),
                 OriginalImagesCount = _imagesCount
             };

@@ -42,7 +42,7 @@ namespace Aurora.TopToolbar.Models
             }
 
             var size = _document.ImageStorage.ImageInfo.CurrentImageSize;
-            string name = Path.GetFileNameWithoutExtension(_document.ImagePath);
+            string name = Path.GetFileNameWithoutExtension(_document.ImageStorage.ImageInfo.FileName);
             var parameters = new ExportParameters
             {
                 ExportFilePath = Path.Combine(Path.GetTempPath(), string.IsNullOrEmpty(name) ? "Image" : name),
