@@ -2,10 +2,15 @@
  * Exposes the tool-selection mediators for brush, crop, move, gradient, radial, clipping and the
  * color picker as overrides of ToolsCommandManager properties. Brush, Crop, Move, Gradient and
  * Radial lazily create navigation model objects, which the field type shows are CommandMediator
- * subclasses. ShowHideClipping and ColorPicker create plain mediators. CloneNStamp, Erase and
- * Transform are auto-properties and stay null until their protected setters assign them.
+ * subclasses. ShowHideClipping shows or hides the current document's clipped pixels and ColorPicker
+ * creates a plain mediator. CloneNStamp, Erase and Transform are auto-properties and stay null
+ * until their protected setters assign them.
  */
+using Aurora.Core.Documents;
+using Common.Core.Events.DocumentEvents;
 using Common.Core.Models.Navgation;
+using Common.Infrastructure.Events;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators.Abstract;
 using Common.Infrastructure.Mediators.Base;
 
@@ -25,6 +30,11 @@ namespace Aurora.Core.Logics.Modes
         private CommandMediator _showClipping;
 
         #endregion
+
+        /// <summary>
+        /// Whether the current document shows its clipped pixels; a new document starts without.
+        /// </summary>
+        private bool _isClippingShown;
 
         #region Public properties
 
@@ -70,7 +80,7 @@ namespace Aurora.Core.Logics.Modes
 
         public override CommandMediator ShowHideClipping
         {
-            get { return _showClipping ?? (_showClipping = new CommandMediator()); }
+            get { return _showClipping ?? (_showClipping = new CommandMediator { ActionExecute = SwitchClipping }); }
             protected set { _showClipping = value; }
         }
 
@@ -87,6 +97,25 @@ namespace Aurora.Core.Logics.Modes
         /// </summary>
         internal AuroraToolsCommandManager()
         {
+            EventContainer.EventInstance.EventAggregator.GetEvent<NewDocumentCreated>().Subscribe(document => PublishClipping(false));
+        }
+
+        /// <summary>
+        /// Flips the state: the hot and the cold pixels of the current document follow it, and the
+        /// menu's check mark hears it.
+        /// </summary>
+        private void SwitchClipping()
+        {
+            var layersService = AuroraImageDocumentContainer.Instance.CurrentImageDocument.LayersService;
+            layersService.SetShowHotPixels(!_isClippingShown);
+            layersService.SetShowColdPixels(!_isClippingShown);
+            PublishClipping(!_isClippingShown);
+        }
+
+        private void PublishClipping(bool isShown)
+        {
+            _isClippingShown = isShown;
+            EventContainer.EventInstance.EventAggregator.GetEvent<ClippingVisibilityChangedEvent>().Publish(isShown);
         }
 
     }
