@@ -1,5 +1,6 @@
 /*
- * The horizontal flip command over the container's current document.
+ * The horizontal flip command over the container's current document, which it leaves alone while
+ * the document holds no image.
  */
 using Aurora.Core.Documents;
 using Common.Core.Interfaces;
@@ -11,7 +12,8 @@ namespace Aurora.Core.Models.Mediators.Image
     {
         protected override IImageDocument GetCurrentDocument()
         {
-            return AuroraImageDocumentContainer.Instance.CurrentImageDocument;
+            var document = AuroraImageDocumentContainer.Instance.CurrentImageDocument;
+            return document?.ImageStorage.ImageInfo == null ? null : document;
         }
     }
 }

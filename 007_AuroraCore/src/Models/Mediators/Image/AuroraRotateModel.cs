@@ -1,7 +1,7 @@
 /*
  * Command that turns the current document's image a quarter turn, clockwise for Rotate Right and
  * counter-clockwise for Rotate Left, through the document's flip-rotate service; the base class
- * decides when it is enabled.
+ * decides when it is enabled. A document that holds no image is left alone.
  */
 using Aurora.Core.Documents;
 using Common.Core.Interfaces;
@@ -33,7 +33,8 @@ namespace Aurora.Core.Models.Mediators.Image
 
         protected override IImageDocument GetCurrentDocument()
         {
-            return AuroraImageDocumentContainer.Instance.CurrentImageDocument;
+            var document = AuroraImageDocumentContainer.Instance.CurrentImageDocument;
+            return document?.ImageStorage.ImageInfo == null ? null : document;
         }
     }
 }
