@@ -4,8 +4,10 @@
  * of the module each NavigationToModuleEvent names: the start screen for Open, the sign-in stand-in
  * for Login, the HDR select view for HDRSelectDialog, the batch module's three
  * screens for the batch modules, nothing while a document loads (Empty), and the editor for every
- * other module. The presets, right and layers panels follow their
- * visibility events, and ShowProgress and HideProgress show and hide the progress display. Keys go
+ * other module. The presets, right, layers, histogram and image-info panels follow their
+ * visibility events; the histogram and image-info panels show the current document's histogram
+ * and facts, again with each histogram it renders. ShowProgress and HideProgress show and hide
+ * the progress display. Keys go
  * to MainWindowModel's Execute and CanExecute pairs, except while a text box has the focus; Space
  * down and up are passed on as they happen. Closing the window goes through the Files Close relay,
  * which asks about unsaved changes first.
@@ -20,6 +22,8 @@ using Aurora.HDRSelectDialog;
 using Aurora.Models;
 using Aurora.TopToolbar.Views;
 using Common.BatchProcessing;
+using Common.Core.Events.DocumentEvents;
+using Common.Core.Interfaces;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
@@ -27,6 +31,7 @@ using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Logics;
+using Common.Localizer.Helpers;
 using Prism.Events;
 
 namespace Aurora
@@ -64,6 +69,9 @@ namespace Aurora
             events.GetEvent<PresetsPanelVisibilityChanged>().Subscribe(isVisible => PresetsPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
             events.GetEvent<RightPanelVisibilityChanged>().Subscribe(isVisible => RightPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
             events.GetEvent<LayersVisibilityChangedEvent>().Subscribe(isVisible => LayersPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+            events.GetEvent<HistogramVisibilityChangedEvent>().Subscribe(isVisible => HistogramPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+            events.GetEvent<ImageInfoVisibilityChangedEvent>().Subscribe(isVisible => ImageInfoPanel.Visibility = ToVisibility(isVisible), ThreadOption.UIThread);
+            events.GetEvent<NewDocumentCreated>().Subscribe(OnNewDocumentCreated, ThreadOption.UIThread);
         }
 
         private static Dictionary<(Key, ModifierKeys), (Action, Func<bool>)> CreateKeys(MainWindowModel m)
@@ -183,6 +191,44 @@ namespace Aurora
             {
                 view.Visibility = ToVisibility(view == shown);
             }
+        }
+
+        /// <summary>
+        /// Histograms come from the render, off the UI thread.
+        /// </summary>
+        private void OnNewDocumentCreated(IImageDocument document)
+        {
+            var storage = document.ImageStorage;
+            storage.HistogramImagesChanged += images => Dispatcher.BeginInvoke(new Action(() => ShowImageData(storage)));
+            ShowImageData(storage);
+        }
+
+        /// <summary>
+        /// The size is read each time, as turning and cropping change it.
+        /// </summary>
+        private void ShowImageData(IImageStorage storage)
+        {
+            var info = storage.ImageInfo;
+            HistogramPanel.Source = storage.HistogramImages?.HistogramCurvesGray;
+            ImageInfoPanel.ItemsSource = new[]
+            {
+                InfoLine("File".Translate(), info.FileName),
+                InfoLine("Size".Translate(), $"{info.CurrentImageSize.Width} x {info.CurrentImageSize.Height}"),
+                InfoLine("Original size".Translate(), $"{info.ImageSize.Width} x {info.ImageSize.Height}"),
+                InfoLine("Camera".Translate(), $"{info.CameraName} {info.CameraModel}"),
+                InfoLine("ISO".Translate(), info.IsoSpeed),
+                InfoLine("Shutter".Translate(), info.ShutterSpeed),
+                InfoLine("Aperture".Translate(), $"f/{info.FNumber}"),
+                InfoLine("Focal length".Translate(), $"{info.FocalLength} mm"),
+                InfoLine("Focal length (35 mm)".Translate(), $"{info.FocalLength35mm} mm"),
+                InfoLine("EV range".Translate(), $"{info.MinEV} .. {info.MaxEV}"),
+                InfoLine("Brackets".Translate(), info.OriginalImagesCount)
+            };
+        }
+
+        private static KeyValuePair<string, string> InfoLine(string label, object value)
+        {
+            return new KeyValuePair<string, string>(label, value?.ToString());
         }
 
         private void OnShowProgress(ProgressInfo progress)
