@@ -1,8 +1,8 @@
 /*
  * Collects the inputs for adding an image layer: the image, layer name, file name and the id of
  * the layer to insert after. Optional settings are also held here: mapping mode, an explicit id,
- * crop inversion and ignoring rotation. Each constructor chains to the first one and sets one
- * extra option.
+ * crop inversion, ignoring rotation, and whether the layer comes with its initial filter and a
+ * filled mask. Each constructor chains to the first one and sets its extra options.
  */
 using MiplWrapper;
 
@@ -27,6 +27,11 @@ namespace Common.Core.DataModels.Parameters
         public uint? Id { get; set; }
         internal bool DoInvertCrop { get; set; }
         internal bool IgnoreRotation { get; set; }
+        internal bool IsLayerWithInitialFilter { get; set; }
+        /// <summary>
+        /// The new layer gets a mask filled to full strength.
+        /// </summary>
+        internal bool IsNeedMask { get; set; }
 
         public AddImageLayerParameters(MiplImage image, string layerName, string fileName, uint afterLayerID, bool ignoreRotation = false)
         {
@@ -60,6 +65,18 @@ namespace Common.Core.DataModels.Parameters
             : this(image, layerName, fileName, afterLayerID, ignoreRotation)
         {
             DoInvertCrop = doInvertCrop;
+        }
+
+        /// <summary>
+        /// Chosen by the named arguments isLayerWithInitialFilter and isNeedMask, as the erase and
+        /// clone-and-stamp layers are added.
+        /// </summary>
+        public AddImageLayerParameters(MiplImage image, string layerName, string fileName, uint afterLayerID,
+            bool isLayerWithInitialFilter, bool isNeedMask = false, bool ignoreRotation = false)
+            : this(image, layerName, fileName, afterLayerID, ignoreRotation)
+        {
+            IsLayerWithInitialFilter = isLayerWithInitialFilter;
+            IsNeedMask = isNeedMask;
         }
     }
 }

@@ -580,10 +580,10 @@ namespace Common.Core.Managers.Layers
                 this.SetShowHotPixels(false);
             }
 
-            var eraseImageLayerBottom = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "erase_bottom", string.Empty, layerID));
+            var eraseImageLayerBottom = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "erase_bottom", string.Empty, layerID, isLayerWithInitialFilter: true));
             // The top layer is inserted after the bottom layer's id, so the bottom layer has to
             // exist first.
-            var eraseImageLayerTop = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, string.Empty, eraseImageLayerBottom.ID));
+            var eraseImageLayerTop = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, string.Empty, eraseImageLayerBottom.ID, isLayerWithInitialFilter: true));
 
             this._eraseLayersIds.Add(eraseImageLayerBottom.ID);
             this._eraseLayersIds.Add(eraseImageLayerTop.ID);
@@ -610,8 +610,8 @@ namespace Common.Core.Managers.Layers
             this.BeginUpdate();
 
             
-            var eraseImageLayerBottom = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "erase_bottom", string.Empty, eraseLayerID));
-            var eraseImageLayerTop = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, string.Empty, eraseImageLayerBottom.ID));
+            var eraseImageLayerBottom = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "erase_bottom", string.Empty, eraseLayerID, isLayerWithInitialFilter: true));
+            var eraseImageLayerTop = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, string.Empty, eraseImageLayerBottom.ID, isLayerWithInitialFilter: true));
 
             // remove old erase layers and add new
             foreach (var eraseLayerId in this._eraseLayersIds)
@@ -739,7 +739,7 @@ namespace Common.Core.Managers.Layers
                 this.SetShowHotPixels(false);
             }
 
-            var cloneAndStampLayer = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "clone_and_stamp", string.Empty, layerID));
+            var cloneAndStampLayer = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, "clone_and_stamp", string.Empty, layerID, isLayerWithInitialFilter: true, isNeedMask: true));
 
             this._cloneAndStampLayerID = cloneAndStampLayer.ID;
 
@@ -759,7 +759,7 @@ namespace Common.Core.Managers.Layers
         /// <summary>
         /// The parameter is only used to check that the layer exists and to read the insertion id.
         /// The layer actually removed is the one held in _cloneAndStampLayerID. The replacement
-        /// layer is built from the given image, name and cache file. It is marked
+        /// layer is built from the given image, name and cache file with a mask. It is marked
         /// modified, the session id is cleared, the highlights are restored, and the layer is
         /// announced and made current.
         /// </summary>
@@ -775,7 +775,7 @@ namespace Common.Core.Managers.Layers
 
             this.RemoveLayerBase(this._cloneAndStampLayerID.Value);
 
-            var cloneAndStampLayer = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID));
+            var cloneAndStampLayer = this.AddImageLayerWithInitialFilterBase(new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID, isLayerWithInitialFilter: true,isNeedMask: true));
 
             this.SetLayerOriginalTextureModyfiedBase(cloneAndStampLayer);
             

@@ -466,8 +466,8 @@ namespace Common.Core.Managers.Layers
         }
 
         /// <summary>
-        /// The Begin/End pair makes the layer operation and any initial-filter operations go out as
-        /// one batch with one render.
+        /// The Begin/End pair makes the layer operation, the filled mask asked for by IsNeedMask
+        /// and any initial-filter operations go out as one batch with one render.
         /// </summary>
         protected internal ILayer AddImageLayerAfterLayerBase(AddImageLayerParameters parameters, bool addInitialFilters = false)
         {
@@ -488,6 +488,11 @@ namespace Common.Core.Managers.Layers
             _layers.Insert(index + 1, layer);
 
             EnqueueWithoutRender(new AddImageLayerAfterLayerOperation(parameters));
+
+            if (parameters.IsNeedMask)
+            {
+                SetFillMaskWith(layer.ID, 1f);
+            }
 
             if (addInitialFilters && isNewLayer)
             {
