@@ -148,9 +148,9 @@ namespace Common.Core.Services
             _layersManager.SetLayerOpacity(layerID, opacity);
 
             //History
-            var name = string.Format(TranslatorExtension.Translate("{0}: Opacity + {1}"), _layersManager.CurrentLayer.Name, (int)(opacity * 100));
-            // Uses the same truncation as the filters amount, so an opacity of 0.999 is labelled
-            // 99, not 100.
+            // The nearest percent, as the layers panel shows it, so an opacity of 0.57 is labelled
+            // 57.
+            var name = string.Format(TranslatorExtension.Translate("{0}: Opacity + {1}"), _layersManager.CurrentLayer.Name, (int)Math.Round(opacity * 100));
             _historyService.AddStep(name, null, true);
         }
 
