@@ -4,9 +4,9 @@
  * for the current layout; choosing another layout while it is open saves what was painted on the
  * first and makes a brush for the other, and a change of history step makes the brush again on
  * the restored document. Leaving the tool, by its Done command or by any other navigation,
- * refreshes the layout's cached mask, saves the change as one history step when there is one, and
- * frees the brush. While the brush exists, showing or hiding the mask (the ShowMask event) shows
- * or hides the painted layout's mask in the result.
+ * refreshes the layout's cached mask, saves the change as one history step when there is one,
+ * stops showing the mask in the result and frees the brush. While the brush exists, showing or
+ * hiding the mask (the ShowMask event) shows or hides the painted layout's mask in the result.
  */
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
@@ -97,6 +97,11 @@ namespace Common.GLImageView.Models
 			_eventAggregator.GetEvent<ShowMask>().Unsubscribe(_showMaskToken);
 
 			SaveBrush();
+			// The mask shown in the result goes with the tool.
+			if (_isBrushCreated)
+			{
+				BrushService.StopReceiveMask();
+			}
 			FreeBrush();
 		}
 
