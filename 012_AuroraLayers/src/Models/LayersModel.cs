@@ -1,12 +1,13 @@
 /*
  * The layers panel's side of the current document's layer stack. It hooks the document that
  * NewDocumentCreated brings, or the one current when the model is made. It hears the layer changes
- * that the document's UIController raises and hands each on through its own events, by layer ID.
- * A new document is announced as LayersUpdated, followed by its current layer and layout. The
- * current layer and layout, luminosity mask requests and the brush module's state come from the
- * application-wide events. Requests (select, opacity, move, luminosity mask) go to the document's
- * ILayersService by layer ID. Changes raised on another thread are passed to the thread that made
- * the model, in order.
+ * that the document's UIController raises and hands each on through its own events, by layer ID. A
+ * new document is announced as LayersUpdated, followed by its current layer and layout. A history
+ * step sets the layers' visibility without the controller, so after each step every layer's
+ * visibility is handed on again. The current layer and layout, luminosity mask requests and the
+ * brush module's state come from the application-wide events. Requests (select, opacity, move,
+ * luminosity mask) go to the document's ILayersService by layer ID. Changes raised on another
+ * thread are passed to the thread that made the model, in order.
  */
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ using Aurora.Core.Documents;
 using Common.Core.Controllers;
 using Common.Core.DataModels.Parameters;
 using Common.Core.Events.DocumentEvents;
+using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
@@ -39,6 +41,7 @@ namespace Aurora.Layers.Models
         public event Action<uint, double> LayerOpacityChanged;
         public event Action<uint, BlendModeEnum> LayerBlendModeChanged;
         public event Action<uint, LayerEnabledEnum> LayerEnabledChanged;
+        public event Action<uint, string> LayerNameChanged;
         public event Action<uint, BitmapSource> LayerMaskChanged;
         public event Action<uint> CreateLuminosityMask;
         public event Action IsBrushModeChanged;
@@ -69,6 +72,7 @@ namespace Aurora.Layers.Models
             eventAggregator.GetEvent<CurrentLayoutChanged>().Subscribe(OnCurrentLayoutChanged, ThreadOption.UIThread);
             eventAggregator.GetEvent<CreateLuminosityMaskEvent>().Subscribe(OnCreateLuminosityMask, ThreadOption.UIThread);
             eventAggregator.GetEvent<NavigationToModuleEvent>().Subscribe(OnNavigationToModule, ThreadOption.UIThread);
+            eventAggregator.GetEvent<UserChangedStep>().Subscribe(OnUserChangedStep, ThreadOption.UIThread);
 
             SetDocument(AuroraImageDocumentContainer.Instance.CurrentImageDocument);
         }
@@ -136,6 +140,17 @@ namespace Aurora.Layers.Models
             }
         }
 
+        /// <summary>
+        /// The step's other layer changes came through the controller while it was applied.
+        /// </summary>
+        private void OnUserChangedStep()
+        {
+            foreach (var layer in GetLayers())
+            {
+                LayerEnabledChanged?.Invoke(layer.ID, layer.LayerEnabled);
+            }
+        }
+
         private void OnCurrentLayerChanged(ILayer layer)
         {
             CurrentLayerChanged?.Invoke(layer);
@@ -176,6 +191,7 @@ namespace Aurora.Layers.Models
                 _uiController.LayerOpacityChanged -= OnLayerOpacityChanged;
                 _uiController.LayerBlendModeChanged -= OnLayerBlendModeChanged;
                 _uiController.LayerEnabledChanged -= OnLayerEnabledChanged;
+                _uiController.LayerNameChanged -= OnLayerNameChanged;
                 _uiController.LayerMaskChanged -= OnLayerMaskChanged;
             }
 
@@ -190,6 +206,7 @@ namespace Aurora.Layers.Models
                 _uiController.LayerOpacityChanged += OnLayerOpacityChanged;
                 _uiController.LayerBlendModeChanged += OnLayerBlendModeChanged;
                 _uiController.LayerEnabledChanged += OnLayerEnabledChanged;
+                _uiController.LayerNameChanged += OnLayerNameChanged;
                 _uiController.LayerMaskChanged += OnLayerMaskChanged;
             }
         }
@@ -222,6 +239,11 @@ namespace Aurora.Layers.Models
         private void OnLayerEnabledChanged(ILayer layer)
         {
             OnOwnerThread(() => LayerEnabledChanged?.Invoke(layer.ID, layer.LayerEnabled));
+        }
+
+        private void OnLayerNameChanged(LayerNameChangedParameters parameters)
+        {
+            OnOwnerThread(() => LayerNameChanged?.Invoke(parameters.LayerId, parameters.Name));
         }
 
         private void OnLayerMaskChanged(MaskChangedParameters parameters)

@@ -1,9 +1,9 @@
 /*
  * Mirrors the editor's layer stack for the panel and turns user actions on it into calls on
  * LayersModel. LayersModel drives every change: its events add, remove, move or rebuild
- * LayerViewModel entries, and they push opacity, blend mode, visibility, masks and the selection
- * into them. The view's commands send requests back to the model by layer id. Layers is kept in
- * reverse model order, so the first model layer, the background, sits last. The menus are built
+ * LayerViewModel entries, and they push names, opacity, blend mode, visibility, masks and the
+ * selection into them. The view's commands send requests back to the model by layer id. Layers is
+ * kept in reverse model order, so the first model layer, the background, sits last. The menus are built
  * once during construction; after that only their check marks, captions, commands and enabled
  * states change as the current layer changes.
  */
@@ -499,6 +499,7 @@ namespace Aurora.Layers.ViewModels
             _layersModel.LayerOpacityChanged += OnLayerOpacityChanged;
             _layersModel.LayerBlendModeChanged += OnBlendModeChanged;
             _layersModel.LayerEnabledChanged += OnLayerEnabledChanged;
+            _layersModel.LayerNameChanged += OnLayerNameChanged;
             _layersModel.LayerMaskChanged += OnLayerMaskChanged;
             _layersModel.CreateLuminosityMask += OnCreateLiminosityMask;
 
@@ -1013,6 +1014,19 @@ namespace Aurora.Layers.ViewModels
             // Only the current layer's visibility drives the show/hide caption.
             if (layer == CurrentLayer)
                 UpdateShowHideLayerCommandName();
+        }
+
+        /// <summary>
+        /// Update, when changed name for layer.
+        /// </summary>
+        private void OnLayerNameChanged(uint layerID, string name)
+        {
+            LayerViewModel layer = _layers.FirstOrDefault(x => x.Id == layerID);
+
+            if (layer == null)
+                return;
+
+            layer.Name = name;
         }
 
         /// <summary>
