@@ -3,9 +3,9 @@
  * LayersModel. LayersModel drives every change: its events add, remove, move or rebuild
  * LayerViewModel entries, and they push names, opacity, blend mode, visibility, masks and the
  * selection into them. The view's commands send requests back to the model by layer id. Layers is
- * kept in reverse model order, so the first model layer, the background, sits last. The menus are built
- * once during construction; after that only their check marks, captions, commands and enabled
- * states change as the current layer changes.
+ * kept in reverse model order, so the first model layer, the background, sits last. The menus are
+ * built once during construction; after that only their check marks, captions, commands and
+ * enabled states change as the current layer changes.
  */
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
@@ -28,6 +28,7 @@ using Aurora.Layers.Helpers;
 using Aurora.Layers.Models;
 using System.Windows.Media.Imaging;
 using Common.Infrastructure.Common;
+using Common.Infrastructure.Common.Converter;
 using System.IO;
 using Common.Infrastructure.Mediators;
 using Common.Plugin;
@@ -234,6 +235,18 @@ namespace Aurora.Layers.ViewModels
                 _blendModeSelected = value;
 
                 RaisePropertyChanged("BlendModeSelected");
+                RaisePropertyChanged("BlendModeSelectedName");
+            }
+        }
+
+        /// <summary>
+        /// Selected blend mode's name, as its menu entry shows it.
+        /// </summary>
+        public string BlendModeSelectedName
+        {
+            get
+            {
+                return BlendModeSelected.GetName();
             }
         }
 
