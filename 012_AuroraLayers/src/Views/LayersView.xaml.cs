@@ -1,10 +1,10 @@
 /*
- * The layers panel: the document's layers from the top down, the current layer's opacity slider
- * and blend mode button, and the add and layer-settings menus. It makes its own LayersViewModel,
- * so the command mediator container must be registered before the view is created. A left click
- * on a row selects that layer, or, on the current one, makes the layer itself the current layout.
- * Pointing at an entry that has a preview (the blend modes) runs it, and closing a menu after a
- * blend mode preview returns the layer to the mode it has.
+ * The layers panel: the document's layers from the top down, each with its mask tools button,
+ * the current layer's opacity slider and blend mode button, and the add and layer-settings menus.
+ * It makes its own LayersViewModel, so the command mediator container must be registered before
+ * the view is created. A left click on a row selects that layer, or, on the current one, makes the
+ * layer itself the current layout. Pointing at an entry that has a preview (the blend modes) runs
+ * it, and closing a menu after a blend mode preview returns the layer to the mode it has.
  */
 using System.Windows;
 using System.Windows.Controls;
