@@ -1,11 +1,11 @@
 /*
  * Mirrors the editor's layer stack for the panel and turns user actions on it into calls on
  * LayersModel. LayersModel drives every change: its events add, remove, move or rebuild
- * LayerViewModel entries, and they push opacity, blend mode, visibility, masks and the selection
- * into them. The view's commands send requests back to the model by layer id. Layers is kept in
- * reverse model order, so the first model layer, the background, sits last. The menus are built
- * once during construction; after that only their check marks, captions, commands and enabled
- * states change as the current layer changes.
+ * LayerViewModel entries, and they push names, opacity, blend mode, visibility, masks and the
+ * selection into them. The view's commands send requests back to the model by layer id. Layers is
+ * kept in reverse model order, so the first model layer, the background, sits last. The menus are
+ * built once during construction; after that only their check marks, captions, commands and
+ * enabled states change as the current layer changes.
  */
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
@@ -29,6 +29,7 @@ using Aurora.Layers.Helpers;
 using Aurora.Layers.Models;
 using System.Windows.Media.Imaging;
 using Common.Infrastructure.Common;
+using Common.Infrastructure.Common.Converter;
 using System.IO;
 using Common.Infrastructure.Mediators;
 using Common.Plugin;
@@ -235,6 +236,18 @@ namespace Aurora.Layers.ViewModels
                 _blendModeSelected = value;
 
                 RaisePropertyChanged("BlendModeSelected");
+                RaisePropertyChanged("BlendModeSelectedName");
+            }
+        }
+
+        /// <summary>
+        /// Selected blend mode's name, as its menu entry shows it.
+        /// </summary>
+        public string BlendModeSelectedName
+        {
+            get
+            {
+                return BlendModeSelected.GetName();
             }
         }
 
@@ -500,6 +513,7 @@ namespace Aurora.Layers.ViewModels
             _layersModel.LayerOpacityChanged += OnLayerOpacityChanged;
             _layersModel.LayerBlendModeChanged += OnBlendModeChanged;
             _layersModel.LayerEnabledChanged += OnLayerEnabledChanged;
+            _layersModel.LayerNameChanged += OnLayerNameChanged;
             _layersModel.LayerMaskChanged += OnLayerMaskChanged;
             _layersModel.CreateLuminosityMask += OnCreateLiminosityMask;
 
@@ -1014,6 +1028,19 @@ namespace Aurora.Layers.ViewModels
             // Only the current layer's visibility drives the show/hide caption.
             if (layer == CurrentLayer)
                 UpdateShowHideLayerCommandName();
+        }
+
+        /// <summary>
+        /// Update, when changed name for layer.
+        /// </summary>
+        private void OnLayerNameChanged(uint layerID, string name)
+        {
+            LayerViewModel layer = _layers.FirstOrDefault(x => x.Id == layerID);
+
+            if (layer == null)
+                return;
+
+            layer.Name = name;
         }
 
         /// <summary>
