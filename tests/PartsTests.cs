@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Aurora.About.Models;
 using Common.Infrastructure.Common;
+using Common.Localizer;
 using Common.Plugin.Constants;
 using Common.Plugin.Models;
 using Common.Plugin.Plugins;
@@ -110,6 +112,36 @@ namespace Tests
         public void DevelopersComeFromTheEmbeddedListJoinedByCommas()
         {
             Assert.Equal("The development team", new AboutWindowModel().GetDevelopersList());
+        }
+    }
+
+    public class TranslatorTests
+    {
+        /// <summary>
+        /// The saved culture is read when the translator is made, as at the next start; a fresh
+        /// translator stands for that start, and the saved culture is put back afterwards.
+        /// </summary>
+        [Fact]
+        public void GermanIsListedAndTranslatesCodeAndViewTextsAfterTheRestart()
+        {
+            var german = CultureInfo.GetCultureInfo("de");
+            Assert.Contains(german, Translator.Instance.GetCultureInfos());
+
+            var before = Translator.Instance.GetCurrentCulture();
+            Translator.Instance.SaveCulture(german);
+            try
+            {
+                var restarted = (Translator)Activator.CreateInstance(typeof(Translator), true);
+                Assert.Equal(german, restarted.GetCurrentCulture());
+                Assert.Equal("Die Sprache wird nach einem Neustart des Programms geändert.",
+                    restarted.GetString("The language will be changed after you restart the application."));
+                Assert.Equal("Bild öffnen", restarted.GetString("Open Image"));
+                Assert.Equal("No such text", restarted.GetString("No such text"));
+            }
+            finally
+            {
+                Translator.Instance.SaveCulture(before);
+            }
         }
     }
 }
