@@ -109,6 +109,25 @@ namespace Tests
 
     }
 
+    public class PresetStorageTests
+    {
+        [Fact]
+        public void ALookRenamedWhileTheFavouritesAreShownKeepsItsCollectionAndTakesItsNewFile()
+        {
+            var storage = new StoragePresets();
+            var landscape = (int)AuroraGroupPresets.Landscape;
+            storage.Add(1, new FiltersGroupDTO { Uuid = "look", Name = "Old", IdGroup = landscape, IsFavorite = true, PresetFilePath = "Old.sal" });
+
+            // The rename reads the moved file again for the group shown.
+            var renamed = new FiltersGroupDTO { Uuid = "look", Name = "New", IdGroup = (int)GroupPresets.Favorite, PresetFilePath = "New.sal" };
+            Assert.Same(renamed, storage.UpdatePresetByUuid(renamed, (int)GroupPresets.Favorite));
+
+            Assert.Same(renamed, Assert.Single(storage.GetPresetsGroup(landscape)));
+            Assert.Same(renamed, Assert.Single(storage.GetPresetsGroup((int)GroupPresets.Favorite)));
+            Assert.Same(renamed, storage.GetValue(1));
+        }
+    }
+
     public class FilterCatalogueTests
     {
         [Fact]

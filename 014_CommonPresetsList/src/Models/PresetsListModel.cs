@@ -604,7 +604,7 @@ namespace Common.PresetsList.Models
         /// <param name="newName">Новое имя которое имя получит пресет</param>
         public IFiltersGroupDTO RenamePreset(string newPath, string newName)
         {
-            // The rename is resolved against the shown group id.
+            // The preset is found by its uuid and keeps its own group, whichever group is shown.
             return _presetsService.UpdatePresetFromFile(newPath, newName, _idGroupSelected);
         }
 

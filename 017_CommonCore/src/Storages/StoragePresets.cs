@@ -63,9 +63,11 @@ namespace Common.Core.Storages
         }
 
         /// <summary>
-        /// Puts the given preset in the place of the stored one with the same uuid in group
-        /// idGroup, keeping its id and favourite flag, and returns it. Returns null, changing
-        /// nothing, for a null preset or when no such preset is stored.
+        /// Puts the given preset in the place of the stored one with the same uuid, keeping its
+        /// id, group, favourite flag and composite flag, and returns it. idGroup is the group the
+        /// preset was read for, the shown one, which may be all presets or the favourites, so it
+        /// decides nothing here. Returns null, changing nothing, for a null preset or when no such
+        /// preset is stored.
         /// </summary>
         public IFiltersGroupDTO UpdatePresetByUuid(IFiltersGroupDTO preset, int idGroup)
         {
@@ -76,14 +78,16 @@ namespace Common.Core.Storages
 
             lock (_sync)
             {
-                var index = _presets.FindIndex(pair => pair.Value.Uuid == preset.Uuid && pair.Value.IdGroup == idGroup);
+                var index = _presets.FindIndex(pair => pair.Value.Uuid == preset.Uuid);
                 if (index < 0)
                 {
                     return null;
                 }
 
                 var newPreset = (FiltersGroupDTO)preset;
+                newPreset.IdGroup = _presets[index].Value.IdGroup;
                 newPreset.IsFavorite = _presets[index].Value.IsFavorite;
+                newPreset.IsCompositePreset = _presets[index].Value.IsCompositePreset;
                 _presets[index] = new KeyValuePair<int, FiltersGroupDTO>(_presets[index].Key, newPreset);
                 return newPreset;
             }
