@@ -2,11 +2,9 @@
  * Backs the dialog that saves the current layer's filters as a new user preset, opened from the
  * filters panel. The name is typed and checked against the user presets by a
  * RenamePresetViewModel, as in the rename dialog, and only a confirmed free name is saved through
- * the document's PresetsService, which then announces the new preset to the presets list. Texts use
- * Aurora HDR wording when the app runs as Aurora.
+ * the document's PresetsService, which then announces the new preset to the presets list.
  */
 using Common.Core.Services;
-using Common.Infrastructure.Logics;
 using Common.Localizer.Helpers;
 using Common.PresetsList.Views;
 
@@ -19,13 +17,9 @@ namespace Common.PresetsList.ViewModels
         /// </summary>
         public RenamePresetViewModel NameInput { get; private set; }
 
-        public string Title => ApplicationHelper.Instance.IsAurora
-            ? "Save Filters as Aurora HDR Look".Translate()
-            : "Save Filters as Preset".Translate();
+        public string Title => "Save Filters as Look".Translate();
 
-        public string NewPresetName => ApplicationHelper.Instance.IsAurora
-            ? "Aurora HDR Look Name:".Translate()
-            : "Preset Name:".Translate();
+        public string NewPresetName => "Look Name:".Translate();
 
         /// <summary>
         /// Without a document there is no service, no dialog and nothing to save.
