@@ -1,15 +1,17 @@
 /*
  * Exposes the main menu's commands, captions and item lists to the view, and forwards each command
  * to a per-menu model or a shared command mediator. The constructor creates the menu models first.
- * It then builds the plugin, language and background-colour item lists, hooks the models' change
- * callbacks to the matching commands' RaiseCanExecuteChanged, and subscribes to application
- * events. Those events swap the active document's managers, toggle show/hide captions and enable
- * or disable the whole menu around progress displays. Commands are created lazily on first read
- * and kept, so the instance a callback refreshes is the same one the view binds to.
+ * It then builds the plugin, language, background-colour and workspace item lists, hooks the
+ * models' change callbacks to the matching commands' RaiseCanExecuteChanged, and subscribes to
+ * application events. Those events swap the active document's managers, toggle show/hide
+ * captions and enable or disable the whole menu around progress displays. Commands are created
+ * lazily on first read and kept, so the instance a callback refreshes is the same one the view
+ * binds to.
  */
 using Aurora.About;
 using Aurora.Core.Documents;
 using Aurora.TopMenu.Models;
+using Aurora.TopMenu.Views;
 using Aurora.UpgradeDialog;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
@@ -97,12 +99,19 @@ namespace Aurora.TopMenu.ViewModels
         private ObservableCollection<MenuItem> _languages, _backgroundColors;
 
         /// <summary>
+        /// The Workspaces menu: one item per workspace, then the save, delete, default and folder
+        /// items; InitWorkspaces clears and refills this same instance.
+        /// </summary>
+        private ObservableCollection<FrameworkElement> _workspaces;
+
+        /// <summary>
         /// Per-menu models created in Init; every lazily built command captures their methods, so
         /// they must exist before any command property is read.
         /// </summary>
         private FileMenuModel _fileMenuModel;
         private HelpMenuModel _helpMenuModel;
         private FiltersMenuModel _filtersMenuModel;
+        private WorkspacesMenuModel _workspacesMenuModel;
         private LayersMenuModel _layersMenuModel;
         private ToolsMenuModel _toolsMenuModel;
         private EditMenuModel _editMenuModel;
@@ -929,6 +938,60 @@ namespace Aurora.TopMenu.ViewModels
         }
 
         /// <summary>
+        /// The workspace commands are enabled where the filters items are, by the filters model's
+        /// flag, and refreshed with them by OnEnabledWorkspacesChanged. The parameter of
+        /// SetWorkspaceCommand is the identifier a workspace item carries.
+        /// </summary>
+        private DelegateCommand<string> _setWorkspaceCommand;
+        public DelegateCommand<string> SetWorkspaceCommand
+        {
+            get
+            {
+                return _setWorkspaceCommand ??
+                       (_setWorkspaceCommand = new DelegateCommand<string>(_workspacesMenuModel.SetWorkspace, workspaceId => _filtersMenuModel.GetCanExecuteFiltersCommand()));
+            }
+        }
+
+        private DelegateCommand _saveWorkspaceCommand;
+        public DelegateCommand SaveWorkspaceCommand
+        {
+            get
+            {
+                return _saveWorkspaceCommand ??
+                       (_saveWorkspaceCommand = new DelegateCommand(SaveWorkspaceCommandExecute, _filtersMenuModel.GetCanExecuteFiltersCommand));
+            }
+        }
+
+        private DelegateCommand _deleteWorkspaceCommand;
+        public DelegateCommand DeleteWorkspaceCommand
+        {
+            get
+            {
+                return _deleteWorkspaceCommand ??
+                       (_deleteWorkspaceCommand = new DelegateCommand(_workspacesMenuModel.DeleteWorkspace, _filtersMenuModel.GetCanExecuteFiltersCommand));
+            }
+        }
+
+        private DelegateCommand _setDefaultWorkspaceCommand;
+        public DelegateCommand SetDefaultWorkspaceCommand
+        {
+            get
+            {
+                return _setDefaultWorkspaceCommand ??
+                       (_setDefaultWorkspaceCommand = new DelegateCommand(_workspacesMenuModel.SetDefaultWorkspace, _filtersMenuModel.GetCanExecuteFiltersCommand));
+            }
+        }
+
+        private DelegateCommand _showWorkspacesFolderCommand;
+        public DelegateCommand ShowWorkspacesFolderCommand
+        {
+            get
+            {
+                return _showWorkspacesFolderCommand ?? (_showWorkspacesFolderCommand = new DelegateCommand(_fileMenuModel.ShowWorkspacesFolder));
+            }
+        }
+
+        /// <summary>
         /// Window commands forward straight to the window menu model and are always enabled.
         /// </summary>
         private DelegateCommand _minimizeCommand;
@@ -1371,6 +1434,16 @@ namespace Aurora.TopMenu.ViewModels
             }
         }
 
+        public ObservableCollection<FrameworkElement> Workspaces
+        {
+            get { return _workspaces; }
+            set
+            {
+                _workspaces = value;
+                RaisePropertyChanged(() => Workspaces);
+            }
+        }
+
         #endregion
 
         /// <summary>
@@ -1389,6 +1462,7 @@ namespace Aurora.TopMenu.ViewModels
             _toolsMenuModel = new ToolsMenuModel();
             _editMenuModel = new EditMenuModel();
             _filtersMenuModel = new FiltersMenuModel();
+            _workspacesMenuModel = new WorkspacesMenuModel();
             _telmeniaAccountMenuModel = new TelmeniaAccountMenuModel();
             _windowMenuModel = new WindowMenuModel();
             _imageMenuModel = new ImageMenuModel();
@@ -1409,6 +1483,7 @@ namespace Aurora.TopMenu.ViewModels
             SetExtraPluginsEnabled(false);
             InitLanguages();
             InitBackgroundColors();
+            InitWorkspaces();
             // Sets the initial captions before any visibility event arrives.
             SetDefaultViewMenuHeaders();
 
@@ -1437,6 +1512,9 @@ namespace Aurora.TopMenu.ViewModels
             _filtersMenuModel.CanExecuteResetAllCommand = ResetAllCommand.RaiseCanExecuteChanged;
             _filtersMenuModel.CanExecuteCollapseAllCommand = CollapseAllCommand.RaiseCanExecuteChanged;
             _filtersMenuModel.CanExecuteExpandAllCommand = ExpandAllCommand.RaiseCanExecuteChanged;
+            // The workspace items follow the filters items' flag, so they are refreshed with them.
+            _filtersMenuModel.CanExecuteCreatePresetCommand += OnEnabledWorkspacesChanged;
+            _workspacesMenuModel.WorkspacesListChanged = InitWorkspaces;
 
             _imageMenuModel.CanRotateCWChanged = RotateCW.RaiseCanExecuteChanged;
             _imageMenuModel.CanRotateCCWChanged = RotateCCW.RaiseCanExecuteChanged;
@@ -1677,6 +1755,36 @@ namespace Aurora.TopMenu.ViewModels
         }
 
         /// <summary>
+        /// One item per workspace, applying it to the current layer, then the items that save a
+        /// new workspace, delete and make default the current layer's one, and open the folder.
+        /// </summary>
+        private void InitWorkspaces()
+        {
+            if (Workspaces == null)
+            {
+                Workspaces = new ObservableCollection<FrameworkElement>();
+            }
+
+            Workspaces.Clear();
+            foreach (var workspace in _workspacesMenuModel.GetWorkspaces())
+            {
+                Workspaces.Add(new MenuItem
+                {
+                    Header = workspace.Name,
+                    Command = SetWorkspaceCommand,
+                    CommandParameter = workspace.Identifier
+                });
+            }
+
+            Workspaces.Add(new Separator());
+            Workspaces.Add(new MenuItem { Header = "Save Workspace...".Translate(), Command = SaveWorkspaceCommand });
+            Workspaces.Add(new MenuItem { Header = "Delete Workspace".Translate(), Command = DeleteWorkspaceCommand });
+            Workspaces.Add(new MenuItem { Header = "Set as Default".Translate(), Command = SetDefaultWorkspaceCommand });
+            Workspaces.Add(new Separator());
+            Workspaces.Add(new MenuItem { Header = "Show Workspaces Folder".Translate(), Command = ShowWorkspacesFolderCommand });
+        }
+
+        /// <summary>
         /// Initial captions assume the image info, layers and histogram panels are shown (hide
         /// text) and the presets panel, toolbar and all toolbars are not (show text).
         /// </summary>
@@ -1775,6 +1883,26 @@ namespace Aurora.TopMenu.ViewModels
             ShowHidePanelsCommand.RaiseCanExecuteChanged();
             ShowHideLayersPanelCommand.RaiseCanExecuteChanged();
             ShowHideRightPanelCommand.RaiseCanExecuteChanged();
+        }
+
+        private void OnEnabledWorkspacesChanged()
+        {
+            SetWorkspaceCommand.RaiseCanExecuteChanged();
+            SaveWorkspaceCommand.RaiseCanExecuteChanged();
+            DeleteWorkspaceCommand.RaiseCanExecuteChanged();
+            SetDefaultWorkspaceCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// Asks the new workspace's name; a cancelled or blank name saves nothing.
+        /// </summary>
+        private void SaveWorkspaceCommandExecute()
+        {
+            var name = new SaveWorkspaceView().ShowView();
+            if (name != null)
+            {
+                _workspacesMenuModel.SaveWorkspace(name);
+            }
         }
 
         private void OpenFilesCommandExecute()
