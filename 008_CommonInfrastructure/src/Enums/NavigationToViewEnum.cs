@@ -107,10 +107,10 @@ namespace Common.Infrastructure.Enums
 		RetouchModule = 128,
 		MappingsModule = 129,
 		PickerModule = Picker,
-		// The editing module, where the filters panel works, is the editor; View is another name
-		// for it.
+		// The editing module, where the filters panel works, is the editor.
 		Edit = Editor,
-		View = Edit,
+		// The dodge-and-burn filter's paint toggle stays on while this module is shown.
+		View = DodgeBurn,
 		// The start page shown before any image is open.
 		StartPage = 91,
 		// The batch-processing screens: the photos to process, their HDR settings and the run.
