@@ -22,6 +22,7 @@ namespace Tests
         public void KnotsAreAddedMovedAndResetInXOrderAndTheEndsReportTheBlackAndWhitePoints()
         {
             var curve = new CurveDataModel();
+            curve.SetDefault();
             var blacks = new List<double>();
             curve.MinXChanged += blacks.Add;
             Assert.True(curve.IsDefault());
@@ -46,6 +47,7 @@ namespace Tests
         public void TheGrayAdjusterTakesTheMidToneAndFollowsTheBlackPoint()
         {
             var curve = new CurveDataModel();
+            curve.SetDefault();
             curve.SetPowerAdjuster(0.25);
 
             var drawn = SplineHelper.CreatePreparedSplineCurve(curve.Knots, 101, SplineHelper.PowerFunction(curve.Bend));

@@ -3,9 +3,10 @@
  * sorted by x; the first knot's x is the black point and the last knot's x the white point. The
  * gray adjuster (Power) is an x between them; Bend is the exponent that maps the gray point's
  * relative place between black and white onto the middle, so a gray point halfway gives 1. A new
- * curve, and one after SetDefault, is the diagonal from (0,0) to (1,1) with gray at 0.5. Changes
- * of the black point, the white point and the gray adjuster are reported through the three
- * events, with the new value.
+ * curve has gray at 0.5 and no knots until they are set or SetDefault makes the diagonal from
+ * (0,0) to (1,1), so the curve's view draws whatever knots it first reads. Changes of the black
+ * point, the white point and the gray adjuster are reported through the three events, with the
+ * new value.
  */
 using System;
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace Common.Filters.Helpers
 
         public CurveDataModel()
         {
-            SetDefault();
+            Power = DefaultPower;
         }
 
         public void SetDefault()
