@@ -28,9 +28,12 @@ namespace Aurora.Filters.Views
 
         private void OnSliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            var setting = ((FrameworkElement)sender).DataContext as BaseEffectViewModel;
-            // A value equal to the setting's own came from the binding, not from the user.
-            if (setting == null || e.NewValue == setting.Value)
+            var slider = (FrameworkElement)sender;
+            var setting = slider.DataContext as BaseEffectViewModel;
+            // A value equal to the setting's own came from the binding, not from the user, and so
+            // did every value before the slider has loaded: its value rises from 0 to a minimum
+            // above 0 while the bindings are set.
+            if (setting == null || e.NewValue == setting.Value || !slider.IsLoaded)
             {
                 return;
             }
