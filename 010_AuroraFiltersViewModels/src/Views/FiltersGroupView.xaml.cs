@@ -4,7 +4,8 @@
  * commits at once, and a double click restores the default. On a curve, the pointer is handed to
  * the curve's commands as a point of the unit square: a press adds or picks a knot, a double click
  * resets the knot, a move drags it and the release commits. A filter is dragged by its handle and
- * dropped over another filter, or past the last, to reorder the list.
+ * dropped over another filter, or past the last, to reorder the list. A menu entry pointed at
+ * previews what it stands for (a LUT file), and closing the LUT menu takes the preview back.
  */
 using System;
 using System.Windows;
@@ -14,6 +15,7 @@ using System.Windows.Input;
 using Aurora.Filters.ViewModels;
 using Aurora.Filters.ViewModels.BaseEffects;
 using Common.Filters.DataModels;
+using Common.MVVM.DataModels;
 
 namespace Aurora.Filters.Views
 {
@@ -104,6 +106,17 @@ namespace Aurora.Filters.Views
 
             canvas.ReleaseMouseCapture();
             (canvas.DataContext as CurveDataViewModel)?.KnotMouseUpCommand.Execute(GetUnitPoint(canvas, e));
+        }
+
+        private void OnMenuEntryMouseEnter(object sender, MouseEventArgs e)
+        {
+            var entry = ((FrameworkElement)sender).DataContext as CommonMenuItem;
+            entry?.PreviewCommand?.Execute(entry);
+        }
+
+        private void OnLutMenuClosed(object sender, RoutedEventArgs e)
+        {
+            (((FrameworkElement)sender).DataContext as LutLoaderViewModel)?.ReturnLutPreviewCommand.Execute();
         }
 
         private static Point GetUnitPoint(FrameworkElement canvas, MouseEventArgs e)
