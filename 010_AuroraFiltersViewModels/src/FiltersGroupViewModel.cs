@@ -5,13 +5,16 @@
  * by filter ID or filter type and applied there, while a whole-group change rebuilds the list and
  * reinitialises the extra-filters view model. Reorders and preset saves use the current document's
  * services, which are picked up whenever the current layer's group changes. The class also sets
- * the colour-picker actions on the shared mediator and forwards the HSL view switches.
+ * the colour-picker actions on the shared mediator and forwards the HSL view switches. The menu's
+ * first entry adds a filter of the catalogue, while the current layer can take another.
  */
 using Aurora.Core.Documents;
 using Aurora.Filters.Models;
 using Aurora.Filters.Models.Factories;
 using Aurora.Filters.Models.Filters;
 using Aurora.Filters.ViewModels.Filters;
+using Common.Core.Containers;
+using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Services;
@@ -107,6 +110,14 @@ namespace Aurora.Filters.ViewModels
                 return _moveFilterCommand;
             }
         }
+
+        private DelegateCommand<CommonMenuItem> _addFilterCommand;
+        /// <summary>
+        /// Adds the catalogue filter an add-filter entry stands for to the current layer. It can
+        /// run while the current layer takes another filter.
+        /// </summary>
+        public DelegateCommand<CommonMenuItem> AddFilterCommand => _addFilterCommand ?? (_addFilterCommand =
+            new DelegateCommand<CommonMenuItem>(AddFilterCommandExecute, item => _filterService?.CanAddFilter() == true));
 
         private DelegateCommand _resetAllFiltersCommand;
         public DelegateCommand ResetAllFiltersCommand
@@ -236,6 +247,8 @@ namespace Aurora.Filters.ViewModels
             // Separators take an empty label and no command. Labels go through the translator when
             // the menu is built.
             PopupMenuFilter = new ObservableCollection<CommonMenuItem>();
+            PopupMenuFilter.Add(new CommonMenuItem(TranslatorExtension.Translate("Add Filter"), MenuItemTypeEnum.Simple) { Children = GetAddFilterMenu() });
+            PopupMenuFilter.Add(new CommonMenuItem("", MenuItemTypeEnum.Separator));
             PopupMenuFilter.Add(new CommonMenuItem(TranslatorExtension.Translate("Reset All"), ResetAllFiltersCommand, MenuItemTypeEnum.Simple));
             PopupMenuFilter.Add(new CommonMenuItem("", MenuItemTypeEnum.Separator));
             PopupMenuFilter.Add(new CommonMenuItem(TranslatorExtension.Translate("Collapse All"), CollapseAllFiltersCommand, MenuItemTypeEnum.Simple));
@@ -244,6 +257,26 @@ namespace Aurora.Filters.ViewModels
             PopupMenuFilter.Add(new CommonMenuItem(TranslatorExtension.Translate("Save Filters as Aurora HDR Look..."), ShowCreateNewPresetWindowCommand, MenuItemTypeEnum.Simple));
         }
         
+        /// <summary>
+        /// One sub-menu per catalogue category, leaving out those hidden for the add-filters panel,
+        /// with an entry for each of its filters.
+        /// </summary>
+        private CommonMenuItem[] GetAddFilterMenu()
+        {
+            return AppStorages.FiltersInfo.CategoryInfo.Where(category => !category.IsHiddenForAddFiltersPanel).Select(category =>
+                new CommonMenuItem(category.Name, MenuItemTypeEnum.Simple)
+                {
+                    Children = category.AdjustmentLayersInfo.Select(filter =>
+                        new CommonMenuItem(filter, filter.Name, AddFilterCommand, MenuItemTypeEnum.Simple, null)).ToArray()
+                }).ToArray();
+        }
+
+        private void AddFilterCommandExecute(CommonMenuItem item)
+        {
+            AdjustmentLayerInfo filter = (AdjustmentLayerInfo)item.ItemData;
+            _filterService.AddFilter(filter.Identifier, filter.Name);
+        }
+
         private void CreateNewPresetCommandExecute()
         {
             // The dialog receives the presets service stored by the last group change that matched
@@ -303,6 +336,7 @@ namespace Aurora.Filters.ViewModels
             // document switches.
             _filterService      = AuroraImageDocumentContainer.Instance.CurrentImageDocument?.FiltersService;
             _presetsService     = AuroraImageDocumentContainer.Instance.CurrentImageDocument?.PresetsService;
+            AddFilterCommand.RaiseCanExecuteChanged();
 
             OnReinitFiltersGroup(filtersGroup);
             UpdateFiltersMask(filtersGroup);
