@@ -1,11 +1,12 @@
 /*
  * Base of the view model of one filter in the filters panel, over the filter model GetModel
  * returns. It gives the panel the filter's caption, whether it is shown at all (the hidden develop
- * filter is not), whether it holds changed settings, whether it is expanded and its mask, plus
- * commands to reset the filter and to pick it as the layout a mask tool paints on. Settings lists
- * the setting view models the derived class exposes as properties (sliders, check boxes, combo
- * boxes, toggles and the LUT and texture loaders), in the order the class declares them, so the
- * panel shows them with one template per kind of setting.
+ * filter is not), whether it holds changed settings, whether it is expanded and its mask, its
+ * on/off switch and amount, plus commands to reset the filter, to keep its amount, to delete it
+ * and to pick it as the layout a mask tool paints on. Settings lists the setting view models the
+ * derived class exposes as properties (sliders, check boxes, combo boxes, toggles and the LUT and
+ * texture loaders), in the order the class declares them, so the panel shows them with one
+ * template per kind of setting.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,8 @@ namespace Aurora.Filters.ViewModels
         private List<object> _settings;
         private DelegateCommand _resetCommand;
         private DelegateCommand _selectFilterCommand;
+        private DelegateCommand<double?> _setOpacityCommand;
+        private DelegateCommand _deleteCommand;
         #endregion
 
         #region Properties
@@ -33,6 +36,25 @@ namespace Aurora.Filters.ViewModels
         public bool IsVisible => GetModel() != null && !GetModel().GetDTO().IsHidden;
 
         public bool IsChanged => GetModel()?.IsChanged == true;
+
+        /// <summary>
+        /// The filter's on/off switch; setting it switches the filter in the document.
+        /// </summary>
+        public bool IsFilterEnabled
+        {
+            get => GetModel()?.IsEnabled == true;
+            set => GetModel()?.SetEnabled(value);
+        }
+
+        /// <summary>
+        /// The filter's amount in percent, which is its opacity. The amount slider writes it while
+        /// it moves, and that is shown on the image; SetOpacityCommand keeps the value.
+        /// </summary>
+        public double Opacity
+        {
+            get => (GetModel()?.GetDTO().Opacity ?? 1) * 100;
+            set => GetModel()?.PreviewUpdateOpacity(value / 100);
+        }
 
         public bool IsShowFilter
         {
@@ -65,6 +87,14 @@ namespace Aurora.Filters.ViewModels
         public DelegateCommand ResetCommand => _resetCommand ?? (_resetCommand = new DelegateCommand(() => GetModel()?.Reset()));
 
         public DelegateCommand SelectFilterCommand => _selectFilterCommand ?? (_selectFilterCommand = new DelegateCommand(() => GetModel()?.Select()));
+
+        /// <summary>
+        /// Takes the amount in percent.
+        /// </summary>
+        public DelegateCommand<double?> SetOpacityCommand => _setOpacityCommand ?? (_setOpacityCommand =
+            new DelegateCommand<double?>(opacity => GetModel()?.SetOpacity(opacity.Value / 100)));
+
+        public DelegateCommand DeleteCommand => _deleteCommand ?? (_deleteCommand = new DelegateCommand(() => GetModel()?.Delete()));
         #endregion
 
         #region Methods
@@ -82,6 +112,8 @@ namespace Aurora.Filters.ViewModels
         {
             RaisePropertyChanged(() => Caption);
             RaisePropertyChanged(() => IsChanged);
+            RaisePropertyChanged(() => IsFilterEnabled);
+            RaisePropertyChanged(() => Opacity);
         }
 
         protected object GetExpandedEffectData(string paramName)

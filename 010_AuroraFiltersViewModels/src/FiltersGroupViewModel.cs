@@ -214,6 +214,7 @@ namespace Aurora.Filters.ViewModels
             // handler for each callback.
             _filtersGroupModel.FiltersGroupChanged = new Action<uint, IFiltersGroupDTO>(OnFiltersGroupChanged);
             _filtersGroupModel.FilterUpdated = new Action<IFilterDTO>(OnFilterUpdated);
+            _filtersGroupModel.FilterChanged = new Action<IFilterDTO>(OnFilterChanged);
             _filtersGroupModel.EffectUpdated = new Action<uint, uint, IEffectDTO>(OnEffectUpdated);
             _filtersGroupModel.FilterMaskChanged = new Action<uint, BitmapSource>(OnFilterMaskChanged);
             _filtersGroupModel.ReinitFiltersGroup = new Action<IFiltersGroupDTO>(OnReinitFiltersGroup);
@@ -412,6 +413,15 @@ namespace Aurora.Filters.ViewModels
             filterViewModel.UpdateFilter();
         }
         
+        /// <summary>
+        /// A filter switched on or off or given another amount, from the panel or the history,
+        /// refreshes its row, whose model already holds the document's filter.
+        /// </summary>
+        private void OnFilterChanged(IFilterDTO filter)
+        {
+            GetFilterViewModel(filter.ID)?.UpdateFilter();
+        }
+
         private void OnEffectUpdated(uint idLayer, uint idFilter, IEffectDTO effect)
         {
             if (_filtersGroupModel == null)

@@ -6,7 +6,8 @@
  * SetDTO follows a filter the document has replaced or changed. BatchReset shows every default and
  * raises FilterReset without telling the document; Reset also resets the filter in the document.
  * GetVisibleEffects lists the visible sliders for a filter that has no view model of its own, and
- * ToggleModule shows or leaves a tool module the filter works in.
+ * ToggleModule shows or leaves a tool module the filter works in. The filter is switched on or
+ * off, faded (its opacity) and deleted through the document's filters service.
  */
 using System;
 using System.Collections.Generic;
@@ -46,6 +47,11 @@ namespace Aurora.Filters.Models
         /// True when any effect of the filter or of its sub-filters differs from its default.
         /// </summary>
         public bool IsChanged => GetAllEffects(_dto).Any(effect => effect.IsEffectChanged());
+
+        /// <summary>
+        /// False while the user has switched the filter off.
+        /// </summary>
+        public bool IsEnabled => _dto.LayerEnabled == LayerEnabledEnum.Enable;
 
         internal FiltersService FiltersService => _document?.FiltersService;
         #endregion
@@ -90,6 +96,36 @@ namespace Aurora.Filters.Models
         {
             BatchReset();
             FiltersService?.ResetFilter(_dto);
+        }
+
+        /// <summary>
+        /// Switches the filter on or off in the document, with a history step.
+        /// </summary>
+        public void SetEnabled(bool isEnabled)
+        {
+            FiltersService?.SetFilterEnabled(_dto.ParentLayerID, _dto.ID, _dto.Name, isEnabled);
+        }
+
+        /// <summary>
+        /// Shows the filter at the given opacity, a fraction from 0 to 1, while it is being chosen;
+        /// SetOpacity keeps it.
+        /// </summary>
+        public void PreviewUpdateOpacity(double opacity)
+        {
+            FiltersService?.PreviewUpdateOpacity(_dto.ParentLayerID, _dto.ID, opacity);
+        }
+
+        public void SetOpacity(double opacity)
+        {
+            FiltersService?.SetFilterOpacity(_dto.ParentLayerID, _dto.ID, opacity);
+        }
+
+        /// <summary>
+        /// Removes the filter from its layer, with a history step.
+        /// </summary>
+        public void Delete()
+        {
+            FiltersService?.DeleteFilter(_dto);
         }
 
         /// <summary>

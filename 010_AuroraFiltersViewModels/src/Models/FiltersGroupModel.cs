@@ -1,11 +1,12 @@
 /*
  * Connects the filters panel to the current document. It hears the document's filter, effect,
- * group and mask changes from the document's UIController and the application-wide menu commands
- * (collapse, expand, reset all, save as look, the HSL view switches) and hands each to the
- * delegate its owner assigned. A new document is hooked when NewDocumentCreated arrives, and its
- * current layer's group is then announced; LoadNewGroup re-announces the group for a rebuild.
- * Changes that arrive on another thread are passed to the thread that made the model. The lens
- * correction, reset-all and selection requests act on the current layer of the current document.
+ * group and mask changes, and a filter switched on or off or faded, from the document's
+ * UIController and the application-wide menu commands (collapse, expand, reset all, save as
+ * look, the HSL view switches) and hands each to the delegate its owner assigned. A new
+ * document is hooked when NewDocumentCreated arrives, and its current layer's group is then
+ * announced; LoadNewGroup re-announces the group for a rebuild. Changes that arrive on another
+ * thread are passed to the thread that made the model. The lens correction, reset-all and
+ * selection requests act on the current layer of the current document.
  */
 using System;
 using System.Threading;
@@ -28,6 +29,7 @@ namespace Aurora.Filters.Models
         #region Delegates
         public Action<uint, IFiltersGroupDTO> FiltersGroupChanged;
         public Action<IFilterDTO> FilterUpdated;
+        public Action<IFilterDTO> FilterChanged;
         public Action<uint, uint, IEffectDTO> EffectUpdated;
         public Action<uint, BitmapSource> FilterMaskChanged;
         public Action<IFiltersGroupDTO> ReinitFiltersGroup;
@@ -164,6 +166,7 @@ namespace Aurora.Filters.Models
             {
                 _uiController.FiltersGroupChanged -= OnFiltersGroupChanged;
                 _uiController.FilterUpdated -= OnFilterUpdated;
+                _uiController.FilterChanged -= OnFilterChanged;
                 _uiController.EffectUpdated -= OnEffectUpdated;
                 _uiController.FilterMaskChanged -= OnFilterMaskChanged;
             }
@@ -175,6 +178,7 @@ namespace Aurora.Filters.Models
             {
                 _uiController.FiltersGroupChanged += OnFiltersGroupChanged;
                 _uiController.FilterUpdated += OnFilterUpdated;
+                _uiController.FilterChanged += OnFilterChanged;
                 _uiController.EffectUpdated += OnEffectUpdated;
                 _uiController.FilterMaskChanged += OnFilterMaskChanged;
             }
@@ -188,6 +192,11 @@ namespace Aurora.Filters.Models
         private void OnFilterUpdated(FilterUpdatedParameters parameters)
         {
             OnOwnerThread(() => FilterUpdated?.Invoke(parameters.Filter));
+        }
+
+        private void OnFilterChanged(FilterChangedParameters parameters)
+        {
+            OnOwnerThread(() => FilterChanged?.Invoke(parameters.Filter));
         }
 
         private void OnEffectUpdated(EffectUpdatedParameters parameters)
