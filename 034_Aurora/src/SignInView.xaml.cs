@@ -6,7 +6,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Common.Infrastructure.Logics;
-using Common.Localizer.Helpers;
 
 namespace Aurora
 {
@@ -15,8 +14,6 @@ namespace Aurora
         public SignInView()
         {
             InitializeComponent();
-            Message.Text = "Sign-in is not available in this build.".Translate();
-            Back.Content = "Back".Translate();
         }
 
         private void OnBackClick(object sender, RoutedEventArgs e)

@@ -3,7 +3,6 @@
  * window is its owner.
  */
 using System.Windows;
-using Common.Localizer.Helpers;
 
 namespace Aurora.TopMenu.Views
 {
@@ -12,8 +11,6 @@ namespace Aurora.TopMenu.Views
         public SaveWorkspaceView()
         {
             InitializeComponent();
-            Title = "Save Workspace".Translate();
-            NameLabel.Text = "Workspace Name:".Translate();
         }
 
         /// <summary>
