@@ -31,6 +31,7 @@ using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
 using Prism.Events;
 
@@ -50,6 +51,16 @@ namespace Aurora
         public MainWindow(TopToolbarView toolbar)
         {
             InitializeComponent();
+            // The start screen has just bound the relay; File > Exit, Ctrl+Q and the plug-in's
+            // Cancel run it as the window's own close does.
+            var close = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().FilesCommands.Close;
+            var closeApplication = close.ActionExecute;
+            close.ActionExecute = () =>
+            {
+                _isClosingThroughRelay = true;
+                closeApplication();
+                _isClosingThroughRelay = false;
+            };
             ToolbarHost.Content = toolbar;
             _hdrSelectModule = new HDRSelectModule();
             Views.Children.Add(_hdrSelectModule.View);
@@ -167,9 +178,7 @@ namespace Aurora
                 return;
             }
 
-            _isClosingThroughRelay = true;
             _model.CloseCommand();
-            _isClosingThroughRelay = false;
         }
 
         private void OnNavigationToModule(NavigationToViewEnum module)
