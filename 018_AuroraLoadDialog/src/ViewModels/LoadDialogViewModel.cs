@@ -203,6 +203,7 @@ namespace Aurora.LoadDialog.ViewModels
             {
                 var saveDialog = new FileSaveDialogView();
                 var saveDialogViewModel = new FileSaveDialogViewModel(_model.GetDocumentName(), OpenImageDialog);
+                saveDialogViewModel.HasUnsavedChanges = _model.GetUnsavedChangesPresent;
                 saveDialog.DataContext = saveDialogViewModel;
                 // Setting the owner keeps the modal dialog above the main window.
                 saveDialog.Owner = System.Windows.Application.Current.MainWindow;
@@ -291,6 +292,7 @@ namespace Aurora.LoadDialog.ViewModels
             {
                 var saveDialog = new FileSaveDialogView();
                 var saveDialogViewModel = new FileSaveDialogViewModel(_model.GetDocumentName(), _model.Close);
+                saveDialogViewModel.HasUnsavedChanges = _model.GetUnsavedChangesPresent;
                 saveDialog.DataContext = saveDialogViewModel;
                 saveDialog.Owner = System.Windows.Application.Current.MainWindow;
                 saveDialog.ShowDialog();

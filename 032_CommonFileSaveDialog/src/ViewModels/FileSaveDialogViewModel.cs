@@ -1,9 +1,9 @@
 /*
  * View model of the dialog shown before leaving a document with unsaved changes: Save runs the
- * shared Files Save command and then the leaving action, Don't Save runs only the leaving action,
- * and Cancel stays. In plug-in mode the changes go back to the host through Apply, not through a
- * saved project, so the dialog only asks whether to leave without them and offers no Save. Each
- * command first closes the window passed as its parameter.
+ * shared Files Save command and then, once the document is saved, the leaving action, Don't Save
+ * runs only the leaving action, and Cancel stays. In plug-in mode the changes go back to the host
+ * through Apply, not through a saved project, so the dialog only asks whether to leave without
+ * them and offers no Save. Each command first closes the window passed as its parameter.
  */
 using System;
 using System.Windows;
@@ -39,6 +39,11 @@ namespace Common.FileSaveDialog.ViewModels
         public bool IsSaveVisible { get; }
 
         /// <summary>
+        /// Asks the caller whether the document still has unsaved changes once Save has run.
+        /// </summary>
+        public Func<bool> HasUnsavedChanges { get; set; }
+
+        /// <summary>
         /// Asks whether to save the named document before the action.
         /// </summary>
         public FileSaveDialogViewModel(string documentName, Action leaveAction)
@@ -62,14 +67,15 @@ namespace Common.FileSaveDialog.ViewModels
 
         /// <summary>
         /// The Save command shows its own file dialog and saves before it returns, so the action
-        /// runs on the saved document; when that file dialog is cancelled nothing is saved and the
-        /// action still runs.
+        /// runs on the saved document; when that file dialog is cancelled, or the save fails, the
+        /// document still has unsaved changes and the action does not run.
         /// </summary>
         private void SaveCommandExecute(Window dialogWindow)
         {
             dialogWindow.Close();
             CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().FilesCommands.Save.Execute();
-            _leaveAction?.Invoke();
+            if (HasUnsavedChanges?.Invoke() != true)
+                _leaveAction?.Invoke();
         }
 
         private void DontSaveCommandExecute(Window dialogWindow)
