@@ -48,9 +48,9 @@ namespace Aurora.Core.Documents
 
         /// <summary>
         /// History index recorded at the last load; GetUnsavedChangesPresent compares the current
-        /// history position against it.
+        /// history position against it. Before any load it is the empty history's -1.
         /// </summary>
-        public int LastSavedHistoryStep { get; set; }
+        public int LastSavedHistoryStep { get; set; } = -1;
 
         public HistoryManager HistoryManager { get; set; }
         public BrushManager BrushManager { get; set; }
