@@ -133,5 +133,28 @@ namespace Tests
                 Translator.Instance.SaveCulture(before);
             }
         }
+
+        /// <summary>
+        /// The start screen's captions and the pack-import message write their line breaks as a
+        /// two-character escape; it breaks the line whether a table holds the key or not.
+        /// </summary>
+        [Fact]
+        public void TheKeysLineBreakEscapeComesBackAsALineBreakInEnglishAndInGerman()
+        {
+            var before = Translator.Instance.GetCurrentCulture();
+            try
+            {
+                foreach (var culture in new[] { "en", "de" })
+                {
+                    Translator.Instance.SaveCulture(CultureInfo.GetCultureInfo(culture));
+                    var restarted = (Translator)Activator.CreateInstance(typeof(Translator), true);
+                    Assert.Equal("No such\ntext", restarted.GetString("No such\\ntext"));
+                }
+            }
+            finally
+            {
+                Translator.Instance.SaveCulture(before);
+            }
+        }
     }
 }

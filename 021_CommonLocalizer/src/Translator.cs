@@ -74,7 +74,8 @@ namespace Common.Localizer
         }
 
         /// <summary>
-        /// The key's text in the current culture's table, or the key itself where there is none.
+        /// The key's text in the current culture's table, or the key itself where there is none,
+        /// with each two-character "\n" escape of the program's keys turned into a line break.
         /// </summary>
         public string GetString(string key)
         {
@@ -83,7 +84,7 @@ namespace Common.Localizer
                 return key;
             }
 
-            return _resourceManager.GetString(key, _currentCulture) ?? key;
+            return (_resourceManager.GetString(key, _currentCulture) ?? key).Replace("\\n", "\n");
         }
     }
 }

@@ -114,7 +114,7 @@ namespace Aurora.LoadDialog.ViewModels
         }
         /// <summary>
         /// The doubled backslash leaves a literal backslash followed by n in the key handed to
-        /// Translate, not a newline character.
+        /// Translate, which the translator turns into a line break.
         /// </summary>
         public string StartVideoTutorials
         {
