@@ -9,7 +9,8 @@
  * processing; the run waits for it on the base model's reset event. Each set gets a file of its
  * own in the output folder, named after its main (middle) exposure, with a number added when the
  * name is taken there or by an earlier set of the run. Cancelling stops a merge in progress and
- * the wait, and no further set is started. A set that cannot be merged is skipped and reported.
+ * the wait, and no further set is started. A set that cannot be merged or whose export fails is
+ * reported, and the run goes on to the next.
  */
 using System;
 using System.Collections.Generic;
@@ -44,7 +45,7 @@ namespace Common.BatchProcessing.Models
         /// <summary>
         /// Reports the index of each set as it is started.
         /// </summary>
-        /// <returns>The sets that could not be merged, in batch order.</returns>
+        /// <returns>The sets that could not be merged or written, in batch order.</returns>
         public List<BatchImageSet> Run(BatchSettings settings, IProgress<int> progress, CancellationToken token)
         {
             var failed = new List<BatchImageSet>();
@@ -55,11 +56,7 @@ namespace Common.BatchProcessing.Models
             {
                 progress?.Report(index);
                 var (image, parameters) = PrepareSet(sets[index], settings, usedPaths, token);
-                if (image != null)
-                {
-                    ProcessSet(image, settings, parameters, token);
-                }
-                else if (!token.IsCancellationRequested)
+                if ((image == null || !ProcessSet(image, settings, parameters, token)) && !token.IsCancellationRequested)
                 {
                     failed.Add(sets[index]);
                 }
@@ -128,10 +125,11 @@ namespace Common.BatchProcessing.Models
         }
 
         /// <summary>
-        /// Returns when the export has written the file or the batch is cancelled; a cancelled
-        /// export still finishes on the processing's own thread.
+        /// Returns when the export has written the file, has failed (false; the processing it
+        /// leaves is disposed) or the batch is cancelled; a cancelled export still finishes on the
+        /// processing's own thread.
         /// </summary>
-        private void ProcessSet(MiplImage image, BatchSettings settings, ExportParameters parameters, CancellationToken token)
+        private bool ProcessSet(MiplImage image, BatchSettings settings, ExportParameters parameters, CancellationToken token)
         {
             var processing = new Processing(ProcessingTypeEnum.PROCESSING_SRC_SAVE, _processingSettings, null);
 
@@ -152,9 +150,16 @@ namespace Common.BatchProcessing.Models
 
             var renderSetting = _settingsHelper.CreateRenderSetting(image.GetSize(), new Size(parameters.Width, parameters.Height));
             _manualReset.Reset();
+            var failed = false;
             processing.EnqueueOperation(new ExportImageOperation(parameters.CreateMiplExportParameters(null),
-                renderSetting.ImageProcessorSettings, _manualReset.Set));
+                renderSetting.ImageProcessorSettings, _manualReset.Set, () =>
+                {
+                    failed = true;
+                    processing.Dispose();
+                    _manualReset.Set();
+                }));
             WaitHandle.WaitAny(new[] { _manualReset.WaitHandle, token.WaitHandle });
+            return !failed;
         }
     }
 }

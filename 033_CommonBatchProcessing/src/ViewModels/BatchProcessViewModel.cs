@@ -2,7 +2,7 @@
  * Backs the last batch screen. Start runs the batch on a worker thread through a new
  * BatchProcessingModel and shows which set is being processed out of how many; at the end it says
  * how many files were written to the output folder, or that the batch was cancelled, and names the
- * sets that could not be opened. Cancel asks the run to stop while it runs; Close, once it has
+ * sets that could not be exported. Cancel asks the run to stop while it runs; Close, once it has
  * ended, closes the batch and returns to where the user was.
  */
 using System;
@@ -109,7 +109,7 @@ namespace Common.BatchProcessing.ViewModels
                 : string.Format("{0} of {1} images exported to {2}".Translate(), Count - failed.Count, Count, _settings.ExportParameters.ExportFileDirectoryPath);
             if (failed.Count > 0)
             {
-                Status += "\n" + "These could not be opened:".Translate() + "\n" + string.Join("\n", failed.Select(set => set.Name));
+                Status += "\n" + "These could not be exported:".Translate() + "\n" + string.Join("\n", failed.Select(set => set.Name));
             }
 
             IsRunning = false;
