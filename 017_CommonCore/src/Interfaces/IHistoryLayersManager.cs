@@ -42,6 +42,8 @@ namespace Common.Core.Interfaces
 
 		void SetFilterEnabled(uint layerID, uint filterID, bool isEnable);
 
+		void SetLayerEnabled(uint layerID, bool isEnable);
+
 		void RemoveLayer(uint layerID);
 
 		void RemoveFilter(uint layerID, uint filterID);

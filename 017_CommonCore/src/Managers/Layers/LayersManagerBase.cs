@@ -1113,6 +1113,22 @@ namespace Common.Core.Managers.Layers
         }
 
         /// <summary>
+        /// History's counterpart of ChangeLayerEnabledBase: false makes the layer Disabled, true
+        /// makes it None, and then Invisible again when it lies above the current layer.
+        /// </summary>
+        public void SetLayerEnabled(uint layerID, bool isEnable)
+        {
+            var layer = _layers.Find(x => x.ID == layerID);
+            if (layer == null)
+            {
+                return;
+            }
+
+            ChangeLayerEnabled(layer, isEnable ? LayerEnabledEnum.None : LayerEnabledEnum.Disabled);
+            CheckLayerEnabled(layer, _layers.IndexOf(_currentLayer));
+        }
+
+        /// <summary>
         /// Expects the dodge-and-burn filter to hold a BlackAndWhite sub-filter with BlackFilter
         /// and WhiteFilter children. If any part is missing, the resulting exception is rethrown
         /// with a "Changed layer logic." prefix. Nothing is done when the black filter already has

@@ -266,17 +266,17 @@ namespace Common.Core.Models.History
                         break;
 
                     case "Enabled":
-                        // A saved true forces Enabled and a saved false forces
-                        // DisabledInParameters, so every other state is overwritten either way.
+                        // A saved true enables the layer and a saved false disables it, through
+                        // the manager, which tells the engine.
                         var isEnabled = ((row.Value as BooleanNode)).Value;
                         
                         //отключено при открытии
                         if (isEnabled && layer.LayerEnabled != LayerEnabledEnum.Enabled)
-                            layer.LayerEnabled = LayerEnabledEnum.Enabled;
+                            _layersManager.SetLayerEnabled(layer.ID, true);
                         
                         //отключено после открытия
                         if (!isEnabled && layer.LayerEnabled != LayerEnabledEnum.DisabledInParameters)
-                            layer.LayerEnabled = LayerEnabledEnum.DisabledInParameters;
+                            _layersManager.SetLayerEnabled(layer.ID, false);
                         break;
 
                     case "Hidden":
