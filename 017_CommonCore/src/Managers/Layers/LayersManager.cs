@@ -272,11 +272,10 @@ namespace Common.Core.Managers.Layers
         public void MoveLayer(uint layerID, uint moveOverLayerID)
         {
             // The move and the recomputation of enabled states against the current layer share one
-            // batch. The list that ChangeLayersEnabled returns is ignored here, so no per-layer
-            // enabled events are raised, unlike in SetCurrentLayer.
+            // batch, and each layer whose state changed is reported, as in SetCurrentLayer.
             this.BeginUpdate();
             this.MoveLayerBase(layerID, moveOverLayerID);
-            this.ChangeLayersEnabled(this.CurrentLayer);
+            this.ChangeLayersEnabled(this.CurrentLayer).ForEach(layer => this._uiController.RaiseLayerEnabledChanged(layer));
             this.EndUpdate();
 
             this._uiController.RaiseLayerMoved(layerID, moveOverLayerID);
