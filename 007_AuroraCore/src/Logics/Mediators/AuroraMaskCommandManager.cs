@@ -5,8 +5,11 @@
 using System;
 using Aurora.Core.Documents;
 using Common.Core.Interfaces;
+using Common.Infrastructure.Events.Navigation;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators.Abstract;
 using Common.Infrastructure.Mediators.Base;
+using Prism.Events;
 
 namespace Aurora.Core.Logics.Mediators
 {
@@ -25,6 +28,8 @@ namespace Aurora.Core.Logics.Mediators
             ShowMask = new CommandMediator { ActionExecute = () => SetMaskShown(true) };
             HideMask = new CommandMediator { ActionExecute = () => SetMaskShown(false) };
             SwitchMaskVisibility = new CommandMediator { ActionExecute = () => SetMaskShown(!_isMaskShown) };
+            // Every navigation leaves the mask tool, which stops showing the mask; so the flag goes too.
+            EventContainer.EventInstance.EventAggregator.GetEvent<NavigationToModuleEvent>().Subscribe(module => _isMaskShown = false, ThreadOption.UIThread);
         }
 
         public override CommandMediator ClearMask { get; protected set; }
