@@ -117,7 +117,7 @@ namespace Aurora.Filters.Models
 
         public void SetOpacity(double opacity)
         {
-            FiltersService?.SetFilterOpacity(_dto.ParentLayerID, _dto.ID, opacity);
+            FiltersService?.SetFilterOpacity(_dto.ParentLayerID, _dto.ID, _dto.Name, opacity);
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 /*
  * Applies user edits to the filters of image layers and records most of them as undo-history
  * steps. Each public method passes one change to the layers manager. Committing methods then build
- * a translated description and hand it to the history service. Preview methods and the opacity,
- * wrap and selection setters change the image without recording a step. Several methods cast the
+ * a translated description and hand it to the history service. Preview methods and the wrap and
+ * selection setters change the image without recording a step. Several methods cast the
  * filter to IFilterMIPL or the layers manager to IHistoryLayersManager, so the objects passed in
  * must implement those interfaces. Effects are found by parameter name, and the search also covers
  * sub-filters.
@@ -172,11 +172,15 @@ namespace Common.Core.Services
         }
 
         /// <summary>
-        /// Commits the opacity without a history step; the wrap setter below works the same way.
+        /// Commits the opacity with a step named after the filter, in whole percent as the row shows
+        /// it; the wrap setter below records no step.
         /// </summary>
-        public void SetFilterOpacity(uint layerID, uint filterID, double opacity)
+        public void SetFilterOpacity(uint layerID, uint filterID, string filterName, double opacity)
         {
             _layersManager.SetFilterOpacity(layerID, filterID, opacity);
+
+            var stepDescription = string.Format(TranslatorExtension.Translate("{0}: Opacity + {1}"), filterName, (int)Math.Round(opacity * 100));
+            _historyService.AddStep(stepDescription, null, true);
         }
 
         public void SetFiltersAmount(uint layerID, double newAmount)
