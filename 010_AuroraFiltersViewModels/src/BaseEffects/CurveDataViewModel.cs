@@ -292,7 +292,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
             if (gray != _gray)//check after setting Knots
             {
-                _gray = gray;
+                _data.SetPowerAdjuster(gray);
                 SetIsChanged();
             }
 
