@@ -121,7 +121,7 @@ namespace Aurora.Filters.Models
             ValueModelChanged?.Invoke();
         }
 
-        public void SetVisualValue(double value)
+        public virtual void SetVisualValue(double value)
         {
             Value = value;
         }

@@ -6,7 +6,8 @@
  * commits the data (and its info) to the document, with or without a history step;
  * PreviewUpdateValue shows other data on the image without keeping it. Reset shows the effect's
  * default data and raises OptionalDataReset; SetDTO raises OptionalDataChanged when the document's
- * data differs from what is shown.
+ * data differs from what is shown, and so does SetVisualValue once the document holds new data (an
+ * undo or redo), while a preview leaves the document's data and so the data being edited as it is.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,11 @@ namespace Aurora.Filters.Models.Effects
     {
         #region Fields
         private object _optionalData;
+
+        /// <summary>
+        /// The document's data as last shown; the document replaces it when it takes other data.
+        /// </summary>
+        private object _heldData;
         #endregion
 
         #region Events
@@ -46,6 +52,7 @@ namespace Aurora.Filters.Models.Effects
         {
             _optionalData = CopyOptionalData.Copy(dto.OptionalData, dto.OptionalDataType);
             OptionalDataInfo = dto.OptionalDataInfo;
+            _heldData = dto.OptionalData;
         }
         #endregion
 
@@ -59,9 +66,15 @@ namespace Aurora.Filters.Models.Effects
         {
             base.SetDTO(dto);
             OptionalDataInfo = dto.OptionalDataInfo;
-            if (!AreEqual(_optionalData, dto.OptionalData))
+            ShowHeldData();
+        }
+
+        public override void SetVisualValue(double value)
+        {
+            base.SetVisualValue(value);
+            if (!ReferenceEquals(_heldData, _dto.OptionalData))
             {
-                OptionalData = CopyOptionalData.Copy(dto.OptionalData, dto.OptionalDataType);
+                ShowHeldData();
             }
         }
 
@@ -91,6 +104,15 @@ namespace Aurora.Filters.Models.Effects
             _optionalData = CopyOptionalData.Copy(_dto.OptionalDataDefault, _dto.OptionalDataType);
             OptionalDataInfo = null;
             OptionalDataReset?.Invoke();
+        }
+
+        private void ShowHeldData()
+        {
+            _heldData = _dto.OptionalData;
+            if (!AreEqual(_optionalData, _heldData))
+            {
+                OptionalData = CopyOptionalData.Copy(_heldData, _dto.OptionalDataType);
+            }
         }
 
         private static bool AreEqual(object shown, object held)
