@@ -86,8 +86,20 @@ namespace Aurora.Filters.Models.Effects
         public override void UpdateValue(bool isSaveHistory = true)
         {
             var filtersService = ParentFilter.FiltersService;
-            if (filtersService == null || _optionalData == null)
+            if (filtersService == null)
             {
+                return;
+            }
+
+            // Without data nothing is committed, but the return after a preview (isSaveHistory
+            // false) still takes the previewed data back to the filter's own, even when that is none.
+            if (_optionalData == null)
+            {
+                if (!isSaveHistory)
+                {
+                    PreviewUpdateValue(_dto.OptionalData);
+                }
+
                 return;
             }
 
