@@ -23,8 +23,6 @@ namespace Common.Infrastructure.Enums
 		MonochromeColors = 15,
 		ColorPicker     = 16,
 		Perspective     = 17,
-		PreviewImage    = 18,
-		ImageFile       = 19,
 		// Names the writers and readers of history steps and presets use for the kinds above:
 		// what one writes under a name the other reads under its alias.
 		ControlPoints   = ArrayReal,
@@ -36,6 +34,10 @@ namespace Common.Infrastructure.Enums
 		HotPixels       = Image,
 		NameString      = NamedString,
 		NamedStringParameter = NamedString,
-		LutTexture      = NamedString
+		LutTexture      = NamedString,
+		// The names the layers manager caches files under: a texture image, shown with a preview,
+		// and a file chosen by name (a LUT, a camera profile).
+		PreviewImage    = Image,
+		ImageFile       = NamedString
 	}
 }
