@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheCatalogueHoldsEverySettingTheFiltersNameWithinItsRangeAndTheWorkspaceNamesOnlyItsFilters()
+        public void TheCatalogueHoldsEverySettingTheFiltersAndTheShippedLooksNameAndTheWorkspaceEveryFilterOfALook()
         {
             DictionaryNode catalogue;
             using (var stream = Resource("EffectsInfo.plist"))
@@ -120,6 +120,7 @@ namespace Tests
 
             var filters = catalogue.GetDictionaryNode("AdjustmentLayers");
             var parameters = new Dictionary<string, List<string>>();
+            var settings = new HashSet<string>();
             foreach (var pair in filters)
             {
                 var filter = (DictionaryNode)pair.Value;
@@ -135,6 +136,7 @@ namespace Tests
                         Assert.InRange(effect.Default, effect.MinValue, effect.MaxValue);
                         Assert.True(effect.EffectType != Effects.OptionalData || effect.OptionalDataType != OptionalDataTypes.None, effect.ParamName);
                         effects.Add(effect.ParamName);
+                        settings.Add(pair.Key + "/" + effect.EffectName + "/" + effect.ParamName);
                     }
                 }
 
@@ -157,6 +159,28 @@ namespace Tests
             Assert.True(workspace.IsStandard);
             Assert.NotEmpty(workspace.IdentifierLayers);
             Assert.Empty(workspace.IdentifierLayers.Except(parameters.Keys));
+
+            // A look sets values only on the filters a new photo's layer holds, the workspace's.
+            var looks = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Looks"), "*.sal", SearchOption.AllDirectories);
+            Assert.NotEmpty(looks);
+            foreach (var look in looks)
+            {
+                using (var stream = File.OpenRead(look))
+                {
+                    foreach (DictionaryNode filter in ((DictionaryNode)PList.Load(stream)).GetArrayNode("AdjustmentLayers"))
+                    {
+                        var identifier = filter.GetValueStringNode("Identifier");
+                        Assert.Contains(identifier, workspace.IdentifierLayers);
+                        foreach (DictionaryNode effect in filter.GetArrayNode("Effects"))
+                        {
+                            foreach (var parameter in effect.GetDictionaryNode("Parameters"))
+                            {
+                                Assert.Contains(identifier + "/" + effect.GetValueStringNode("Identifier") + "/" + parameter.Key, settings);
+                            }
+                        }
+                    }
+                }
+            }
         }
     }
 }
