@@ -1,8 +1,8 @@
 /*
  * Backs the Workspaces menu: the workspaces of AppStorages.WorkspacesList, applying one to the
- * current layer, saving the current layer's filters as a new workspace, deleting the current
- * layer's workspace (a standard one is never deleted) and making it the default. Each action goes
- * to the current document's WorkspacesService; without a document nothing happens. A change of
+ * current layer, saving the current layer's filters as a new workspace and deleting the current
+ * layer's workspace (a standard one is never deleted). Each action goes to the current
+ * document's WorkspacesService; without a document nothing happens. A change of
  * the list is announced through WorkspacesListChanged, so the menu can read it again.
  */
 using System.Collections.Generic;
@@ -55,11 +55,6 @@ namespace Aurora.TopMenu.Models
             {
                 document.WorkspacesService.DeleteWorkspace(currentLayer.WorkspaceIdentifier);
             }
-        }
-
-        public void SetDefaultWorkspace()
-        {
-            GetWorkspacesService()?.SetDefaultWorkspace();
         }
 
         public System.Action WorkspacesListChanged;

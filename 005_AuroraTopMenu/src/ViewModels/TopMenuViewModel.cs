@@ -973,16 +973,6 @@ namespace Aurora.TopMenu.ViewModels
             }
         }
 
-        private DelegateCommand _setDefaultWorkspaceCommand;
-        public DelegateCommand SetDefaultWorkspaceCommand
-        {
-            get
-            {
-                return _setDefaultWorkspaceCommand ??
-                       (_setDefaultWorkspaceCommand = new DelegateCommand(_workspacesMenuModel.SetDefaultWorkspace, _filtersMenuModel.GetCanExecuteFiltersCommand));
-            }
-        }
-
         private DelegateCommand _showWorkspacesFolderCommand;
         public DelegateCommand ShowWorkspacesFolderCommand
         {
@@ -1758,7 +1748,7 @@ namespace Aurora.TopMenu.ViewModels
 
         /// <summary>
         /// One item per workspace, applying it to the current layer, then the items that save a
-        /// new workspace, delete and make default the current layer's one, and open the folder.
+        /// new workspace and delete the current layer's one, and open the folder.
         /// </summary>
         private void InitWorkspaces()
         {
@@ -1781,7 +1771,6 @@ namespace Aurora.TopMenu.ViewModels
             Workspaces.Add(new Separator());
             Workspaces.Add(new MenuItem { Header = "Save Workspace...".Translate(), Command = SaveWorkspaceCommand });
             Workspaces.Add(new MenuItem { Header = "Delete Workspace".Translate(), Command = DeleteWorkspaceCommand });
-            Workspaces.Add(new MenuItem { Header = "Set as Default".Translate(), Command = SetDefaultWorkspaceCommand });
             Workspaces.Add(new Separator());
             Workspaces.Add(new MenuItem { Header = "Show Workspaces Folder".Translate(), Command = ShowWorkspacesFolderCommand });
         }
@@ -1902,7 +1891,6 @@ namespace Aurora.TopMenu.ViewModels
             SetWorkspaceCommand.RaiseCanExecuteChanged();
             SaveWorkspaceCommand.RaiseCanExecuteChanged();
             DeleteWorkspaceCommand.RaiseCanExecuteChanged();
-            SetDefaultWorkspaceCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
