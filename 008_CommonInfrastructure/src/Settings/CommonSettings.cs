@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Xml.Serialization;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.DataModels.Export.Models;
+using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Settings.Controls;
@@ -40,7 +41,11 @@ namespace Common.Infrastructure.Settings
 
         public string SelectedBackgroundColor { get; set; } = "#FF1B1B1B";
 
-        public int LastSelectedGroupPresetId { get; set; }
+        /// <summary>
+        /// Starts at one of the program's own collections, so the presets panel shows looks on the
+        /// first start.
+        /// </summary>
+        public int LastSelectedGroupPresetId { get; set; } = (int)AuroraGroupPresets.Essentials;
 
         /// <summary>
         /// Reads the settings from the file, or starts from the defaults when it is missing or
