@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.Core.DataModels.History;
 using Common.Core.Interfaces;
 using Common.Core.Models.HistoryStep;
@@ -194,6 +195,14 @@ namespace Common.Core.Models.Document
 			if (errorCode != DocumentErrorsEnum.None)
 			{
 				ErrorInfo = historyStep.ErrorInfo;
+			}
+			else
+			{
+				// The step file gave the layers their saved states, but only the layers' own
+				// filters took its values. With new layer states the step is applied again as Undo
+				// applies one, which adds the step's other filters with their files.
+				_document.LayersManager.Layers.ToList().ForEach(layer => (layer as Layer).ChangeState());
+				_document.HistoryManager.HistoryCurrentStepChanged(stepList[currentLevelOfHistory]);
 			}
 
 			return errorCode;

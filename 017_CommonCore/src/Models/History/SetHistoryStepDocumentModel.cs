@@ -154,9 +154,9 @@ namespace Common.Core.Models.History
             var currentLayer = _setHistoryStepModel.Result.CurrentLayer;
             if (currentLayer != null)
             {
-                // A different current layer is simply selected. Filter IDs are compared only when
-                // the ID is unchanged.
-                if (currentLayer.ID != _currentLayerID)
+                // A current layer that differs from the one before the step, or from the one a
+                // restored layer made current, is selected. Filter IDs are compared only otherwise.
+                if (currentLayer.ID != _currentLayerID || currentLayer.ID != _document.LayersManager.CurrentLayer.ID)
                 {
                     _document.LayersManager?.SetCurrentLayer(currentLayer.ID);
                 }else
