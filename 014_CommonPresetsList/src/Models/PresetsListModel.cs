@@ -307,9 +307,11 @@ namespace Common.PresetsList.Models
             _presetsService.DeleteGroup(group);
             RaiseGroupPresetChanged(GetGroups());
 
-            // If the shown group was the one deleted, the list switches to InitGroup.
+            // If the shown group was the one deleted, the list switches to InitGroup, which is
+            // stored as a choice in the panel is.
             if (group.Id == _idGroupSelected)
             {
+                CommonSettings.Instance.SetLastSelectedGroupPresetId(InitGroup);
                 SelectedGroupPresets(InitGroup);
             }
         }
