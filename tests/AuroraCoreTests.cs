@@ -49,7 +49,7 @@ namespace Tests
         /// <summary>
         /// libgdiplus writes no property items, so the EXIF block goes into an APP1 segment after
         /// the JPEG's start marker: a little-endian TIFF with the camera in IFD0, the exposure in
-        /// the EXIF IFD at 50, the texts and rationals from 116.
+        /// the EXIF IFD at 50, the texts and rationals from 116; the focal length is 0/0.
         /// </summary>
         private string WriteExifJpeg(string name)
         {
@@ -75,7 +75,7 @@ namespace Tests
             Entry(0xA405, 3, 1, 38);
             writer.Write(0);
             writer.Write(Encoding.ASCII.GetBytes("Canon\0Canon EOS 5D Mark IV\0"));
-            foreach (var number in new[] { 1, 60, 8, 1, 24, 1 })
+            foreach (var number in new[] { 1, 60, 8, 1, 0, 0 })
             {
                 writer.Write(number);
             }
@@ -141,7 +141,8 @@ namespace Tests
             Assert.Equal(100, info.IsoSpeed);
             Assert.Equal(1f / 60, info.ShutterSpeed);
             Assert.Equal(8, info.FNumber);
-            Assert.Equal(24, info.FocalLength);
+            // A lens the camera does not know writes its focal length as 0/0.
+            Assert.Equal(0, info.FocalLength);
             Assert.Equal(38, info.FocalLength35mm);
             Assert.Equal(-1, info.MinEV);
             Assert.Equal(2, info.MaxEV);

@@ -101,8 +101,10 @@ namespace Aurora.Core.Documents
                 {
                     var items = image.PropertyItems;
                     string Text(int id) => items.FirstOrDefault(x => x.Id == id) is { } item ? Encoding.ASCII.GetString(item.Value).TrimEnd('\0', ' ') : null;
-                    // Rationals (type 5) and shorts are the types EXIF gives these readings.
-                    float Number(int id) => items.FirstOrDefault(x => x.Id == id) is not { } item ? 0
+                    // Rationals (type 5) and shorts are the types EXIF gives these readings. A
+                    // rational over 0, as a camera writes for a lens it does not know, reads 0 as a
+                    // missing reading does.
+                    float Number(int id) => items.FirstOrDefault(x => x.Id == id) is not { } item || item.Type == 5 && BitConverter.ToUInt32(item.Value, 4) == 0 ? 0
                         : item.Type == 5 ? (float)BitConverter.ToUInt32(item.Value, 0) / BitConverter.ToUInt32(item.Value, 4)
                         : BitConverter.ToUInt16(item.Value, 0);
                     info.CameraName = Text(0x010F);
