@@ -104,9 +104,9 @@ namespace Aurora.Core.Documents
                     // Rationals (type 5) and shorts are the types EXIF gives these readings. A
                     // rational over 0, as a camera writes for a lens it does not know, reads 0 as a
                     // missing reading does.
-                    float Number(int id) => items.FirstOrDefault(x => x.Id == id) is not { } item || item.Type == 5 && BitConverter.ToUInt32(item.Value, 4) == 0 ? 0
-                        : item.Type == 5 ? (float)BitConverter.ToUInt32(item.Value, 0) / BitConverter.ToUInt32(item.Value, 4)
-                        : BitConverter.ToUInt16(item.Value, 0);
+                    float Number(int id) => items.FirstOrDefault(x => x.Id == id) is not { } item ? 0
+                        : item.Type != 5 ? BitConverter.ToUInt16(item.Value, 0)
+                        : BitConverter.ToUInt32(item.Value, 4) is var denominator && denominator != 0 ? (float)BitConverter.ToUInt32(item.Value, 0) / denominator : 0;
                     info.CameraName = Text(0x010F);
                     info.CameraModel = Text(0x0110);
                     info.IsoSpeed = Number(0x8827);
