@@ -120,7 +120,8 @@ namespace Common.Core.Interfaces
 		/// Перезагрузить маску
 		/// </summary>
 		/// <param name="id">ID layout, может быть слоем или фильтрами</param>
-		void LayoutMaskUpdate(uint id, bool isUpdateOnlyPreview = false, bool isCacheMask = false);
+		/// <returns>Ends when the mask has been read back into the layout.</returns>
+		System.Threading.Tasks.Task LayoutMaskUpdate(uint id, bool isUpdateOnlyPreview = false, bool isCacheMask = false);
 
 		/// <summary>
 		/// Добавить ожидающую обработку операций и ожидать результат обработки

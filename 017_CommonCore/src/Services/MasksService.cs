@@ -77,11 +77,12 @@ namespace Common.Core.Services
         }
 
         /// <summary>
-        /// Reads the changed mask back into the layout and refreshes its thumbnail.
+        /// Reads the changed mask back into the layout, caches it under its new state and
+        /// refreshes its thumbnail. It waits for the read, so the step that follows names the mask.
         /// </summary>
         private void UpdateLayoutMask(uint idLayout)
         {
-            _layersManager.LayoutMaskUpdate(idLayout, false, false);
+            _layersManager.LayoutMaskUpdate(idLayout, false, true).Wait();
         }
 
         private void AddStep(string format, uint idLayout)

@@ -896,22 +896,24 @@ namespace Common.Core.Managers.Layers
 
         /// <summary>
         /// The id is looked up both as a layer and as a filter, and each match is refreshed
-        /// independently.
+        /// independently. The task ends when both refreshes have.
         /// </summary>
-        public void LayoutMaskUpdate(uint id, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
+        public System.Threading.Tasks.Task LayoutMaskUpdate(uint id, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
         {
+            var updates = new List<System.Threading.Tasks.Task>();
             var layer = this.GetLayer(id);
             if (layer != null)
             {
-                this.LayerMaskUpdate(layer, isUpdateOnlyPreview, isCacheMask);
+                updates.Add(this.LayerMaskUpdate(layer, isUpdateOnlyPreview, isCacheMask));
             }
 
             var filter = this.GetFilter(id);
             if (filter != null)
             {
-                this.FilterMaskUpdate(filter, isUpdateOnlyPreview, isCacheMask);
+                updates.Add(this.FilterMaskUpdate(filter, isUpdateOnlyPreview, isCacheMask));
             }
 
+            return System.Threading.Tasks.Task.WhenAll(updates);
         }
 
         /// <summary>
@@ -920,7 +922,7 @@ namespace Common.Core.Managers.Layers
         /// the state as of this call. The changed event is raised from a thread-pool thread, so WPF
         /// handlers must marshal to the dispatcher before touching controls.
         /// </summary>
-        private void LayerMaskUpdate(ILayer layer, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
+        private System.Threading.Tasks.Task LayerMaskUpdate(ILayer layer, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
         {
             if (!isUpdateOnlyPreview)
             {
@@ -928,14 +930,14 @@ namespace Common.Core.Managers.Layers
             }
 
             var maskState = layer.MaskState;
-            System.Threading.Tasks.Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var maskm = LayerMaskUpdateBase(layer, maskState, isUpdateOnlyPreview, isCacheMask);
                 this._uiController.RaiseLayerMaskChanged(layer.ID, maskm);
             });
         }
 
-        private void FilterMaskUpdate(IFilterDTO filter, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
+        private System.Threading.Tasks.Task FilterMaskUpdate(IFilterDTO filter, bool isUpdateOnlyPreview = false, bool isCacheMask = false)
         {
             if (!isUpdateOnlyPreview)
             {
@@ -944,7 +946,7 @@ namespace Common.Core.Managers.Layers
             }
 
             var maskState = filter.MaskState;
-            System.Threading.Tasks.Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var maskm = FilterMaskUpdateBase(filter, maskState, isUpdateOnlyPreview, isCacheMask);
                 this._uiController.RaiseFilterMaskChanged(filter.ID, maskm);
