@@ -270,8 +270,10 @@ namespace Common.PresetsList.Models
             if (groupId != -1)
             {
                 RaiseGroupPresetChanged(GetGroups());
-                // SelectedGroupPresets does nothing without a current layer, so before a document
-                // is loaded only the group list is refreshed.
+                // The new group is stored as a choice in the panel is. SelectedGroupPresets does
+                // nothing without a current layer, so before a document is loaded only the group
+                // list is refreshed, and the next document opens on the new group.
+                CommonSettings.Instance.SetLastSelectedGroupPresetId(groupId);
                 SelectedGroupPresets(groupId);
 
                 // The message names the pack by its file name without extension; an application
