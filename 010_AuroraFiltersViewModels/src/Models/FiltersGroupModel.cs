@@ -93,7 +93,7 @@ namespace Aurora.Filters.Models
         {
             if (IsFilterSelectionEnabled)
             {
-                _document?.LayersService?.SetCurrentLayout(filter.ID);
+                _document?.FiltersService?.SelectedFilter(filter);
             }
         }
 
