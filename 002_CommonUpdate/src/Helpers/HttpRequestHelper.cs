@@ -144,10 +144,12 @@ namespace Common.Update.Helpers
                             }
 
                             fileStream.Write(buffer, 0, size);
+                            _progress += size / 1000000.0;
                             size = responseToDownload.Read(buffer, 0, buffer.Length);
                             _loadingWorker.ReportProgress(0);
-                            _progress += BufferSize / 1000000.0;
                         }
+
+                        e.Result = true;
                     }
                 }
             }
@@ -160,7 +162,8 @@ namespace Common.Update.Helpers
 
         private void OnWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = File.Exists(GetDownloadPath());
+            bool result = e.Error == null && !e.Cancelled && e.Result is bool && (bool) e.Result &&
+                          File.Exists(GetDownloadPath());
             LoadingFinished.Invoke(result);
         }
 
