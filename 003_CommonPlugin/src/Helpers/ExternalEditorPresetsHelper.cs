@@ -17,7 +17,7 @@ namespace Common.Plugin.Helpers
         {
             var name = Path.GetFileNameWithoutExtension(targetFilePath);
             // With AppName "App", C:\p\Warm.xml becomes C:\p\App_Warm.xml.
-            return targetFilePath.Replace(name, string.Format(NameWithPrefixTemplate, _prefix, name));
+            return Path.Combine(Path.GetDirectoryName(targetFilePath), string.Format(NameWithPrefixTemplate, _prefix, name) + Path.GetExtension(targetFilePath));
         }
 
         public static string GetFileNameWithPrefix(string sourceFilePath)
