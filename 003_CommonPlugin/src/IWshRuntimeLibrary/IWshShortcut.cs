@@ -28,6 +28,8 @@ namespace IWshRuntimeLibrary
 			get;
 		}
 
+		void _VtblGap1_9();
+
 		[DispId(1005)]
 		string TargetPath
 		{
