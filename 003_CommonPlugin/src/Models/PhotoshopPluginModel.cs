@@ -143,12 +143,17 @@ namespace Common.Plugin.Models
 
         private void InitTargetRegistry()
         {
-            var hkml = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software");
-            // Looks under HKLM\Software\TargetManufacter first and falls back to
-            // HKLM\Software\Policies\TargetManufacter; any missing key along the way leaves
-            // _targetRegistry null.
-            var manufacturer = hkml?.OpenSubKey(PsPlugin.TargetManufacter) ?? hkml?.OpenSubKey("Policies")?.OpenSubKey(PsPlugin.TargetManufacter);
-            _targetRegistry = manufacturer?.OpenSubKey(PsPlugin.TargetName);
+            using (var hkml = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software"))
+            using (var policies = hkml?.OpenSubKey("Policies"))
+            {
+                // Looks under HKLM\Software\TargetManufacter first and falls back to
+                // HKLM\Software\Policies\TargetManufacter; any missing key along the way leaves
+                // _targetRegistry null.
+                using (var manufacturer = hkml?.OpenSubKey(PsPlugin.TargetManufacter) ?? policies?.OpenSubKey(PsPlugin.TargetManufacter))
+                {
+                    _targetRegistry = manufacturer?.OpenSubKey(PsPlugin.TargetName);
+                }
+            }
         }
 
         private string TryGetPathToInstallPluginsByApplicationPath(string pathApplication)
@@ -209,9 +214,12 @@ namespace Common.Plugin.Models
                 var versions = _targetRegistry.GetSubKeyNames();
                 foreach (var version in versions)
                 {
-                    var versionRegistry = _targetRegistry.OpenSubKey(version);
-                    var value = versionRegistry?.OpenSubKey(subkey)?.GetValue(string.Empty)?.ToString();
-                    if (!string.IsNullOrEmpty(value) && Directory.Exists(value)) { paths.Add(value); }
+                    using (var versionRegistry = _targetRegistry.OpenSubKey(version))
+                    using (var subkeyRegistry = versionRegistry?.OpenSubKey(subkey))
+                    {
+                        var value = subkeyRegistry?.GetValue(string.Empty)?.ToString();
+                        if (!string.IsNullOrEmpty(value) && Directory.Exists(value)) { paths.Add(value); }
+                    }
                 }
             }
 
@@ -225,7 +233,13 @@ namespace Common.Plugin.Models
             {
                 // Reads ApplicationPath under HKLM\Software\SourceManufacturer\name and strips
                 // surrounding quotes so a quoted executable path still parses.
-                var applicationPathLine = Registry.LocalMachine.OpenSubKey("Software")?.OpenSubKey(PsPlugin.SourceManufacturer)?.OpenSubKey(pluginAppName)?.GetValue("ApplicationPath")?.ToString()?.Trim('"');
+                string applicationPathLine;
+                using (var software = Registry.LocalMachine.OpenSubKey("Software"))
+                using (var manufacturer = software?.OpenSubKey(PsPlugin.SourceManufacturer))
+                using (var application = manufacturer?.OpenSubKey(pluginAppName))
+                {
+                    applicationPathLine = application?.GetValue("ApplicationPath")?.ToString()?.Trim('"');
+                }
                 if (!string.IsNullOrEmpty(applicationPathLine))
                 {
                     var applicationDirPath = Path.GetDirectoryName(applicationPathLine);
