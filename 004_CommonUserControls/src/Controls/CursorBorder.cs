@@ -20,15 +20,15 @@ namespace Common.UserControls.Controls
             ArrowStartPositionProperty =
                 DependencyProperty.Register("ArrowStartPosition",
                     typeof(double), typeof(CursorBorder),
-                    new PropertyMetadata(0d));
+                    new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
             CornerRadiusProperty =
-                DependencyProperty.Register("CorenerRadius",
+                DependencyProperty.Register("CornerRadius",
                     typeof(double), typeof(CursorBorder),
-                    new PropertyMetadata(0d));
+                    new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
             IsTopArrowProperty =
                 DependencyProperty.Register("IsTopArrow",
                     typeof(bool), typeof(CursorBorder),
-                    new PropertyMetadata(true));
+                    new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.AffectsRender));
             // This override makes WPF look up a theme style keyed by CursorBorder instead of
             // ContentControl's style.
             DefaultStyleKeyProperty.OverrideMetadata(typeof(CursorBorder),
