@@ -122,7 +122,7 @@ namespace Common.UserControls.Controls.History.ViewModels
         {
             _actualStepInHistory = id;
             // An id that is not in the list leaves the selection null.
-            SelectedHistoryStep = HistoryStepsList.FirstOrDefault(x => x.Guid == id);
+            SelectedHistoryStep = HistoryStepsList?.FirstOrDefault(x => x.Guid == id);
 
             RaiseCanExecuteHistoryCommand();
         }
