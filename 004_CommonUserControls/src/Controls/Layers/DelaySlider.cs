@@ -92,6 +92,13 @@ namespace Common.UserControls.Controls.Layers
 
         private static void OnUpdateDelayMillisecondsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            var oldSlider = d as DelaySlider;
+            if (oldSlider?._delayTimer != null)
+            {
+                oldSlider._delayTimer.Dispose();
+                oldSlider._delayTimer = null;
+            }
+
             // Values of zero or below create no timer.
             if ((int) e.NewValue > 0)
             {
