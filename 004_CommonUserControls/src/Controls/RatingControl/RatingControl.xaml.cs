@@ -66,6 +66,12 @@ namespace Common.UserControls.Controls.RatingControl
         /// </summary>
         private bool _needSetRatingByMousePosition;
 
+        /// <summary>
+        /// The rating shown when the left button was last pressed, used by item clicks so that a
+        /// drag during the press does not count as the current rating.
+        /// </summary>
+        private int? _ratingOnPress;
+
         public RatingControl()
         {
             InitializeComponent();
@@ -276,6 +282,7 @@ namespace Common.UserControls.Controls.RatingControl
         {
             _needSetRatingByMousePosition = false;
             _isLeftMouseButtonPressed = true;
+            _ratingOnPress = _currentRating;
         }
         
         private void CreateRatingItems(int itemsCount)
@@ -288,6 +295,10 @@ namespace Common.UserControls.Controls.RatingControl
                 ratingControlItem.Click += OnRatingItemClick;
                 ItemsControl.Items.Add(ratingControlItem);
             }
+
+            var rating = _currentRating;
+            _currentRating = 0;
+            SetRating(rating);
         }
         
         private void OnRatingItemClick(object sender, RoutedEventArgs e)
@@ -297,7 +308,10 @@ namespace Common.UserControls.Controls.RatingControl
                 // Clicking the item that matches the current rating steps down by one. At rating
                 // 3, clicking the third item gives 2; at rating 1, clicking the first item gives
                 // 0.
-                if (_currentRating == controlItem.RatingValue)
+                var ratingBeforeClick = _ratingOnPress ?? _currentRating;
+                _ratingOnPress = null;
+
+                if (ratingBeforeClick == controlItem.RatingValue)
                 {
                     this.SetRating(_currentRating - 1);
                 }
