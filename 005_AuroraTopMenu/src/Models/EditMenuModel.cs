@@ -64,11 +64,11 @@ namespace Aurora.TopMenu.Models
         {
             // The gate is checked first, so outside the editing modules the history is never
             // consulted. Inside them the result is whatever the current document's history service
-            // reports.
+            // reports, or false when no document is open.
             if (!_canUndoInHistory)
                 return false;
 
-            return AuroraImageDocumentContainer.Instance.CurrentImageDocument.HistoryService.GetCanUndo();
+            return AuroraImageDocumentContainer.Instance.CurrentImageDocument?.HistoryService.GetCanUndo() == true;
         }
 
         public System.Action CanRedoInHistoryChanged;
@@ -78,7 +78,7 @@ namespace Aurora.TopMenu.Models
             if (!_canRedoInHistory)
                 return false;
 
-            return AuroraImageDocumentContainer.Instance.CurrentImageDocument.HistoryService.GetCanRedo();
+            return AuroraImageDocumentContainer.Instance.CurrentImageDocument?.HistoryService.GetCanRedo() == true;
         }
 
         #endregion Public methods
