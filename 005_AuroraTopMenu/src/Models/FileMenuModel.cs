@@ -151,7 +151,7 @@ namespace Aurora.TopMenu.Models
         private void OnNewDocumentCreated(IImageDocument document)
         {
             _document = document;
-            CanExecuteDocumentCommand();
+            RaiseCanExecuteDocumentCommand();
         }
 
         #endregion Private Methods
