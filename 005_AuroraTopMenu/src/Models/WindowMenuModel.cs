@@ -69,7 +69,7 @@ namespace Aurora.TopMenu.Models
         /// </summary>
         private void OnNewDocumentCreated(IImageDocument document)
         {
-            var fileName = document == null ? string.Empty : document.ImageStorage.ImageInfo.FileName;
+            var fileName = document?.ImageStorage?.ImageInfo == null ? string.Empty : document.ImageStorage.ImageInfo.FileName;
             RaiseFileNameChanged(fileName);
 
             var pluginsEnabled = document?.ImageStorage?.ImageInfo != null;
