@@ -186,7 +186,10 @@ namespace Aurora.TopMenu.ViewModels
         {
             get
             {
-                _layersManager = _layersManager ?? AuroraImageDocumentContainer.Instance.CurrentImageDocument.LayersManager;
+                if (_layersManager == null && AuroraImageDocumentContainer.Instance.CurrentImageDocument != null)
+                {
+                    _layersManager = AuroraImageDocumentContainer.Instance.CurrentImageDocument.LayersManager;
+                }
                 return _layersManager;
             }
 
@@ -1108,7 +1111,7 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private bool FillMaskCanExecute()
         {
-            return LayersManager.CurrentLayer != null;
+            return LayersManager != null && LayersManager.CurrentLayer != null;
         }
 
         private void CopyMaskExecute()
@@ -1122,7 +1125,7 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private bool CopyMaskCanExecute()
         {
-            return LayersManager.CurrentLayer != null && LayersManager.CurrentLayer.Mask != null;
+            return LayersManager != null && LayersManager.CurrentLayer != null && LayersManager.CurrentLayer.Mask != null;
         }
 
         private void PasteMaskExecute()
@@ -1136,7 +1139,7 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private bool PasteMaskCanExecute()
         {
-            return LayersManager.CurrentLayer != null;
+            return LayersManager != null && LayersManager.CurrentLayer != null;
         }
 
         /// <summary>
