@@ -89,7 +89,7 @@ namespace Aurora.Core.Documents
         {
             get
             {
-                return BracketsPaths.FirstOrDefault().Key;
+                return BracketsPaths?.FirstOrDefault().Key;
             }
             set
             {
