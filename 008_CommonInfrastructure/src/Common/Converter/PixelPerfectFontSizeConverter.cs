@@ -13,7 +13,7 @@ namespace Common.Infrastructure.Common.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (!Double.TryParse(parameter as string, out double number))
+            if (!Double.TryParse(parameter as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
             {
                 return parameter;
             }
