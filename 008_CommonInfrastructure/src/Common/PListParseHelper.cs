@@ -43,7 +43,7 @@ namespace Common.Infrastructure.Common
             }
             else
             {
-                return (double)(node as RealNode).Value;
+                return node is IntegerNode i ? (double)i.Value : (double)(node as RealNode).Value;
             }
         }
 
@@ -100,7 +100,7 @@ namespace Common.Infrastructure.Common
             {
                 var node = ((DictionaryNode)n).Where(d => d.Key == key).Select(d => d.Value).FirstOrDefault();
                 var s = node as StringNode;
-                list.Add(s.Value);
+                list.Add(s?.Value ?? String.Empty);
             }
             return list;
         }
@@ -112,7 +112,7 @@ namespace Common.Infrastructure.Common
             {
                 var node = n;
                 var s = node as RealNode;
-                list.Add((float)s.Value);
+                list.Add(node is IntegerNode i ? (float)i.Value : (float)s.Value);
             }
             return list;
         }
