@@ -20,6 +20,9 @@ namespace Common.Infrastructure.Common.ProcessHelper
         [DllImport("kernel32.dll")]
         static extern bool Process32Next(IntPtr hSnapshot, ref Types.PROCESSENTRY32 lppe);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern bool CloseHandle(IntPtr hObject);
+
         /// <summary>
         /// A function for getting parent process fo the given process.
         /// </summary>
@@ -46,6 +49,7 @@ namespace Common.Infrastructure.Common.ProcessHelper
 
             if (!Process32First(hSnapshot, ref procEntry))
             {
+                CloseHandle(hSnapshot);
                 return null;
             }
 
@@ -58,6 +62,7 @@ namespace Common.Infrastructure.Common.ProcessHelper
                     parentPid = (Int32)procEntry.th32ParentProcessID;
                 }
             } while (parentPid == 0 && Process32Next(hSnapshot, ref procEntry));
+            CloseHandle(hSnapshot);
 
             // If the parent has exited since the snapshot, no live process has that id and the
             // result is null.
