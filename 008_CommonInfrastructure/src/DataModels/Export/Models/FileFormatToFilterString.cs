@@ -17,7 +17,7 @@ namespace Common.Infrastructure.DataModels.Export.Models
                 case FileFormats.PNG:
                     return "PNG files (*.png) | *.png";
                 case FileFormats.TIFF:
-                    return "TIFF files (*.tiff) | *.tiff";
+                    return "TIFF files (*.tif;*.tiff) | *.tif;*.tiff";
                 case FileFormats.JPEG_2000:
                     return "JPEG2000 files (*.jp2) | *.jp2";
                 case FileFormats.PSD:
