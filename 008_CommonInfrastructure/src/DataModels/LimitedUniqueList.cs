@@ -91,6 +91,8 @@ namespace Common.Infrastructure.DataModels
         /// <remarks>This method is not thread safe.</remarks>
         public new void Insert(int index, T newElement)
         {
+            int countBefore = Count;
+
             if (this.Contains(newElement))
             {
                 Remove(newElement);
@@ -101,9 +103,15 @@ namespace Common.Infrastructure.DataModels
                 RemoveAt(Count - 1);
             }
 
-            // index applies to the list after any removal above, so it must be no greater than the
-            // reduced Count; removing an equal element that sat before index also shifts where the
-            // new one lands relative to its neighbours.
+            // index applies to the list after any removal above; an index that was valid before the
+            // removal but now lies past the reduced Count places the new element at the end. Removing
+            // an equal element that sat before index also shifts where the new one lands relative to
+            // its neighbours.
+            if (index > Count && index <= countBefore)
+            {
+                index = Count;
+            }
+
             base.Insert(index, newElement);
         }
 
