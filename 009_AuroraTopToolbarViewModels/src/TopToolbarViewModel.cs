@@ -300,6 +300,7 @@ namespace Aurora.TopToolbar.ViewModels
                 {
                     _selectedHistoryStep = value;
                     RaisePropertyChanged(() => SelectedHistoryStep);
+                    RaiseCanExecuteHistoryCommand();
                 }
              }
         }
@@ -703,9 +704,11 @@ namespace Aurora.TopToolbar.ViewModels
         {
             if (IsQuickCompare && IsQuickCompare == isVisible) return;
 
+            bool wasQuickCompare = IsQuickCompare;
             IsQuickCompare = isVisible;
 
-            SetImageCompareWhenQuickCompareChanged(isVisible);
+            if (wasQuickCompare != isVisible)
+                SetImageCompareWhenQuickCompareChanged(isVisible);
 
             _topToolbarModel.ImageQuickCompareExecute(isVisible);
         }
@@ -1040,6 +1043,7 @@ namespace Aurora.TopToolbar.ViewModels
         private bool ResetHistoryCommandCanExecute()
         {
             return HistoryStepsList != null &&
+                   HistoryStepsList.Count > 0 &&
                    SelectedHistoryStep != HistoryStepsList[HistoryStepsList.Count - 1] &&
                    _topToolbarEnableModel.GetIsHistoryCanExecute();
         }
