@@ -246,7 +246,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
         private void SetIsChanged()
         {
-            IsChanged = _data.IsDefault();
+            IsChanged = !_data.IsDefault();
         }
 
         private void ReadDataFromModel()
@@ -522,6 +522,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
             // Releasing commits the drag: Update sends a full value change after the preview
             // updates sent while moving.
+            _draggingKnotIndex = -1;
             Update();
         }
 
@@ -606,11 +607,12 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
         private void SetCurvePoints(int pointIndex, Point point)
         {
-            // When white equals gray the ratio below would divide by zero, so only the last knot
-            // is moved to (1,1) and Gray is not assigned.
+            // When white equals gray the ratio below would divide by zero, so only the given knot
+            // is moved to its point and Gray is not assigned.
             if (White == Gray)
             {
-                _data.MoveKnotToPoint(_data.Knots.Count - 1, new Point(1, 1));
+                _data.MoveKnotToPoint(pointIndex, point);
+                Update();
                 return;
             }
 
