@@ -53,7 +53,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
             LutFile = _model.OptionalData as string;
 
-            _model.OptionalDataChanged += NotifyValueChanged;
+            _model.OptionalDataChanged += SyncLutFileFromModel;
             _model.OptionalDataReset += NotifyValueReset;
 
             InitMenu();
@@ -122,11 +122,12 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
         private void LoadTextureCommandExecute(CommonMenuItem item)
         {
-            OpenFileDialog dialog = OpenFileDialogHelper.CreateLutFileDialog();
-            
-            if (dialog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog dialog = OpenFileDialogHelper.CreateLutFileDialog())
             {
-                Loading(dialog.FileName);
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    Loading(dialog.FileName);
+                }
             }
         }
 
@@ -182,7 +183,7 @@ namespace Aurora.Filters.ViewModels.BaseEffects
             for (int i = 0; i < LutMenuItems.Count; i++)
             {
                 var item = LutMenuItems[i];
-                item.IsChecked = (string)item.ItemData == selectedLutFile;
+                item.IsChecked = item.ItemData is string data && data == selectedLutFile;
             }
         }
 
@@ -276,6 +277,12 @@ namespace Aurora.Filters.ViewModels.BaseEffects
         }
 
         // When raise OptionalDataChanged event
+        private void SyncLutFileFromModel()
+        {
+            _lutFile = _model.OptionalData as string;
+            NotifyValueChanged();
+        }
+
         private void NotifyValueChanged()
         {
             RaisePropertyChanged(() => LutFile);
