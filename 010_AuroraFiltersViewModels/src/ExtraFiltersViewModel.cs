@@ -413,12 +413,12 @@ namespace Aurora.Filters.ViewModels
 
         private void ResetTransform()
         {
-            (LensCorrectionViewModel as Aurora.Filters.ViewModels.Filters.LensCorrectionViewModel).ResetTransform();
+            (LensCorrectionViewModel as Aurora.Filters.ViewModels.Filters.LensCorrectionViewModel)?.ResetTransform();
         }
 
         private void ResetLensCorrection()
         {
-            (LensCorrectionViewModel as Aurora.Filters.ViewModels.Filters.LensCorrectionViewModel).ResetLensCorrection();
+            (LensCorrectionViewModel as Aurora.Filters.ViewModels.Filters.LensCorrectionViewModel)?.ResetLensCorrection();
         }
     }
 }
