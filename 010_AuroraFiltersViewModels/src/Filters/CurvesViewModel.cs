@@ -178,6 +178,11 @@ namespace Aurora.Filters.ViewModels.Filters
 
                 _selectedCurve = value;
                 RaisePropertyChanged(() => SelectedCurve);
+
+                if (_selectedCurve != null)
+                {
+                    SetHistogramImage(_model.HistogramImages);
+                }
             }
         }
 
