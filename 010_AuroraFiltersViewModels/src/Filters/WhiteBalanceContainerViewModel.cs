@@ -101,7 +101,9 @@ namespace Aurora.Filters.ViewModels.Filters
 
         private void OnCurrentLayoutChanged(ILayout layout)
         {
-            // A layout change only unchecks the toggle. The model's picker mode is left as it is.
+            // A layout change unchecks the toggle and switches the model's picker mode off.
+            if (_model.IsPickerMode)
+                _model.ToggleShowPicker();
             IsShowPickerChecked = false;
         }
 
@@ -110,6 +112,7 @@ namespace Aurora.Filters.ViewModels.Filters
             // Toggles only when picker mode is on, so a layer change never switches the picker on.
             if (_model.IsPickerMode)
                 _model.ToggleShowPicker();
+            IsShowPickerChecked = false;
         }
 
         private void OnNavigationToModuleChanged(NavigationToViewEnum view)
