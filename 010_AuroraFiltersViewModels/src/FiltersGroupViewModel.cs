@@ -347,7 +347,7 @@ namespace Aurora.Filters.ViewModels
         {
             // Every filter in the group gets a fresh factory-built view model, in the group's own
             // order. The extra panel is then reinitialised from the same group.
-            List<IFilterDTO> filters = filtersGroup != null ? filtersGroup.Filters.ToList() : null;
+            List<IFilterDTO> filters = filtersGroup != null ? filtersGroup.Filters.ToList() : new List<IFilterDTO>();
             this.Filters = new ObservableCollection<BaseFilterViewModel>(filters.Select(filter =>
             {
                 return FactoryFilters.GetFilter(_filtersGroupModel, filter, AuroraImageDocumentContainer.Instance.CurrentImageDocument);
@@ -534,12 +534,12 @@ namespace Aurora.Filters.ViewModels
         {
             // ToList is needed to use List.ForEach, and the loop runs over a snapshot of the
             // collection.
-            _filters.ToList().ForEach(x => { x.SetIsShowFilter(false); });
+            _filters?.ToList().ForEach(x => { x.SetIsShowFilter(false); });
         }
 
         private void OnExpandAll()
         {
-            _filters.ToList().ForEach(x => { x.SetIsShowFilter(true); });
+            _filters?.ToList().ForEach(x => { x.SetIsShowFilter(true); });
         }
 
         internal void ResetAllFiltersCommandExecute()
