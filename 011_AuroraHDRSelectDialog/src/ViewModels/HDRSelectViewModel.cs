@@ -469,6 +469,7 @@ namespace Aurora.HDRSelectDialog.ViewModels
         private void CreateCommandExecute()
         {
             IsCreateHDRExecuting = true;
+            var settings = GetHDRSettings();
 
             if (_cancellationTokenSource.Token.CanBeCanceled)
             {
@@ -477,9 +478,9 @@ namespace Aurora.HDRSelectDialog.ViewModels
 			
 			new Task(() =>
 			{
-				// GetHDRSettings runs on this background thread, so it reads whatever the popup
-				// holds at that moment.
-				_model.Create(GetHDRSettings());
+				// The settings were read on the UI thread before the load was cancelled, so they
+				// hold the popup's selections.
+				_model.Create(settings);
 			}).Start();
         }
 
