@@ -109,6 +109,7 @@ namespace Aurora.Layers.Behaviors
             }
 
             element.MouseMove += DraggingElementPreviewMouseMove;
+            element.PreviewMouseDown += DraggingElementPreviewMouseDown;
             element.AllowDrop = true;
             // The containing ListBoxItem is looked up on Loaded, once the element sits in the
             // item's tree, and the Drop handler is attached there.
@@ -130,6 +131,7 @@ namespace Aurora.Layers.Behaviors
 
             // The drop handler sits on the item rather than on the handle, so a drop anywhere on
             // the item counts.
+            parent.Drop -= Parent_Drop;
             parent.Drop += Parent_Drop;
         }
 
@@ -172,6 +174,7 @@ namespace Aurora.Layers.Behaviors
                 return;
             }
 
+            behavior._drag = false;
             behavior.InitDrag(parent, e);
         }
 
@@ -199,8 +202,8 @@ namespace Aurora.Layers.Behaviors
                 return;
             }
 
-            // InitDrag ignores calls while a drag is tracked, so only the first qualifying move
-            // records the start point; BeginDrag then decides whether the pointer has moved far
+            // InitDrag ignores calls while a drag is tracked, so only the first qualifying press or
+            // move records the start point; BeginDrag then decides whether the pointer has moved far
             // enough.
             behavior.InitDrag(parent, e);
             behavior.BeginDrag(sender, e);
@@ -256,10 +259,10 @@ namespace Aurora.Layers.Behaviors
                 return;
             }
 
-            // This position is taken relative to the root element; unless it differs from the
+            // This position is taken relative to the ListBox; unless it differs from the
             // start point by at least the system minimum drag distance on one axis, no drag
             // begins.
-            Point position = e.GetPosition(null);
+            Point position = e.GetPosition(FindParent<ListBox>((DependencyObject)sender));
             Vector diff = this._dragStartPoint - position;
             if (Math.Abs(diff.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(diff.Y) < SystemParameters.MinimumVerticalDragDistance)
             {
@@ -292,6 +295,7 @@ namespace Aurora.Layers.Behaviors
             // DoDragDrop blocks until the drop completes or is cancelled, so the unhooking and
             // adorner removal below run after the whole drag.
             DragDrop.DoDragDrop(lbi, data, DragDropEffects.Move);
+            this._drag = false;
 
             lb.PreviewDragOver -= ListDragOver;
             lb.Drop -= EndDrop;
