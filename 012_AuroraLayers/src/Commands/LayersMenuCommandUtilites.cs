@@ -142,8 +142,13 @@ namespace Aurora.Layers.Commands
         /// <returns></returns>
         public ImageMappingModes GetImageMappingModeFromArg(object arg)
         {
-            // Only a CommonMenuItem's ItemData is examined; any other argument, including a bare
-            // MenuItemImageMappingCommandParameter, goes straight to the default value.
+            // The argument is first tried as the parameter object itself, then as a
+            // CommonMenuItem's ItemData; any other argument goes straight to the default value.
+            if (GetImageMappingFromItemData(arg) is ImageMappingModes argMapping)
+            {
+                return argMapping;
+            }
+
             if (arg is CommonMenuItem commonMenuItem)
             {
                 if (GetImageMappingFromItemData(commonMenuItem.ItemData) is ImageMappingModes mapping)
