@@ -29,7 +29,7 @@ namespace Common.PresetsList.Converters
                 maxSize -= (double)values[i];
             }
 
-            return maxSize;
+            return Math.Max(0d, maxSize);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
