@@ -65,7 +65,7 @@ namespace Common.PresetsList.Models
             Position = -1;
             // The fraction is truncated: 0.999 gives 99, and SetAmount writes 0.99 back into the
             // DTO.
-            SetAmount((int)(dto.Amount * 100));
+            SetAmount((int)((decimal)dto.Amount * 100));
             PresetFilePath = dto.PresetFilePath;
         }
 
@@ -211,12 +211,11 @@ namespace Common.PresetsList.Models
 
         private void AskAdminPermission()
         {
-            // On OK an elevated copy is started and this instance shuts down; Cancel changes
-            // nothing.
+            // On OK an elevated copy is started and, once it starts, this instance shuts down;
+            // Cancel changes nothing.
             if (MessageBox.Show(string.Format(TranslatorExtension.ReplaceAppName(TranslatorExtension.Translate("You need to run <AppName> as Administrator. Application will restart and system may ask you Administrator password to perform this action.")), new System.Object[0]), "", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
                 Elevate();
-                Application.Current.Shutdown();
             }
         }
 
@@ -236,6 +235,7 @@ namespace Common.PresetsList.Models
             try
             {
                 Process.Start(proc);
+                Application.Current.Shutdown();
             }
             catch
             { }
