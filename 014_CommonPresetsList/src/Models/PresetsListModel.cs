@@ -514,6 +514,11 @@ namespace Common.PresetsList.Models
             // Strengths below 1 are stored per preset Uuid on the layer, replacing any earlier
             // value, and 1 removes the entry; amounts above 1 leave the dictionary as it is.
             // Example: 0.6 stores 0.6, a later 1 removes it.
+            if (_currentLayer == null)
+            {
+                return;
+            }
+
             _layersService.SetCurrentFiltersAmount(amount);
 
             if (amount < 1)
