@@ -116,10 +116,9 @@ namespace Common.PresetsList.ViewModels
                     stream.Close();
                 }
             }
-            catch { }
+            catch { return null; }
 
-            // Read errors are swallowed, so whether a picture is returned depends only on the file
-            // existing; a missing file gives null.
+            // A read error gives null, and so does a missing file.
             if (File.Exists(group.PathToImage))
             {
                 return image;
@@ -305,12 +304,12 @@ namespace Common.PresetsList.ViewModels
             {
                 MoreGroupCommand();
 
-                if(_previousSelected != null)
+                if(_previousSelected != null && _previousSelected.IdGroup != idGroup)
                 {
                     SelecteGroupInUI(_previousSelected.IdGroup);
+                    GroupChangeCommandExecute();
                 }
 
-                GroupChangeCommandExecute();
                 return;
             }
 
