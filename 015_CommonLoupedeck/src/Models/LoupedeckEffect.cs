@@ -76,7 +76,8 @@ namespace Common.Loupedeck.Models
 
         private void WriteEffectToHistory()
         {
-            _imageDoc.FiltersService?.UpdateEffect(_filterName, _effectDTO, _effectDTO.Value, true);
+            if (_effectDTO is not null)
+                _imageDoc.FiltersService?.UpdateEffect(_filterName, _effectDTO, _effectDTO.Value, true);
         }
 
         private double CoeffByRange()
