@@ -9,8 +9,10 @@ using Common.Loupedeck.DataModels;
 using Common.Loupedeck.Helpers;
 using Newtonsoft.Json;
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Common.Loupedeck.TCPHost
@@ -30,25 +32,27 @@ namespace Common.Loupedeck.TCPHost
 
         public void Stop()
         {
-            _server.Stop();
-            _server = null;
+            Interlocked.Exchange(ref _server, null)?.Stop();
         }
 
         public void Start()
         {
-            if (_server != null && _server.Server.Connected) return;
+            if (_server != null) return;
+            var server = new TcpListener(ServerInfo.LISTENER_HOST, ServerInfo.LISTENER_PORT);
+            _server = server;
             // The loop runs on the thread pool so Start returns at once, and DataRecieved is
             // raised on this task's thread, not the caller's.
             Task.Run(() =>
             {
                 try
                 {
-                    _server = new TcpListener(ServerInfo.LISTENER_HOST, ServerInfo.LISTENER_PORT);
-                    _server.Start();
+                    server.Start();
                     var bytes = new byte[256];
                     while (true)
                     {
-                        _client = _server.AcceptTcpClient();
+                        _client = server.AcceptTcpClient();
+                        try
+                        {
                         var stream = _client.GetStream();
                         int bytesLenght;
                         // Each read of up to 256 bytes is parsed on its own as one message, and
@@ -63,30 +67,35 @@ namespace Common.Loupedeck.TCPHost
                             }
                             catch (Exception) {  }
                         }
-                       _client.Close();
+                        }
+                        catch (IOException) { }
+                        finally { _client.Close(); }
                     }
                 }
                 catch (SocketException) { return; }
                 finally
                 {
-                    _server.Stop();
-                    _server = null;
+                    server.Stop();
+                    Interlocked.CompareExchange(ref _server, null, server);
                 }
             });
         }
         public void SendMessage(string message)
         {
-            if (_client == null
-                || !_client.Connected
+            var client = _client;
+            if (client == null
+                || !client.Connected
                 || string.IsNullOrEmpty(message)) return;
             try
             {
-                var stream = _client.GetStream();
+                var stream = client.GetStream();
                 var data = Encoding.ASCII.GetBytes(message);
                 stream.Write(data, 0, data.Length);
                 stream.Flush();
             }
-            catch (ArgumentOutOfRangeException) { _client.Close(); }
+            catch (ArgumentOutOfRangeException) { client.Close(); }
+            catch (IOException) { client.Close(); }
+            catch (InvalidOperationException) { }
         }
     }
 }
