@@ -64,12 +64,14 @@ namespace Common.Core.DataModels
 
         public static bool operator ==(ImageLoadState a, ImageLoadState b)
         {
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            { return ReferenceEquals(a, b); }
             return (a.Equals(b));
         }
 
         public static bool operator !=(ImageLoadState a, ImageLoadState b)
         {
-            return (!a.Equals(b));
+            return (!(a == b));
         }
 
         /// <summary>
@@ -99,7 +101,7 @@ namespace Common.Core.DataModels
         /// <exception cref="ArgumentOutOfRangeException">If <paramref name="other"/> not in range <see cref="ImageLoadState.Error"/>..<see cref="ImageLoadState.Full"/>.</exception>
         public static explicit operator ImageLoadState(int other)
         {
-            if (other < ImageLoadState.Error & other > ImageLoadState.Full)
+            if (other < ImageLoadState.Error | other > ImageLoadState.Full)
             { throw new ArgumentOutOfRangeException(); }
 
             // The new instance carries only the number, and its ImageInfo stays null.
