@@ -48,7 +48,7 @@ namespace Common.Core.Managers
 		/// <summary>
 		/// Path to History Directory. History directory stored in the Content directory
 		/// </summary>
-		protected static string HistoryPath { get; set; }
+		protected string HistoryPath { get; set; }
 
 		/// <summary>
 		///  Path to Content Directory. Content directory stored in the Document directory
@@ -413,8 +413,7 @@ namespace Common.Core.Managers
 			ContentPath = Path.Combine(DocumentPath, ContentDirectory);
 			MainFileDocumentPath = Path.Combine(ContentPath, MainFileDocumentName);
 
-			// HistoryPath is static, so every instance sees the value set by the most recent
-			// initialization.
+			// HistoryPath belongs to this instance, so each document keeps its own history folder.
 			HistoryPath = Path.Combine(ContentPath, HistoryDirectory);
 			ResourcesPath = Path.Combine(HistoryPath, ResourcesDirectory);
 			// Creating the deepest folder also creates DocumentPath, Contents and History above
