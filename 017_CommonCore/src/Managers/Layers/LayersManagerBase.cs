@@ -724,7 +724,7 @@ namespace Common.Core.Managers.Layers
 
             Enqueue(new RemoveLayerOperation(layerID));
 
-            return _layers[removedIndex];
+            return _layers.Count > 0 ? _layers[removedIndex] : null;
 
         }
 
