@@ -148,7 +148,7 @@ namespace Common.Core.Managers
                 StopUpdatePresetPreview();
 
                 // A null layer only stops the running previews and starts none.
-                if (layer == null)
+                if (layer == null || _processingManager == null)
                     return;
 
                 // A fresh model is built for each layer from the layers manager's current
@@ -168,7 +168,7 @@ namespace Common.Core.Managers
             {
                 StopUpdatePresetPreview();
 
-                if (layer == null)
+                if (layer == null || _processingManager == null)
                     return;
 
                 _model = new QueuePresetsUpdate(_processingManager, _layersManager, _layersManager.ImageStorage, _numberGenerator, _storage, _processingSettings, _previewCache);
@@ -187,12 +187,15 @@ namespace Common.Core.Managers
         /// </summary>
         public void Dispose()
         {
-            _processingManager = null;
-            _layersManager = null;
-            _storage = null;
-            _numberGenerator = null;
+            lock (_queueLock)
+            {
+                _processingManager = null;
+                _layersManager = null;
+                _storage = null;
+                _numberGenerator = null;
 
-            StopUpdatePresetPreview();
+                StopUpdatePresetPreview();
+            }
         }
         #endregion Public Methods
     }
