@@ -120,7 +120,14 @@ namespace Common.Core
             // Runs outside the lock, so Enqueue never waits for an operation to finish.
             foreach (var operation in operations)
             {
-                operation.Execute(ProcessingManager);
+                try
+                {
+                    operation.Execute(ProcessingManager);
+                }
+                catch (Exception)
+                {
+                    // A failing operation does not stop the rest of the batch or the worker loop.
+                }
             }
         }
     }

@@ -300,18 +300,12 @@ namespace Common.Core.MiplModels
 
 		/// <summary>
 		/// The profiler scope surrounds only the native call and is disposed right after it. Any
-		/// exception from processing is caught and dropped, so this method always returns normally.
+		/// exception from processing is passed on to the caller.
 		/// </summary>
 		public void StartProcessing(ImageProcessorSettingsWrapper imageProcessorSettingsWrapper)
 		{
-			try
-			{
                 using (MiplScopeProfiler scopeProfiling = new MiplScopeProfiler("CS_StartProcessing"))
                     _processor.StartProcessing(imageProcessorSettingsWrapper);
-			}
-			catch 
-			{
-			}
 		}
 
 		public void RemoveLayer(uint id)
@@ -325,16 +319,11 @@ namespace Common.Core.MiplModels
 		}
 
 		/// <summary>
-		/// Exceptions from the native removal are caught and dropped, as in StartProcessing.
+		/// Exceptions from the native removal are passed on to the caller, as in StartProcessing.
 		/// </summary>
 		public void RemoveAllAboveLayer(uint idLayer)
 		{
-			try
-			{
-				_processor.RemoveAllAboveLayer(idLayer);
-			}
-			catch 
-			{ }
+			_processor.RemoveAllAboveLayer(idLayer);
 		}
 
 		public void RemoveEffect(uint layoutID, uint effectID)
@@ -547,9 +536,12 @@ namespace Common.Core.MiplModels
 		protected virtual void Dispose(bool disposing)
 		{
 			if (_disposed) return;
-			_processor.SetUpdateCallback(null);
-			AbortProcessing();
-			_processor.Dispose();
+			if (_processor != null)
+			{
+				_processor.SetUpdateCallback(null);
+				AbortProcessing();
+				_processor.Dispose();
+			}
 			_processor = null;
 
 			_disposed = true;
