@@ -128,7 +128,6 @@ namespace Common.Core.Models.Document
 				LastError = ParseHistorySteps(historyNode);
 				if (LastError != DocumentErrorsEnum.None)
 				{
-					ErrorInfo = _document.DeserializeSpecific.ErrorInfo;
 					return false;
 				}
 
