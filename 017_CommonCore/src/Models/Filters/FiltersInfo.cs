@@ -91,6 +91,10 @@ namespace Common.Core.Models.Filters
                         {
                             return;
                         }
+                        if (fLayer[c] == null)
+                        {
+                            continue;
+                        }
                         if (fLayer[c].Identifier == filterIdentifier)
                         {
                             result = fLayer[c];
@@ -107,7 +111,7 @@ namespace Common.Core.Models.Filters
                             {
                                 return;
                             }
-                            var childInfo = fLayer[c].Child.FirstOrDefault(x => x.Identifier == filterIdentifier);
+                            var childInfo = fLayer[c].Child.FirstOrDefault(x => x != null && x.Identifier == filterIdentifier);
                             if (childInfo != null)
                             {
                                 result = childInfo;
@@ -247,8 +251,8 @@ namespace Common.Core.Models.Filters
                 {
                     // The _before and _after images are requested only when an image directory is
                     // given.
-                    GetResourceImage(beforeImageName, pathToImageDirectory, false);
-                    GetResourceImage(beforeImageName, pathToImageDirectory, true);
+                    originalImage = GetResourceImage(beforeImageName, pathToImageDirectory, false);
+                    processedImage = GetResourceImage(beforeImageName, pathToImageDirectory, true);
                 }
                 return new AdjustmentLayerInfo(infoImageName, infoDescription, identifier,
                     name, nameRaw, currentFilterType, originalImage, processedImage,
