@@ -181,7 +181,9 @@ namespace Common.Core.Models.History {
                 if (HistoryStepSerializer.TrySaveSerializedDocumentState(_notSavedImageState)) {
                     _notSavedImageState = null;
                 }
-                HistoryStepSerializer.TrySaveSerializedDocumentState(imageState);
+                if (!HistoryStepSerializer.TrySaveSerializedDocumentState(imageState)) {
+                    return null;
+                }
             }
             return new HistoryStepInfo(guid, stepName, stepInfo, HistoryStepSerializer.CachedFilesNames, HistoryStepSerializer.StepHash);
         }
