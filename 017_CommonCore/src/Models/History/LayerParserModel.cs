@@ -157,11 +157,13 @@ namespace Common.Core.Models.History
             {
                 if(!layer.MaskState.Equals(maskPreviewKey))
                     data = _cacheManager.GetMaskFromResources(maskPreviewKey);
+                else
+                    return;
                 ((Layer)layer).SetMaskStateFromHistory(maskPreviewKey);
             }
 
             // Nothing is done when no bytes were read and the layer has no mask. Otherwise the
-            // manager gets the bytes read, which are null when the state already matched.
+            // manager gets the bytes read.
             if (data == null && layer.Mask == null) return;
 
             _layersManager.SetMask(layer, data);
