@@ -60,6 +60,8 @@ namespace Common.Core.Models.History
             // applied.
             if (error != DocumentErrorsEnum.NoErrors)
             {
+                _uiController.StopHistoryStepChange();
+                _document.LayersManager.EndUpdate();
                 return error;
             }
 
