@@ -33,9 +33,8 @@ namespace Common.Core.Models.History {
         private LayerParserModel _layerParserModel;
         private FiltersGroupParserModel _filtersGroupParserModel;
         /// <summary>
-        /// IDs of layers and filters whose mask was replaced. It is created once in Init and handed
-        /// by reference into Result, so repeated SetStep calls on one instance keep adding to the
-        /// same list.
+        /// IDs of layers and filters whose mask was replaced. A new list is created for each parsed
+        /// step and handed by reference into Result, so each Result keeps only its own step's IDs.
         /// </summary>
         private List<uint> _updateMaskPreviewLayoutList;
 
@@ -72,6 +71,7 @@ namespace Common.Core.Models.History {
         }
 
         private DocumentErrorsEnum ParseState(DictionaryNode rootNode) {
+            _updateMaskPreviewLayoutList = new List<uint>();
             StateParserModel stateParser = new StateParserModel();
             ImageOrientationEnum imageOrientation = stateParser.GetImageOrientation(rootNode);
             ICropAdjustment cropAdjustment = stateParser.GetCropDescription(rootNode);
@@ -239,7 +239,7 @@ namespace Common.Core.Models.History {
         /// as many entries.
         /// </summary>
         private void CheckSubFilters(uint layerID, List<IFilterDTO> historyFilters, List<IFilterDTO> currentFilters) {
-            if (currentFilters == null && historyFilters == null) {
+            if (currentFilters == null || historyFilters == null) {
                 return;
             }
             for (int i = 0; i < currentFilters.Count; i++) {
