@@ -232,10 +232,11 @@ namespace Common.Core.Models.HistoryStep
             }
 
             // Builds one sub-filter per template child, in template order, each matched to its
-            // nested state through "LayerIdentifier".
+            // nested state through "LayerIdentifier"; a child without one keeps its defaults.
             foreach (var subFilter in subFilters)
             {
-                var selectNode = nodeSubFilters.SelectNodeFromArray("LayerIdentifier", subFilter.Identifier);
+                var selectNode = nodeSubFilters.SelectNodeFromArray("LayerIdentifier", subFilter.Identifier)
+                    ?? new DictionaryNode { { "EffectsArray", new ArrayNode() } };
                 filters.Add(ParseDefaultFilter(subFilter, selectNode, layer));
             }
 
