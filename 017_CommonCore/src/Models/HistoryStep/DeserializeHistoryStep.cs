@@ -183,6 +183,7 @@ namespace Common.Core.Models.HistoryStep
 
                 if (errorEnum != DocumentErrorsEnum.None)
                 {
+                    SetDocumentToNormalState((int)currentLayerPos, orientationChanged);
                     return errorEnum;
                 }
             }
