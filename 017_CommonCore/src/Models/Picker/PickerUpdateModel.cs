@@ -69,6 +69,7 @@ namespace Common.Core.Models.Picker
         /// Highest render id delivered so far; results with an id at or below it are dropped.
         /// </summary>
         private ulong _lastRenderId;
+        private bool _updateActive;
 
         #endregion
 
@@ -167,6 +168,7 @@ namespace Common.Core.Models.Picker
             // The wait runs on a pool thread so the caller is not blocked. Reset comes first so an
             // earlier Set cannot let the wait through before the new copy exists. Because the
             // method is async void, exceptions here do not reach the caller.
+            lock (_sync) _updateActive = true;
             await Task.Run(() =>
             {
                 _resetEventCopyProcessing.Reset();
@@ -187,12 +189,19 @@ namespace Common.Core.Models.Picker
             // never created.
             _resetEventCopyProcessing?.Set();
 
-            if (_copyProcessing == null) return;
+            IProcessing copy;
+            lock (_sync)
+            {
+                _updateActive = false;
+                copy = _copyProcessing;
+                _copyProcessing = null;
+                _areaList.Clear();
+            }
 
-            _copyProcessing.RenderFinished -= PickerRenderFinished;
-            _processingManager.UnregisterProcessing(_copyProcessing);
-            _copyProcessing = null;
-            _areaList.Clear();
+            if (copy == null) return;
+
+            copy.RenderFinished -= PickerRenderFinished;
+            _processingManager.UnregisterProcessing(copy);
         }
 
         private void ProcessPickerImage()
@@ -208,18 +217,18 @@ namespace Common.Core.Models.Picker
             if (result.ProcessingType != ProcessingTypeEnum.PickerRender)
                 return;
 
-            // Reads the clipped matrix area of the rendered patch as a flat row-major list that
-            // GetPickerMatrix indexes into.
-            _pickerMatrixPart = result.ImageCurrent.MiplImage.GetPixels(_matrixRectPart).ToList();
-
             lock (_sync)
             {
                 // A result whose id is not above the last delivered one is dropped, so a render
                 // finishing late never replaces a newer matrix; the lock keeps this check and the
                 // update together across callbacks.
                 if (_lastRenderId >= result.RenderID) return;
+                Tuple<Rectangle, Rectangle> area;
+                if (!_areaList.TryGetValue(result.RenderID, out area)) return;
                 _lastRenderId = result.RenderID;
-                var area = _areaList[result.RenderID];
+                // Reads the clipped matrix area of the rendered patch as a flat row-major list that
+                // GetPickerMatrix indexes into.
+                _pickerMatrixPart = result.ImageCurrent.MiplImage.GetPixels(area.Item2).ToList();
                 var matrix = GetPickerMatrix(area.Item1, area.Item2);
                 RaisePreviewMatrixDataChaged(matrix);
             }
@@ -229,24 +238,33 @@ namespace Common.Core.Models.Picker
         {
             // Called by the PauseOperation with the main processing; setting the event afterwards
             // ends the wait in StartUpdate.
-            _copyProcessing = _processingManager.CreateCopyProcessing(processingMain, ProcessingTypeEnum.PickerRender,
-                _processingSettings);
-            _copyProcessing.RenderFinished += PickerRenderFinished;
+            lock (_sync)
+            {
+                if (_updateActive && _copyProcessing == null)
+                {
+                    _copyProcessing = _processingManager.CreateCopyProcessing(processingMain, ProcessingTypeEnum.PickerRender,
+                        _processingSettings);
+                    _copyProcessing.RenderFinished += PickerRenderFinished;
+                }
+            }
             _resetEventCopyProcessing.Set();
         }
 
         private void AddRenderOperation()
         {
-            if (_copyProcessing == null)
-                return;
+            lock (_sync)
+            {
+                if (_copyProcessing == null)
+                    return;
 
-            RenderSetting renderSetting = 
-                _pickerSettingsHelper.CreateRenderSettingForPicker(_processingRect, _processingSize);
+                RenderSetting renderSetting = 
+                    _pickerSettingsHelper.CreateRenderSettingForPicker(_processingRect, _processingSize);
 
-            // The geometry is stored under the returned id because the rectangle fields change
-            // with each new position, possibly before earlier renders finish.
-            ulong renderId = _processingManager.AddRenderOperationCopyProcessing(_copyProcessing, renderSetting);
-            _areaList.Add(renderId, new Tuple<Rectangle, Rectangle>(_matrixRect, _matrixRectPart));
+                // The geometry is stored under the returned id because the rectangle fields change
+                // with each new position, possibly before earlier renders finish.
+                ulong renderId = _processingManager.AddRenderOperationCopyProcessing(_copyProcessing, renderSetting);
+                _areaList.Add(renderId, new Tuple<Rectangle, Rectangle>(_matrixRect, _matrixRectPart));
+            }
         }
 
         private List<ColorData> GetPickerMatrix(Rectangle matrixRect, Rectangle matrixRectPart)
