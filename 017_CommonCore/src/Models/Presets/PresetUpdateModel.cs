@@ -173,7 +173,7 @@ namespace Common.Core.Models.Presets
                             var filter =
                                 AppStorages.FiltersInfo.GetAdjustmentLayerInfo(
                                     FilterNamesCollection.ToFiltersName(x.FilterType));
-                            if (filter != null && x.LayerEnabled == LayerEnabledEnum.On)
+                            if (_layer != null && filter != null && x.LayerEnabled == LayerEnabledEnum.On)
                             {
                                 AddFilter(_layer, filter, x, _presetUpdateData.IdLayerSelect);
                             }
