@@ -84,7 +84,7 @@ namespace Common.Core.Models.Presets
             // Each pair becomes one entry keyed by the source path with the local path as a string
             // value, e.g. C:\tex\a.png -> /resources/<guid>.png.
             var dictionary = new DictionaryNode();
-            ListResources.ForEach(x => dictionary.Add(x.Item1, new StringNode(x.Item2)));
+            ListResources.ForEach(x => dictionary[x.Item1] = new StringNode(x.Item2));
             return dictionary;
         }
 
