@@ -178,11 +178,22 @@ namespace Common.Core.Models
 
         private void RunQueue(uint layerID, CancellationToken token)
         {
+            if (token.IsCancellationRequested)
+            {
+                return;
+            }
+
             // CreateModel returns null once a model exists, so only the first Init on an instance
             // runs a loop; later tasks end immediately.
             var model = CreateModel(layerID);
             if (model is null)
             {
+                return;
+            }
+
+            if (token.IsCancellationRequested)
+            {
+                model.StopUpdate();
                 return;
             }
 
