@@ -1177,11 +1177,16 @@ namespace Common.Core.Processing
                 // listeners get RenderStarted without RenderFinished.
                 if (IsNeedRenderCheckUpdateRect(renderSettings) == false)
                 {
+                    _canAbortRendering = false;
                     return;
                 }
 
                 // Processing runs to completion or until AbortProcessing interrupts it.
                 RenderImage(imageProcessorSettings);
+
+                // From here on the render can no longer be aborted; GetCanAbortRendering reports
+                // false.
+                _canAbortRendering = false;
 
                 // An abort or a Dispose during processing drops the result: no images are gathered
                 // and RenderFinished is not raised.
@@ -1189,10 +1194,6 @@ namespace Common.Core.Processing
                 {
                     return;
                 }
-
-                // From here on the render can no longer be aborted; GetCanAbortRendering reports
-                // false.
-                _canAbortRendering = false;
 
                 // The main result covers the processing ROI and FinalRect at the requested result
                 // size; the mask step below depends on this object existing.
@@ -1661,8 +1662,7 @@ namespace Common.Core.Processing
         /// <param name="disposing">Флаг, устанавлиющий были ли высвобождены управляемые ресурсы</param>
         protected virtual void Dispose(bool disposing)
         {
-            // Repeated calls return at once, because the flag is set only at the end of the first
-            // full run.
+            // Repeated calls return at once, because the flag is set during the first run.
             if (_disposed)
             {
                 return;
@@ -1680,15 +1680,15 @@ namespace Common.Core.Processing
             _queueProcessing = null;
             this.RenderStarted = null;
             this.RenderFinished = null;
+            // Set before the wrapper is released, so checks of _disposed elsewhere see true before
+            // ProcessorWrapper becomes null.
+            _disposed = true;
             // After this, ProcessorWrapper is null; forwarding methods without a null-conditional
             // must not be called.
             this.ProcessorWrapper.Dispose();
             this.ProcessorWrapper = null;
             this._commonWrapper = null;
             this._histogramWrapper = null;
-            // Set last, so checks of _disposed elsewhere see true only after all references have
-            // been released.
-            _disposed = true;
         }
 
         #region CloneAndStamp
