@@ -42,6 +42,8 @@ namespace Common.Core.Processing
         /// </summary>
         public override void CreateMiplCloneAndStampController(uint idLayer)
         {
+            _cloneAndStampController?.Dispose();
+            _cloneAndStampController = null;
             _cloneAndStampController = ProcessorWrapper.CreateCloneAndStampController(idLayer);
         }
 
