@@ -433,7 +433,11 @@ namespace Common.Core.Processing
 
             _isInCloneAndStampMode = false;
             _disposed = true;
-            _registeredProcessings.Clear();
+            StopProcessings();
+            lock (_syncLock)
+            {
+                _registeredProcessings.Clear();
+            }
         }
 
         public void SetImageProcessorUpdateCallback(Action action)
@@ -447,7 +451,11 @@ namespace Common.Core.Processing
         {
             // The values are copied first because a pipeline's stop report removes it from the
             // dictionary, which could otherwise change the collection during the loop.
-            var processings = _registeredProcessings.Values.ToList();
+            List<IProcessing> processings;
+            lock (_syncLock)
+            {
+                processings = _registeredProcessings.Values.ToList();
+            }
             foreach (var processing in processings)
             {
                 processing.StopProcessing();
@@ -501,8 +509,11 @@ namespace Common.Core.Processing
         {
             // Returns null for unknown or removed Guids, including Guid.Empty before
             // clone-and-stamp mode is entered.
-            _registeredProcessings.TryGetValue(processingGuid, out var processing);
-            return processing;
+            lock (_syncLock)
+            {
+                _registeredProcessings.TryGetValue(processingGuid, out var processing);
+                return processing;
+            }
         }
 
         private void OnProcessingStopped(IProcessing processing)
