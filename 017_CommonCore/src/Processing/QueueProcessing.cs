@@ -111,7 +111,14 @@ namespace Common.Core.Processing
 
             foreach (var operation in operations)
             {
-                operation.Execute(ProcessingManager);
+                try
+                {
+                    operation.Execute(ProcessingManager);
+                }
+                catch (System.Exception)
+                {
+                    // A failing operation does not stop the rest of the batch or the worker loop.
+                }
             }
         }
 
