@@ -80,10 +80,18 @@ namespace Common.Core
                 OperationEnqueued.Reset();
 
                 ExecuteOperations();
-            } while (!CleanProcessing || Operations.Any());
+            } while (!CleanProcessing || HasPendingOperations());
 
             // Reached only after CleanProcessing is set and the queue is found empty.
             QueueStopped?.Invoke();
+        }
+
+        private bool HasPendingOperations()
+        {
+            lock (QueueLock)
+            {
+                return Operations.Any();
+            }
         }
 
         protected override void ExecuteOperations()
