@@ -233,13 +233,14 @@ namespace Common.Core.Services
 
             IFilterDTO targetFilter = moveOverFilter;
 
-            // Unchangeable filters cannot be move targets. The query skips the leading run of
-            // filters whose ID equals the drop target's ID, then the run of unchangeable filters
+            // Unchangeable filters cannot be move targets. The query skips the filters up to and
+            // including the drop target, then the run of unchangeable filters
             // after it, and takes the next filter. For [B*, C*, D] with the drop on B*, the target
             // becomes D. If nothing remains, the target is null.
             if (targetFilter.IsFilterUnchangeable)
             {
-                targetFilter = filters.SkipWhile(x => x.ID == moveOverFilter.ID)
+                targetFilter = filters.SkipWhile(x => x.ID != moveOverFilter.ID)
+                                        .Skip(1)
                                         .SkipWhile(x => x.IsFilterUnchangeable)
                                         .FirstOrDefault();
             }
