@@ -169,7 +169,7 @@ namespace Common.Core.Services
             _layersManager.RemoveLayer(layerID);
 
             //History //Layer 4: Deleted
-            var name = string.Format(TranslatorExtension.Translate("Layer {0}: Deleted"), layerName);
+            var name = string.Format(TranslatorExtension.Translate("{0}: Deleted"), layerName);
             _historyService.AddStep(name, null, true);
         }
 
