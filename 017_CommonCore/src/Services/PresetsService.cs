@@ -87,7 +87,8 @@ namespace Common.Core.Services
 
                 // A preset with the same UUID as the layer's group is not reapplied unless the
                 // layer's preset has changed, so no duplicate history step appears.
-                if (currentLayer.FiltersGroup.Uuid == presetData.Uuid
+                if (presetData != null
+                    && currentLayer.FiltersGroup.Uuid == presetData.Uuid
                     && !currentLayer.IsPresetChanged)
                 {
                     return;
