@@ -244,7 +244,11 @@ namespace Common.Core.Services
                 compositeName = Path.GetFileNameWithoutExtension(compositeName);
                 foreach (var file in files)
                 {
-                    LoadPresetFromFile(file, compositeName, idGroup);
+                    var preset = LoadPreset(file, compositeName, idGroup, true);
+                    if (preset != null)
+                    {
+                        AddPreset((int)_numGenerator.GetNextID(), (FiltersGroupDTO)preset);
+                    }
                 }
             }
         }
@@ -495,7 +499,7 @@ namespace Common.Core.Services
                 DirectoryInfo info = new DirectoryInfo(path);
                 foreach (FileInfo fileInf in info.GetFiles("*.*", SearchOption.AllDirectories))
                 {
-                    isLocked = IsFileLocked(fileInf);
+                    isLocked = isLocked || IsFileLocked(fileInf);
                 }
             }
             return isLocked;
@@ -684,7 +688,7 @@ namespace Common.Core.Services
             try
             {
                 DictionaryNode node;
-                using (FileStream stream = File.Open(preset.PresetFilePath, FileMode.Open))
+                using (FileStream stream = File.Open(preset.PresetFilePath, FileMode.Open, FileAccess.Read))
                 {
                     node = PList.Load(stream) as DictionaryNode;
                     node["uuid"] = new StringNode(_numGenerator.GetNextGUID());
@@ -724,7 +728,7 @@ namespace Common.Core.Services
         }
 
         /// <summary>
-        /// Base names are compared exactly and case-sensitively across all extensions, so
+        /// Base names are compared case-insensitively across all extensions, so
         /// "Warm.txt" also blocks the name "Warm".
         /// </summary>
         private bool FileIsExists(IEnumerable<string> filesPath, string userPresetsPath, string fileName)
@@ -739,7 +743,7 @@ namespace Common.Core.Services
                 return true;
             }
 
-            return filesPath.Any(path => Path.GetFileNameWithoutExtension(path).Equals(fileName));
+            return filesPath.Any(path => Path.GetFileNameWithoutExtension(path).Equals(fileName, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
