@@ -46,6 +46,7 @@ namespace Common.Core.Storages
         private static string _adobeCameraDefaultNameAdditionCanonized;
 
         private static string _defaultsPath;
+        private static bool _defaultProfilesLoadFailed;
 
         /// <summary>
         /// Root of the shared profile tree. GetProfileName also uses it as the prefix that tells
@@ -105,9 +106,10 @@ namespace Common.Core.Storages
             InitSpecificPathes();
             InitRecentProfiles();
             LoadDefaultProfiles();
-            // Saving right after loading rewrites the file with only the entries that survived the
-            // load checks.
-            SaveDefaultProfiles();
+            // Saving right after a successful load rewrites the file with only the entries that
+            // survived the load checks.
+            if (!_defaultProfilesLoadFailed)
+                SaveDefaultProfiles();
         }
 
         /// <summary>
@@ -483,13 +485,17 @@ namespace Common.Core.Storages
             if (!File.Exists(_defaultsPath))
                 return;
 
-            // Any read or parse failure is swallowed. Clear runs only after parsing succeeds, so a
-            // bad file leaves the current entries intact.
+            // Any read or parse failure is swallowed and marks the load as failed. Clear runs only
+            // after parsing succeeds, so a bad file leaves the current entries intact.
             try
             {
                 var fileContent = File.ReadAllText(_defaultsPath);
                 var defaultProfilesModels = new List<DCPDefault>();
-                EncodingHelper.FromXmlString(ref defaultProfilesModels, fileContent);
+                if (!EncodingHelper.FromXmlString(ref defaultProfilesModels, fileContent))
+                {
+                    _defaultProfilesLoadFailed = true;
+                    return;
+                }
                 _defaultProfiles.Clear();
                 foreach (var defaultProfilesModel in defaultProfilesModels)
                 {
@@ -503,7 +509,9 @@ namespace Common.Core.Storages
                 }
             }
             catch (Exception)
-            {}
+            {
+                _defaultProfilesLoadFailed = true;
+            }
         }
 
         private static void SaveDefaultProfiles()
