@@ -197,8 +197,8 @@ namespace Common.GLImageView.ViewModels
         private void UpdateCurrentPixel()
         {
             // Picks an entry only while the popup is visible and at least two entries exist. With
-            // nine entries it reads index 5, and otherwise -1 clears the current pixel.
-            int pixelIndex = IsPopupVisible && _pixelsData != null && _pixelsData.Count >= 2 ? (_pixelsData.Count / 2 + 1) : -1;
+            // nine entries it reads index 4, and otherwise -1 clears the current pixel.
+            int pixelIndex = IsPopupVisible && _pixelsData != null && _pixelsData.Count >= 2 ? (_pixelsData.Count / 2) : -1;
             _currentPixel = pixelIndex > 0 ? _pixelsData[pixelIndex] : null;
 
             // Raised on every call because CurrentColor has no field of its own to compare.
@@ -225,6 +225,7 @@ namespace Common.GLImageView.ViewModels
             HidePopup();
 
             _pickerModel.StopUpdate();
+            IsProcessing = false;
 
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.SpectrLab);
         }
