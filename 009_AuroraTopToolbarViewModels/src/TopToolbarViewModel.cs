@@ -724,14 +724,13 @@ namespace Aurora.TopToolbar.ViewModels
         }
 
         /// <summary>
-        /// HistoryStepsList must already be set, because it is searched here. If the id is not in
-        /// the list, the selection becomes null.
+        /// If HistoryStepsList is not set yet, or the id is not in it, the selection becomes null.
         /// </summary>
         private void HistoryCurrentStepChanged(string id)
         {
             _actualStepInHistory = id;
 
-            SelectedHistoryStep = HistoryStepsList.FirstOrDefault(x => x.Guid == id);
+            SelectedHistoryStep = HistoryStepsList?.FirstOrDefault(x => x.Guid == id);
 
             RaiseCanExecuteHistoryCommand();
         }
