@@ -54,6 +54,7 @@ namespace Common.UserControls.Controls.History.ViewModels
                 {
                     _selectedHistoryStep = value;
                     RaisePropertyChanged(() => SelectedHistoryStep);
+                    RaiseCanExecuteHistoryCommand();
                 }
             }
         }
