@@ -505,6 +505,11 @@ namespace Common.PresetsList.Models
         {
             // Uses the strength stored on the layer for this preset, else the layer's
             // FiltersAmount. Example: 0.4 stored gives 0.4; nothing stored gives the layer amount.
+            if (_currentLayer == null)
+            {
+                return;
+            }
+
             var amount = _currentLayer.LayerPresetAmounts.ContainsKey(presetData.Uuid) ? _currentLayer.LayerPresetAmounts[presetData.Uuid] : _currentLayer.FiltersAmount;
             FiltersAmountChanged(presetData, amount);
         }
