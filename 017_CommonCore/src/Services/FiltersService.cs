@@ -189,7 +189,7 @@ namespace Common.Core.Services
             // The amount is written as a truncated percentage after the current layer's name. For
             // 0.756 the value is (int)75.6, which gives 75.
             _historyService.AddStep(_layersManager.CurrentLayer.Name + TranslatorExtension.Translate(": Filters Amount + ")
-                + ((int)(newAmount * 100)).ToString(), null, true);
+                + ((int)((decimal)newAmount * 100)).ToString(), null, true);
         }
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace Common.Core.Services
             _layersManager.SetFiltersAmount(layerID, amount);
 
             //History //Layer 4: Filters Amount +4
-            var name = string.Format(TranslatorExtension.Translate("{0}: Filters Amount + {1}"), _layersManager.CurrentLayer.Name, (int)(amount * 100));
+            var name = string.Format(TranslatorExtension.Translate("{0}: Filters Amount + {1}"), _layersManager.CurrentLayer.Name, (int)((decimal)amount * 100));
             // The label shows the amount as a truncated percentage, not a rounded one: 0.457 gives
             // 45 and 1.0 gives 100.
             _historyService.AddStep(name, null, true);

@@ -133,7 +133,7 @@ namespace Common.BatchProcessing.ViewModels
 
         public int PresetAmount
         {
-            get => (int)(_settings.PresetAmount * 100);
+            get => (int)((decimal)_settings.PresetAmount * 100);
             set
             {
                 _settings.PresetAmount = value / 100d;
