@@ -1340,12 +1340,14 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private async void SelectPsPluginCommandExecute()
         {
-            var openFileDialog = OpenFileDialogHelper.CreateLoadDialog(ImageFileTypes.GetExtensionFilterForOpenFileDialog(false, new[] { ".8bf" }));
-            var result = openFileDialog.ShowDialog();
-            if (result == System.Windows.Forms.DialogResult.OK)
+            using (var openFileDialog = OpenFileDialogHelper.CreateLoadDialog(ImageFileTypes.GetExtensionFilterForOpenFileDialog(false, new[] { ".8bf" })))
             {
-                var fileName = openFileDialog.FileName;
-                await ApplyPsPlugin(String.Empty, fileName);
+                var result = openFileDialog.ShowDialog();
+                if (result == System.Windows.Forms.DialogResult.OK)
+                {
+                    var fileName = openFileDialog.FileName;
+                    await ApplyPsPlugin(String.Empty, fileName);
+                }
             }
         }
 
@@ -1924,15 +1926,17 @@ namespace Aurora.TopMenu.ViewModels
         /// </summary>
         private void AddImageLayerCommandExecute()
         {
-            var openFileDialog = OpenFileDialogHelper.CreateOpenFileDialog();
-            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            using (var openFileDialog = OpenFileDialogHelper.CreateOpenFileDialog())
             {
-                if (Dialog.ShowRawIfNecessary(openFileDialog.FileName))
+                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    return;
-                }
+                    if (Dialog.ShowRawIfNecessary(openFileDialog.FileName))
+                    {
+                        return;
+                    }
 
-                _layersMenuModel.AddImageLayer(openFileDialog.FileName);
+                    _layersMenuModel.AddImageLayer(openFileDialog.FileName);
+                }
             }
         }
 

@@ -133,11 +133,12 @@ namespace Aurora.Filters.ViewModels.BaseEffects
 
         private string GetTextureFilePath()
         {
-            var dialog = OpenFileDialogHelper.CreateOpenFileDialog();
-            
-            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            using (var dialog = OpenFileDialogHelper.CreateOpenFileDialog())
             {
-                return dialog.FileName;
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    return dialog.FileName;
+                }
             }
 
             return string.Empty;
