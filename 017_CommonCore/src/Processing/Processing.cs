@@ -490,6 +490,7 @@ namespace Common.Core.Processing
         {
             // The new controller replaces the reference that every brush method uses, and its
             // IdLayer becomes the active brush layer for update rectangles and mask rendering.
+            _brushController?.Dispose();
             _brushController = ProcessorWrapper.CreateBrushController(idLayer);
         }
 
@@ -502,6 +503,7 @@ namespace Common.Core.Processing
         {
             // SetMask and PasteMask use this overload to rebuild a controller with the brush
             // settings saved from the one they disposed.
+            _brushController?.Dispose();
             _brushController = ProcessorWrapper.CreateBrushController(idLayer, settings);
         }
 
