@@ -308,7 +308,7 @@ namespace Common.Core.Models.Presets
                 // Each child is paired with the preset subfilter of the same FilterType. When
                 // there is none, GetFirstSubfilter returns null, and CanAddFilter rejects that
                 // child and its whole subtree.
-                filter.Child.ForEach(x => { AddFilter(layer, x, GetFirstSubfilter(x, presetFilter), filterID); });
+                filter.Child.ForEach(x => { if (x != null) AddFilter(layer, x, GetFirstSubfilter(x, presetFilter), filterID); });
             }
         }
 
@@ -386,7 +386,7 @@ namespace Common.Core.Models.Presets
 
             // Child filters reuse the same flat effect list and are attached under this filter's
             // new ID.
-            filter.Child?.ForEach(x => { AddDevelopFilter(layer, x, presetEffects, filterID); });
+            filter.Child?.ForEach(x => { if (x != null) AddDevelopFilter(layer, x, presetEffects, filterID); });
         }
 
         private void SetDevelopParameters(ILayer layer, uint filterID, uint effectID, string effectName)

@@ -235,7 +235,8 @@ namespace Common.Core.Models.BatchProcessing.Base
             // their parent.
             filter.Child?.ForEach(x =>
             {
-                AddDevelopFilter(processing, image, x, presetEffects, filterID);
+                if (x != null)
+                    AddDevelopFilter(processing, image, x, presetEffects, filterID);
             });
         }
 
