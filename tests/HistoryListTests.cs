@@ -41,6 +41,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AStepMadeCurrentBeforeAnyListArrivesLeavesNothingSelected()
+        {
+            CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
+            var viewModel = new HistoryStepsViewModel();
+
+            new UIController().HistoryCurrentStepChanged("first");
+
+            Assert.Null(viewModel.SelectedHistoryStep);
+            Assert.False(viewModel.ResetHistoryCommandCanExecute());
+        }
+
+        [Fact]
         public void SaveIsOfferedOnceAnEditFollowsTheOriginalAndNoLongerWhenItIsUndone()
         {
             CommandMediatorContainer.Instance.RegisterMediatorContainer(new AuroraCommandMediatorContainer());
