@@ -13,6 +13,7 @@ using System.Windows.Media;
 using Common.Core.Containers;
 using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Common;
+using Common.Infrastructure.Enums;
 using Common.Localizer.Helpers;
 
 namespace Common.PresetsList.Models
@@ -55,7 +56,7 @@ namespace Common.PresetsList.Models
             DTO = dto;
             Name = dto.Name;
 
-            if (dto.IdGroup == 2)
+            if (dto.IdGroup == (int)GroupPresets.User)
             {
                 IsUserPreset = true;
             }

@@ -298,9 +298,9 @@ namespace Common.PresetsList.ViewModels
 
         private void RaiseSelectedGroupChanged(int idGroup)
         {
-            // Group id 4 is not a real selection: it opens the get-more-presets URL, puts back the
+            // The More group is not a real selection: it opens the get-more-presets URL, puts back the
             // last reported group and re-runs the change so listeners receive that group.
-            if (idGroup == 4)
+            if (idGroup == (int)GroupPresets.More)
             {
                 MoreGroupCommand();
 

@@ -14,6 +14,7 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Models.Presets;
 using Common.Core.Storages;
 using Common.Infrastructure.Common;
+using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Localizer.Helpers;
 using PListNet;
@@ -133,7 +134,7 @@ namespace Common.Core.Services
             string presetName = ReplaceIllegalChartersInPresetName(newPresetName);
             var typedPreset = (FiltersGroupDTO)preset;
             typedPreset.Name = presetName;
-            typedPreset.IdGroup = 2;
+            typedPreset.IdGroup = (int)GroupPresets.User;
             typedPreset.Amount = amount;
             typedPreset.IsFavorite = false;
             // A fresh uuid keeps the new preset from sharing its identity with the preset it was
