@@ -162,7 +162,7 @@ namespace Common.Update.Helpers
 
         private void OnWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool result = e.Error == null && !e.Cancelled && e.Result is bool && (bool) e.Result &&
+            bool result = e.Error == null && !e.Cancelled && e.Result is true &&
                           File.Exists(GetDownloadPath());
             LoadingFinished.Invoke(result);
         }

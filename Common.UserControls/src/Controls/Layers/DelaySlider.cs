@@ -92,17 +92,17 @@ namespace Common.UserControls.Controls.Layers
 
         private static void OnUpdateDelayMillisecondsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var oldSlider = d as DelaySlider;
-            if (oldSlider?._delayTimer != null)
+            var slider = d as DelaySlider;
+            if (slider?._delayTimer != null)
             {
-                oldSlider._delayTimer.Dispose();
-                oldSlider._delayTimer = null;
+                slider._delayTimer.Dispose();
+                slider._delayTimer = null;
             }
 
             // Values of zero or below create no timer.
             if ((int) e.NewValue > 0)
             {
-                (d as DelaySlider)?.CreateDelayTimer(e, d as DelaySlider);
+                slider?.CreateDelayTimer(e, slider);
             }
         }
 
