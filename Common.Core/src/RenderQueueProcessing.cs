@@ -126,17 +126,7 @@ namespace Common.Core
                 Operations.Clear();
             }
             // Runs outside the lock, so Enqueue never waits for an operation to finish.
-            foreach (var operation in operations)
-            {
-                try
-                {
-                    operation.Execute(ProcessingManager);
-                }
-                catch (Exception)
-                {
-                    // A failing operation does not stop the rest of the batch or the worker loop.
-                }
-            }
+            ExecuteEach(operations);
         }
     }
 }

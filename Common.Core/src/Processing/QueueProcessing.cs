@@ -109,6 +109,11 @@ namespace Common.Core.Processing
                 Operations.Clear();
             }
 
+            ExecuteEach(operations);
+        }
+
+        protected void ExecuteEach(List<Operation<T>> operations)
+        {
             foreach (var operation in operations)
             {
                 try
