@@ -101,10 +101,9 @@ namespace Aurora.Filters.ViewModels.Filters
 
         private void OnCurrentLayoutChanged(ILayout layout)
         {
-            // A layout change unchecks the toggle and switches the model's picker mode off.
-            if (_model.IsPickerMode)
-                _model.ToggleShowPicker();
-            IsShowPickerChecked = false;
+            // A layout change unchecks the toggle and switches the model's picker mode off, as a
+            // layer change does.
+            OnCurrentLayerChanged(layout);
         }
 
         private void OnCurrentLayerChanged(ILayout layout)
