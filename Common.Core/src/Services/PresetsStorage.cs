@@ -245,11 +245,7 @@ namespace Common.Core.Services
                 compositeName = Path.GetFileNameWithoutExtension(compositeName);
                 foreach (var file in files)
                 {
-                    var preset = LoadPreset(file, compositeName, idGroup, true);
-                    if (preset != null)
-                    {
-                        AddPreset((int)_numGenerator.GetNextID(), (FiltersGroupDTO)preset);
-                    }
+                    LoadPresetFromFile(file, compositeName, idGroup, true);
                 }
             }
         }
@@ -307,9 +303,9 @@ namespace Common.Core.Services
         /// Unreadable files are skipped silently; each loaded preset gets the next id from
         /// _numGenerator.
         /// </summary>
-        private void LoadPresetFromFile(string pathToFile, string presetName, int idGroup)
+        private void LoadPresetFromFile(string pathToFile, string presetName, int idGroup, bool isComposite = false)
         {
-            var preset = LoadPreset(pathToFile, presetName, idGroup);
+            var preset = LoadPreset(pathToFile, presetName, idGroup, isComposite);
 
             if (preset == null)
             {
