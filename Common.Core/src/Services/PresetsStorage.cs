@@ -667,7 +667,7 @@ namespace Common.Core.Services
 
             // Reloading from disk gives the caller a preset carrying its file path and composite
             // flag; if the reload fails, the result is null.
-            return LoadPreset(path, preset.Name, 2, isComposite);
+            return LoadPreset(path, preset.Name, (int)GroupPresets.User, isComposite);
         }
 
         /// <summary>
