@@ -71,9 +71,9 @@ namespace Tests
             Assert.Equal(Path.GetFullPath(model.GetPathesToInstallPlugins(exe).Single()).TrimEnd('/', '\\'), oldFilters);
 
             // A filter anywhere below the installed-plug-ins folder makes that folder count.
-            Assert.Empty(model.GetPathesWithInstalledPlugins(_folder));
+            Assert.Empty(model.GetPathesWithInstalledPlugins(exe));
             File.WriteAllText(Path.Combine(oldFilters, "Sharpen.8bf"), string.Empty);
-            Assert.Equal(new[] { Path.Combine(_folder, "Plug-ins") }, model.GetPathesWithInstalledPlugins(_folder));
+            Assert.Equal(new[] { Path.Combine(_folder, "Plug-ins") }, model.GetPathesWithInstalledPlugins(exe));
 
             var required = Directory.CreateDirectory(Path.Combine(_folder, "Required", "Plug-ins", "Filters")).FullName;
             Assert.Equal(Path.GetFullPath(model.GetPathesToInstallPlugins(exe).Single()).TrimEnd('/', '\\'), required);

@@ -68,8 +68,8 @@ namespace Common.Plugin.Models
         }
 
         /// <summary>
-        /// Gathers candidates in order: PluginInstalledInnerPath directly under savedAppPath (read
-        /// as a directory here), each version's PluginPath from the registry, then every subfolder
+        /// Gathers candidates in order: PluginInstalledInnerPath beside the executable at
+        /// savedAppPath, each version's PluginPath from the registry, then every subfolder
         /// of the shared folder under Program Files. All of them exist when collected, which
         /// GetPluginsPathesFromLocations relies on because Directory.GetFiles throws on a missing
         /// folder.
@@ -78,7 +78,7 @@ namespace Common.Plugin.Models
         {
             var pathesToFindPlugins = new List<string>();
 
-            var additionalPluginsPath = TryGetInstalledPluginsPathByApplicationDirectory(savedAppPath);
+            var additionalPluginsPath = TryGetInstalledPluginsPathByApplicationDirectory(File.Exists(savedAppPath) ? Path.GetDirectoryName(savedAppPath) : null);
             if (!string.IsNullOrEmpty(additionalPluginsPath)) { pathesToFindPlugins.Add(additionalPluginsPath); }
 
             var versionSpecificPath = GetVersionSpecificPluginsLocations();
