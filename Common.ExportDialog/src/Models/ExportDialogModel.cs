@@ -145,16 +145,16 @@ namespace Common.ExportDialog.Models
 
                 if (!PluginHelper.Instance.IsExternalEditor)
                 {
+                    // For example, C:\out\photo.jpg and a layer name without extension,
+                    // C:\out\photo, both become C:\out\photo.tif.
+                    filePath = Path.ChangeExtension(filePath, ".tif");
                     var extension = Path.GetExtension(filePath);
-                    // For example, C:\out\photo.jpg becomes C:\out\photo.tif.
-                    filePath = filePath.Replace(extension, ".tif");
-                    extension = Path.GetExtension(filePath);
 
                     // An existing file is kept by choosing a numbered name, except for temp
                     // exports, which replace it instead.
                     if (File.Exists(filePath) && !useTempFolder)
                     {
-                        filePath = GetNewFilePath(filePath.Replace(extension, ""), extension);
+                        filePath = GetNewFilePath(Path.ChangeExtension(filePath, null), extension);
                     }
                 }
             }
