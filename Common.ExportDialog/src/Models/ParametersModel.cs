@@ -1,7 +1,7 @@
 /*
  * Holds a resize view model built from an original size and turns its current width and height
- * into default export parameters. Both constructors only create that view model. Because SetResize
- * is never called here, GetDefaultParameters passes the view model's initial size of 0 by 0.
+ * into default export parameters. Both constructors create that view model at actual size, so
+ * GetDefaultParameters passes the original size.
  */
 using Common.ExportDialog.ViewModels;
 using Common.Infrastructure.DataModels.Export.Enums;
@@ -38,6 +38,7 @@ namespace Common.ExportDialog.Models
         private void Init(int originalWidth, int originalHeight)
         {
             _resizeParameters = new ResizeParametersViewModel(originalWidth, originalHeight);
+            _resizeParameters.SetResize(ResizeTypes.ActualSize);
         }
     }
 }
