@@ -23,9 +23,9 @@ namespace Common.Core.Processing
                 {
                     _lastID = 0;
                 }
-            }
 
-            return _lastID;
+                return _lastID;
+            }
         }
     }
 }
