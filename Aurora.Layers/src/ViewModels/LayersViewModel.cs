@@ -720,18 +720,17 @@ namespace Aurora.Layers.ViewModels
         /// </summary>
         private void SetBlendModeCommandExecute(object mode)
         {
-            // Proceeds only for a CommonMenuItem whose ItemData passes Enum.IsDefined for
-            // BlendModeEnum, then applies the cast value to the current layer. This method changes
-            // no check mark itself.
+            // Proceeds only for a CommonMenuItem whose ItemData is a blend mode parameter, then
+            // applies its mode to the current layer. This method changes no check mark itself.
             CommonMenuItem item = mode as CommonMenuItem;
 
             if (item == null)
                 return;
 
-            if (!Enum.IsDefined(typeof(BlendModeEnum), item.ItemData))
+            if (!(item.ItemData is MenuItemBlendModeCommandParameters parameters))
                 return;
 
-            CurrentLayer.SetBlendMode((BlendModeEnum)item.ItemData);
+            CurrentLayer.SetBlendMode(parameters.BlendMode);
         }
 
         /// <summary>
@@ -852,10 +851,11 @@ namespace Aurora.Layers.ViewModels
             if (layer == null)
                 return;
 
-            // A different layer becomes current in both the panel and the model, and then the
-            // blend mode state is refreshed. Choosing the layer that is already current instead
-            // asks the model to make the layout with that id current.
-            if (CurrentLayer.Id != layer.Id)
+            // A different layer, or any layer while none is current, becomes current in both the
+            // panel and the model, and then the blend mode state is refreshed. Choosing the layer
+            // that is already current instead takes its entry, which a rebuilt list has renewed,
+            // and asks the model to make the layout with that id current.
+            if (CurrentLayer?.Id != layer.Id)
             {
                 CurrentLayer = layer;
                 _layersModel.SetCurrentLayer(CurrentLayer.Id);
@@ -864,6 +864,7 @@ namespace Aurora.Layers.ViewModels
                 return;
             }
 
+            CurrentLayer = layer;
             _layersModel.SetCurrentLayout(CurrentLayer.Id);
         }
 
